@@ -1,0 +1,8 @@
+using Microsoft.Extensions.Options;
+
+namespace Evrelin.Scale.Options;
+
+public interface IWritableOptions<out T> : IOptions<T> where T : class, new()
+{
+    void Update(Action<T> update);
+}

@@ -1,0 +1,9 @@
+namespace Evrelin.Scale.Options.Models;
+
+public class AppIntegrationOptions
+{
+    public static string SectionName = "AppIntegration";
+
+    public bool UseAppIntegration { get; set; }
+    public bool UsePennsylvaniaScale { get; set; }
+}

@@ -1,0 +1,106 @@
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.FileProviders;
+using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Evrelin.Scale.Options;
+
+#pragma warning disable format
+
+public class WritableOptions<
+    TOptions
+    > :
+    IWritableOptions<TOptions>
+    where TOptions : class, new()
+{
+    private readonly IFileProvider contentRootFileProvider;
+    private readonly IConfigurationRoot configuration;
+    private readonly TOptions options;
+    private readonly string section;
+    private readonly string fileName;
+    private readonly Func<TOptions, object>? select;
+    private readonly JsonSerializerSettings jsonSettings;
+
+    public TOptions Value => options;
+
+    public void Update(Action<TOptions> update)
+    {
+        var configurationFilePath = ResolveConfigurationFilePath();
+        var configuration = ConfigurationExists(configurationFilePath)
+            ? ReadConfigurationFromDisk(configurationFilePath)
+            : new JObject()
+            ;
+        
+        var options = GetOptionsOrDefault(configuration);
+        
+        update(options);
+        update(this.options);
+        
+        if (select is null)
+        {
+            UpdateConfigurationSection(configuration, options);
+        }
+        else
+        {
+            UpdateConfigurationSectionSelection(configuration, select(options));
+        }
+
+        PersistConfigurationToDisk(configurationFilePath, configuration);
+
+        this.configuration.Reload();
+    }
+
+    private TOptions GetOptionsOrDefault(JObject configuration)
+    {
+        var optionsJObject = configuration.TryGetValue(section, out var value)
+            ? JsonConvert.DeserializeObject<TOptions>(value.ToString(), jsonSettings)
+            : default
+            ;
+        
+        return optionsJObject ?? Value;
+    }
+
+    private string ResolveConfigurationFilePath()
+    {
+        var content = this.contentRootFileProvider.GetFileInfo(this.fileName);
+
+        return content.PhysicalPath is null
+            ? throw new NotSupportedException($"Config file {this.fileName} is not directly accessible.")
+            : content.PhysicalPath
+            ;
+    }
+
+    private bool ConfigurationExists(string physicalPath)
+    {
+        return File.Exists(physicalPath);
+    }
+
+    private JObject ReadConfigurationFromDisk(string physicalPath) =>
+        JsonConvert.DeserializeObject<JObject>(File.ReadAllText(physicalPath), jsonSettings)
+        ?? new JObject()
+        ;
+
+    private void PersistConfigurationToDisk(string physicalPath, JObject configuration)
+    {
+        var modifiedJsonString = JsonConvert.SerializeObject(configuration, Formatting.Indented, jsonSettings);
+        
+        File.WriteAllText(physicalPath, modifiedJsonString);
+    }
+
+    private void UpdateConfigurationSection(JObject configuration, TOptions options)
+    {
+        var input = JsonConvert.SerializeObject(options, jsonSettings);
+
+        configuration[section] = JObject.Parse(input);
+    }
+
+    private void UpdateConfigurationSectionSelection(JObject configuration, object projected)
+    {
+        var input = JsonConvert.SerializeObject(projected, jsonSettings);
+
+        configuration[section] = JObject.Parse(input);
+    }
+}
+
+#pragma warning restore format

@@ -1,0 +1,6 @@
+namespace EnumFastToStringGenerated;
+
+[AttributeUsage(AttributeTargets.Enum)]
+public sealed class EnumGeneratorAttribute : Attribute
+{
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace EnumFastToStringGenerated;
+
+[AttributeUsage(AttributeTargets.Enum)]
+public sealed class EnumGeneratorAttribute : Attribute
+{
+}

@@ -1,0 +1,6 @@
+namespace Evrelin.Scale.Contracts;
+
+public interface ICanStopImmediately
+{
+    void StopImmediately();
+}

@@ -1,0 +1,4 @@
+namespace EnumFastToStringGenerated;
+
+[System.AttributeUsage(System.AttributeTargets.Enum)]
+public sealed class EnumGeneratorAttribute : Attribute;

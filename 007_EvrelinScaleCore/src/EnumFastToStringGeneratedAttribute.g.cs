@@ -1,0 +1,6 @@
+using System;
+
+namespace EnumFastToStringGenerated;
+
+[AttributeUsage(AttributeTargets.Enum)]
+public sealed class EnumGeneratorAttribute : Attribute;

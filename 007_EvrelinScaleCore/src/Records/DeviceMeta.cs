@@ -1,0 +1,5 @@
+using Evrelin.Scale.Enums;
+
+namespace Evrelin.Scale.Core.Records;
+
+public sealed record DeviceMeta(string ProductName, string ProductVersion, DeviceVersion DeviceVersion, string Model, string MachineId, string SerialNumber, Dimensions Container, ComponentMeta MainHardware, ComponentMeta Scale, ComponentMeta Dimensioner, ComponentMeta PackageDetector);

@@ -1,0 +1,40 @@
+namespace Evrelin.Scale.Core.Records;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Text;
+
+public sealed record GeoAddress(string CountryCode, string City, string Region)
+{
+    private Type EqualityContract => typeof(GeoAddress);
+
+    public override string ToString()
+    {
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append("GeoAddress");
+        stringBuilder.Append(" { ");
+
+        if (this.PrintMembers(stringBuilder))
+        {
+            stringBuilder.Append(' ');
+        }
+
+        stringBuilder.Append('}');
+
+        return stringBuilder.ToString();
+    }
+
+    private bool PrintMembers(StringBuilder builder)
+    {
+        RuntimeHelpers.EnsureSufficientExecutionStack();
+
+        builder.Append("CountryCode = ");
+        builder.Append((object)this.CountryCode);
+        builder.Append(", City = ");
+        builder.Append((object)this.City);
+        builder.Append(", Region = ");
+        builder.Append((object)this.Region);
+
+        return true;
+    }
+}

@@ -1,0 +1,5 @@
+namespace EnumFastToStringGenerated
+{
+    [System.AttributeUsage(System.AttributeTargets.Enum)]
+    public sealed class EnumGeneratorAttribute() : System.Attribute;
+}

@@ -1,0 +1,35 @@
+using Avalonia.Data.Converters;
+using Avalonia.Media;
+using Evrelin.Scale.Avalonia.Extensions;
+using System;
+using System.Globalization;
+
+namespace Evrelin.Scale.Avalonia.Converters
+{
+    public class GreyScaleDeviceStatusColorConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value is not IConvertible convertible)
+            {
+                return Brushes.Black;
+            }
+
+            var statusKind = convertible.DeviceStatusKind();
+
+            return statusKind switch
+            {
+                Enums.StatusKind.Gray => Brushes.Gray,
+                Enums.StatusKind.DarkGray => Brushes.DarkGray,
+                Enums.StatusKind.White => Brushes.White,
+                Enums.StatusKind.RedLight => Brushes.DimGray,
+                _ => Brushes.Black
+            };
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Drawing;
+using Evrelin.Scale.Avalonia.Enums;
+
+namespace Evrelin.Scale.Avalonia;
+
+public static class Constants
+{
+    public const int VersionFields = 3;
+
+    public static string ShortLinkpriteFenWebMonitorUrl(string serialNumber)
+    {
+        return $"https://r.weighstation.example/d/{serialNumber.ToLowerInvariant()}";
+    }
+
+    public static string ShortLinkpriteFenNfcUrl(string serialNumber)
+    {
+        return $"https://nfc.weighstation.example/d/{serialNumber.ToLowerInvariant()}";
+    }
+
+    public const string SentryDsn = "https://<sentry-public-key>@<sentry-org>.ingest.sentry.io/<sentry-project-id>";
+
+    public const string ProductionpriteFenApiUrl = "https://api.weighstation.example";
+
+    public const int DimensionerRawReadingsDecimalSpaces = 1;
+
+    public static DisplaySize DetectedDisplaySize { get; set; }
+
+    public static DisplaySize ViewDisplaySize => DetectedDisplaySize;
+
+    public static string LogReadingFeatureSignalR = "Cloud";
+    public static string LogReadingFeatureButton = "On-Screen Button";
+    
+    public static readonly Size TenInchDisplaySize = new(1024, 600);
+    public static readonly Size ThreePointFiveInchDisplaySize = new(480, 320);
+    
+    public static readonly IDictionary<DisplaySize, Size> ResolutionPerDisplaySize
+        = new Dictionary<DisplaySize, Size>
+        {
+            [DisplaySize.Ten] = TenInchDisplaySize,
+            [DisplaySize.ThreePointFive] = ThreePointFiveInchDisplaySize
+        };
+}

@@ -1,0 +1,9 @@
+namespace Evrelin.Scale.Avalonia.Extensions;
+
+public static class NumericExtensions
+{
+    public static double? NullIfNaN(this double value)
+        => double.IsNaN(value)
+            ? null
+            : value;
+}

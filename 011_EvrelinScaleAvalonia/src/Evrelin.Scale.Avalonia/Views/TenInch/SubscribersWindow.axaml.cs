@@ -1,0 +1,37 @@
+using System;
+using Avalonia.Markup.Xaml;
+using Avalonia.ReactiveUI;
+using Avalonia.Interactivity;
+using ReactiveUI;
+using Evrelin.Scale.Avalonia.ViewModels;
+using Evrelin.Scale.Avalonia.Extensions;
+
+namespace Evrelin.Scale.Avalonia.Views.TenInch;
+
+public class SubscribersWindow : ReactiveWindow<SubscribersWindowViewModel>
+{
+    public SubscribersWindow()
+    {
+        InitializeComponent();
+    }
+
+    protected override void OnOpened(EventArgs e)
+    {
+        this.CenterScreenOrOwner();
+        base.OnOpened(e);
+    }
+
+    private void InitializeComponent()
+    {
+        this.WhenActivated(disposables =>
+        {
+            return;
+        });
+        AvaloniaXamlLoader.Load(this);
+    }
+
+    private void HandleClose(object? sender, RoutedEventArgs e)
+    {
+        Close();
+    }
+}

@@ -1,0 +1,3 @@
+namespace Evrelin.Scale.Avalonia.Records {
+    public record SvgPoint(double X, double Y);
+}

@@ -1,0 +1,31 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
+using Avalonia.ReactiveUI;
+using ReactiveUI;
+using Evrelin.Scale.Avalonia.ViewModels;
+
+namespace Evrelin.Scale.Avalonia.Views.TenInch;
+
+public class ErrorPromptWindow
+    : ReactiveWindow<ErrorPromptWindowViewModel>
+{
+    public ErrorPromptWindow()
+    {
+        this.InitializeComponent();
+    }
+    
+    private void InitializeComponent()
+    {
+        this.WhenActivated(disposables =>
+        {
+        });
+        AvaloniaXamlLoader.Load(this);
+    }
+
+    private void HandleClose(object? sender, RoutedEventArgs e)
+    {
+        this.Close();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Evrelin.Scale.Common.Configuration;
+
+public interface IAppContentRootProvider
+{
+    string ResolvePathToContentRoot();
+}

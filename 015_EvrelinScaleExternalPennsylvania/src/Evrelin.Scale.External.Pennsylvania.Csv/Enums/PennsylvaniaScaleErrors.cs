@@ -1,0 +1,7 @@
+namespace Evrelin.Scale.External.Pennsylvania.Enums;
+
+public enum PennsylvaniaScaleErrors
+{
+    UnderCapacity = 41,
+    OverCapacity = 42,
+}

@@ -1,0 +1,8 @@
+using Evrelin.Scale.External.Pennsylvania.Records;
+
+namespace Evrelin.Scale.External.Pennsylvania.Contracts;
+
+public interface IPennsylvaniaScaleSerialPort
+{
+    Task ReadAsync(string command, PennsylvaniaScaleReadingEvents events, CancellationToken cancellationToken);
+}

@@ -1,0 +1,8 @@
+namespace Evrelin.Scale.External.Dimensioner.Core.Enums
+{
+    public enum PortConnectionStatus
+    {
+        Unknown,
+        Ok
+    }
+}

@@ -1,0 +1,7 @@
+namespace EnumFastToStringGenerated
+{
+    [AttributeUsage(AttributeTargets.Enum)]
+    public sealed class EnumGeneratorAttribute : Attribute
+    {
+    }
+}

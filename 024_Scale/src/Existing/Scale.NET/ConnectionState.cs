@@ -1,0 +1,10 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum ConnectionState : byte
+    {
+        Disconnected,
+        Connecting,
+        Connected,
+        Paused
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum DeviceModel
+    {
+        Undefined,
+        Micro,
+        Mini,
+        Regular
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum DimensionalFactorFormula
+    {
+        None,
+        RawProduct,
+        NearestHalf,
+        CeilingProduct
+    }
+}

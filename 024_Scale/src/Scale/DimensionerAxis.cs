@@ -1,0 +1,10 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum DimensionerAxis
+    {
+        Unknown,
+        X,
+        Y,
+        Z
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum KnownApp
+    {
+        Embedded4DScale
+    }
+}

@@ -1,0 +1,11 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum KnownOperatingSystem
+    {
+        Unknown,
+        Raspbian,
+        Windows,
+        Mac,
+        Linux
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum ProductionPlace
+    {
+        Bulgaria,
+        China
+    }
+}

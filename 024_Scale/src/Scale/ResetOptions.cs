@@ -1,0 +1,9 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum ResetOptions : byte
+    {
+        Team,
+        UserPreferences,
+        HardwareCalibration
+    }
+}

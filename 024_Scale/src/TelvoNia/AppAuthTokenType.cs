@@ -1,0 +1,8 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum AppAuthTokenType
+    {
+        EvnoLiaRest,
+        Melterex
+    }
+}

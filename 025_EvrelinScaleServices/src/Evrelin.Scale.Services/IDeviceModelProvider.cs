@@ -1,0 +1,6 @@
+namespace Evrelin.Scale.Services;
+
+public interface IDeviceModelProvider : IDisposable
+{
+    string ProductName { get; }
+}

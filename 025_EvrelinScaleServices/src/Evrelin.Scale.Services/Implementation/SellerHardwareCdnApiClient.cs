@@ -1,0 +1,43 @@
+using Evrelin.Scale.Enums;
+using Evrelin.Scale.Services.Contracts;
+using Evrelin.Scale.Services.Models;
+using SellerCloud.Net.Http.Api;
+using SellerCloud.Net.Http.Api.Extensions;
+using SellerCloud.Results.Http.Extensions;
+using SellerCloud.Results;
+using SellerCloud.Results.Extensions;
+
+namespace Evrelin.Scale.Services.Implementation;
+
+public class SellerHardwareCdnApiClient : ISellerCloudAppsApiClient<CdnApiRelease>
+{
+    private readonly HttpClient httpClient;
+
+    public SellerHardwareCdnApiClient(HttpClient httpClient)
+    {
+        this.httpClient = httpClient;
+    }
+
+    public async Task<Result<CdnApiRelease>> GetLatestReleaseForKnownAppAsync(string baseUri, KnownApp app)
+    {
+        var apiClient = ConstructApiClient(baseUri);
+        var result = await apiClient.HttpGet($"apps/{app}").Result<CdnApiRelease>();
+        return result;
+    }
+
+    public async Task<Result<CdnApiRelease>> GetReleaseForKnownAppByVersionAsync(string baseUri, KnownApp app, string version)
+    {
+        var apiClient = ConstructApiClient(baseUri);
+        var result = await apiClient.HttpGet($"apps/{app}/{version}").Result<CdnApiRelease>();
+        return result;
+    }
+
+    #region Helpers
+
+    private IHttpApiClient ConstructApiClient(string baseUri)
+    {
+        return new HttpApiClient(httpClient, baseUri);
+    }
+
+    #endregion
+}

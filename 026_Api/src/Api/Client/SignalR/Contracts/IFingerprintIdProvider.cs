@@ -1,0 +1,6 @@
+namespace Evrelin.Scale.Api.Client.SignalR.Contracts;
+
+public interface IFingerprintIdProvider
+{
+    string GetOrSetFingerprintId();
+}
