@@ -30,6 +30,7 @@ public static class Extensions
     public static byte[] AsciiToHex(this string source)
     {
         return source
+            .PadLeft(source.Length + source.Length % 2, '0')
             .ToByteArray()
             .Chunk(2)
             .Select(c => c.AsciiToHexByte()).ToArray();

@@ -1,15 +1,16 @@
 using System.Runtime.InteropServices;
+using Evrelin.Scale.Common.Providers;
 using Evrelin.Scale.Enums;
 
 namespace Evrelin.Scale.Common.Helpers;
 
 public static class OperatingSystemHelper
 {
-    private static readonly KnownLinuxRelease? linuxRelease;
+    private static readonly KnownLinuxRelease? linuxRelease = new LinuxOsReleaseProvider().TryDetermineRelease();
 
     public static bool IsRunningOnRealHardware => !IsRunningOnRaspberryPi;
 
-    public static bool IsRunningOnRaspberryPi => OperatingSystem == KnownOperatingSystem.RasbianLinux;
+    public static bool IsRunningOnRaspberryPi => OperatingSystem == KnownOperatingSystem.Raspbian;
 
     public static KnownLinuxRelease? LinuxRelease => linuxRelease;
 
@@ -19,7 +20,7 @@ public static class OperatingSystemHelper
     {
         var operatingSystem = OperatingSystem;
 
-        return operatingSystem == KnownOperatingSystem.RasbianLinux || operatingSystem == KnownOperatingSystem.UnknownLinux;
+        return operatingSystem == KnownOperatingSystem.Raspbian || operatingSystem == KnownOperatingSystem.Linux;
     }
 
     private static KnownOperatingSystem? TryDetermineOperatingSystem()
@@ -30,22 +31,22 @@ public static class OperatingSystemHelper
 
         if (isMicrosoftWindows)
         {
-            return KnownOperatingSystem.MicrosoftWindows;
+            return KnownOperatingSystem.Windows;
         }
 
         if (isMac)
         {
-            return KnownOperatingSystem.AppleMac;
+            return KnownOperatingSystem.Mac;
         }
 
         if (linuxRelease == KnownLinuxRelease.Raspbian)
         {
-            return KnownOperatingSystem.RasbianLinux;
+            return KnownOperatingSystem.Raspbian;
         }
 
         if (linuxRelease != null)
         {
-            return KnownOperatingSystem.UnknownLinux;
+            return KnownOperatingSystem.Linux;
         }
 
         return null;

@@ -1,0 +1,10 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum StatusKind
+    {
+        None,
+        Progress,
+        Success,
+        Failure
+    }
+}

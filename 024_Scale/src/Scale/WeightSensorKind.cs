@@ -1,0 +1,11 @@
+namespace Evrelin.Scale.Enums
+{
+    public enum WeightSensorKind
+    {
+        None,
+        Kern,
+        Ads,
+        Usb,
+        Uart
+    }
+}
