@@ -2,7 +2,7 @@ using Microsoft.Extensions.Options;
 
 namespace Evrelin.Scale.Options;
 
-public interface IWritableOptions<out T> : IOptions<T> where T : class, new()
+public interface IWritableOptions<T> : IOptions<T> where T : class, new()
 {
     void Update(Action<T> update);
 }

@@ -18,7 +18,6 @@ using Evrelin.Scale.External.Core.Extensions;
 using Evrelin.Scale.External.Core.Records;
 using Evrelin.Scale.External.Core.Contracts;
 using Evrelin.Scale.External.Core.Enums;
-using Evrelin.Scale.External.Core.Exceptions;
 using Evrelin.Scale.External.LibUsb.Contracts;
 
 namespace Evrelin.Scale.External.CrossPlatform.Devices

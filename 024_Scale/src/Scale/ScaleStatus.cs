@@ -1,7 +1,9 @@
+using EnumFastToStringGenerated;
 using Evrelin.Scale.Enums.Attributes;
 
 namespace Evrelin.Scale.Enums
 {
+    [EnumGenerator]
     public enum ScaleStatus
     {
         [DeviceStatus(StatusKind.None, "Inactive")]

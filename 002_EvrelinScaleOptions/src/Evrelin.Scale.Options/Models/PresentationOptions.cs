@@ -8,8 +8,8 @@ public class PresentationOptions
     public static string SectionName = "Presentation";
 
     public bool AutoStartDevices { get; set; }
-    public WeightUnits WeightUnit { get; set; } = WeightUnits.Pound;
-    public DimensionUnits DimensionUnit { get; set; } = DimensionUnits.Inch;
+    public WeightUnits WeightUnit { get; set; } = WeightUnits.Pounds;
+    public DimensionUnits DimensionUnit { get; set; } = DimensionUnits.Inches;
     public DimensionalFactor DimensionalFactor { get; set; }
     public bool NormalizeReadings { get; set; }
     public bool SleepOnInactivity { get; set; }
@@ -17,6 +17,6 @@ public class PresentationOptions
     public bool ShowCalibrationErrors { get; set; } = true;
     public bool AutoSubmit { get; set; }
 
-    public string? SelectedFilter { get; set; } = ReadingLogFilter.All.ToDisplayFast();
-    public string? SelectedMeasurementFilter { get; set; } = ProductMeasurementFilter.Production.ToDisplayFast();
+    public string? SelectedFilter { get; set; } = ReadingLogFilter.Order.ToDisplayFast();
+    public string? SelectedMeasurementFilter { get; set; } = ProductMeasurementFilter.Product.ToDisplayFast();
 }

@@ -4,4 +4,6 @@ public enum PennsylvaniaScaleErrors
 {
     UnderCapacity = 41,
     OverCapacity = 42,
+    CorruptPacket = 43,
+    NotLinear = 44,
 }

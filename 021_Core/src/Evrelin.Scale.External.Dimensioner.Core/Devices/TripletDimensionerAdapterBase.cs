@@ -7,6 +7,7 @@ using Evrelin.Scale.Enums;
 using Evrelin.Scale.External.Dimensioner.Core.Contracts;
 using Evrelin.Scale.External.Dimensioner.Core.Factories;
 using Evrelin.Scale.External.Dimensioner.Core.Records;
+using Dimensions = Evrelin.Scale.Core.Records.Dimensions;
 
 namespace Evrelin.Scale.External.Dimensioner.Core.Devices
 {

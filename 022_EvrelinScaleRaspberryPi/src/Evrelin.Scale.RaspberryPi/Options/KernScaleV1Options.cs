@@ -54,5 +54,10 @@ namespace Evrelin.Scale.RaspberryPi.Options
         /// The gain setting is crucial and cannot be empty or null.
         /// </summary>
         public Gain Gain { get; set; } = Gain.Times128;
+
+        /// <summary>
+        /// The scale is calibrated once its raw base weight (the raw reading of the empty plate) is known.
+        /// </summary>
+        public override bool? IsCalibrated => RawBaseWeight is not null;
     }
 }

@@ -1,4 +1,3 @@
-using Evrelin.Scale.Core.Contracts.Adapters;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Core.Factories;
 using Evrelin.Scale.External.Dimensioner.Core.Contracts;
@@ -7,4 +6,4 @@ using Evrelin.Scale.External.Dimensioner.Core.Devices;
 namespace Evrelin.Scale.External.Dimensioner.Jrt.Core.Devices;
 
 public sealed class JrtTripletDimensionerAdapter(ITripletDimensionerManager tripletDimensionerManager, Dimensions calibrationOffset)
-    : TripletDimensionerAdapterBase(tripletDimensionerManager, DistanceFactory.Centimeters(), calibrationOffset);
+    : TripletDimensionerAdapterBase(tripletDimensionerManager, DistanceFactory.Centimeters(0), calibrationOffset);

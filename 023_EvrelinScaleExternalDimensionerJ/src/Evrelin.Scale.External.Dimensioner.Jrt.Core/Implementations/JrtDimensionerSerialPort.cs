@@ -111,7 +111,7 @@ public class JrtDimensionerSerialPort : IDimensionerSerialPort
     private void ClosePort(SerialPort port)
     {
         StopContinuousReading(port);
-        port.EnsureClosed(throwIfClosed: false);
+        port.EnsureClosed(sleepOnly: false);
         port.Dispose();
     }
     private SerialPort CreateNewPort() => new()

@@ -29,6 +29,19 @@ namespace EnumFastToStringGenerated
 			ScaleStatus.ExternalScaleUnderCapacity => nameof(ScaleStatus.ExternalScaleUnderCapacity),
 			ScaleStatus.ExternalScaleNeedsCalibration => nameof(ScaleStatus.ExternalScaleNeedsCalibration),
 			ScaleStatus.ExternalScaleNeedsTare => nameof(ScaleStatus.ExternalScaleNeedsTare),
+			ScaleStatus.StreamLost => nameof(ScaleStatus.StreamLost),
+			ScaleStatus.UnknownWeighingError => nameof(ScaleStatus.UnknownWeighingError),
+			ScaleStatus.NeedsCalibration => nameof(ScaleStatus.NeedsCalibration),
+			ScaleStatus.NeedsTare => nameof(ScaleStatus.NeedsTare),
+			ScaleStatus.LostConnectionToMoreThanOneScale => nameof(ScaleStatus.LostConnectionToMoreThanOneScale),
+			ScaleStatus.NoConnectedScale => nameof(ScaleStatus.NoConnectedScale),
+			ScaleStatus.MultipleScales => nameof(ScaleStatus.MultipleScales),
+			ScaleStatus.Disconnected => nameof(ScaleStatus.Disconnected),
+			ScaleStatus.MoveToStableSurface => nameof(ScaleStatus.MoveToStableSurface),
+			ScaleStatus.TestWithKnownWeight => nameof(ScaleStatus.TestWithKnownWeight),
+			ScaleStatus.IgnoringScale => nameof(ScaleStatus.IgnoringScale),
+			ScaleStatus.Diagnostics => nameof(ScaleStatus.Diagnostics),
+			ScaleStatus.ScaleReady => nameof(ScaleStatus.ScaleReady),
 			_ => throw new ArgumentOutOfRangeException(nameof(states), states, null)
 		};
 
@@ -55,6 +68,19 @@ namespace EnumFastToStringGenerated
 			ScaleStatus.ExternalScaleUnderCapacity => true,
 			ScaleStatus.ExternalScaleNeedsCalibration => true,
 			ScaleStatus.ExternalScaleNeedsTare => true,
+			ScaleStatus.StreamLost => true,
+			ScaleStatus.UnknownWeighingError => true,
+			ScaleStatus.NeedsCalibration => true,
+			ScaleStatus.NeedsTare => true,
+			ScaleStatus.LostConnectionToMoreThanOneScale => true,
+			ScaleStatus.NoConnectedScale => true,
+			ScaleStatus.MultipleScales => true,
+			ScaleStatus.Disconnected => true,
+			ScaleStatus.MoveToStableSurface => true,
+			ScaleStatus.TestWithKnownWeight => true,
+			ScaleStatus.IgnoringScale => true,
+			ScaleStatus.Diagnostics => true,
+			ScaleStatus.ScaleReady => true,
 			_ => false
 		};
 
@@ -81,6 +107,19 @@ namespace EnumFastToStringGenerated
 			"ExternalScaleUnderCapacity" => true,
 			"ExternalScaleNeedsCalibration" => true,
 			"ExternalScaleNeedsTare" => true,
+			"StreamLost" => true,
+			"UnknownWeighingError" => true,
+			"NeedsCalibration" => true,
+			"NeedsTare" => true,
+			"LostConnectionToMoreThanOneScale" => true,
+			"NoConnectedScale" => true,
+			"MultipleScales" => true,
+			"Disconnected" => true,
+			"MoveToStableSurface" => true,
+			"TestWithKnownWeight" => true,
+			"IgnoringScale" => true,
+			"Diagnostics" => true,
+			"ScaleReady" => true,
 			_ => false
 		};
 
@@ -102,6 +141,19 @@ namespace EnumFastToStringGenerated
 			ScaleStatus.ExternalScaleUnderCapacity => "USB scale load is under capacity",
 			ScaleStatus.ExternalScaleNeedsCalibration => "USB scale needs calibration",
 			ScaleStatus.ExternalScaleNeedsTare => "USB scale needs taring",
+			ScaleStatus.StreamLost => "Scale connection lost",
+			ScaleStatus.UnknownWeighingError => "Unknown weighing error",
+			ScaleStatus.NeedsCalibration => "Please calibrate the scale",
+			ScaleStatus.NeedsTare => "Please tare the scale",
+			ScaleStatus.LostConnectionToMoreThanOneScale => "Lost connection to more than one scale",
+			ScaleStatus.NoConnectedScale => "No scale connected",
+			ScaleStatus.MultipleScales => "Multiple scales connected",
+			ScaleStatus.Disconnected => "Scale disconnected",
+			ScaleStatus.MoveToStableSurface => "Move the scale to a stable surface",
+			ScaleStatus.TestWithKnownWeight => "Test the scale with a known weight",
+			ScaleStatus.IgnoringScale => "Ignoring scale...",
+			ScaleStatus.Diagnostics => "Diagnostics...",
+			ScaleStatus.ScaleReady => "Scale ready",
 			_ => throw new ArgumentOutOfRangeException(nameof(states), states, null)
 		};
 
@@ -126,7 +178,20 @@ namespace EnumFastToStringGenerated
 			ScaleStatus.ExternalScaleOverCapacity,
 			ScaleStatus.ExternalScaleUnderCapacity,
 			ScaleStatus.ExternalScaleNeedsCalibration,
-			ScaleStatus.ExternalScaleNeedsTare
+			ScaleStatus.ExternalScaleNeedsTare,
+			ScaleStatus.StreamLost,
+			ScaleStatus.UnknownWeighingError,
+			ScaleStatus.NeedsCalibration,
+			ScaleStatus.NeedsTare,
+			ScaleStatus.LostConnectionToMoreThanOneScale,
+			ScaleStatus.NoConnectedScale,
+			ScaleStatus.MultipleScales,
+			ScaleStatus.Disconnected,
+			ScaleStatus.MoveToStableSurface,
+			ScaleStatus.TestWithKnownWeight,
+			ScaleStatus.IgnoringScale,
+			ScaleStatus.Diagnostics,
+			ScaleStatus.ScaleReady
 		};
 
         /// <summary>
@@ -150,13 +215,26 @@ namespace EnumFastToStringGenerated
 			nameof(ScaleStatus.ExternalScaleOverCapacity),
 			nameof(ScaleStatus.ExternalScaleUnderCapacity),
 			nameof(ScaleStatus.ExternalScaleNeedsCalibration),
-			nameof(ScaleStatus.ExternalScaleNeedsTare)
+			nameof(ScaleStatus.ExternalScaleNeedsTare),
+			nameof(ScaleStatus.StreamLost),
+			nameof(ScaleStatus.UnknownWeighingError),
+			nameof(ScaleStatus.NeedsCalibration),
+			nameof(ScaleStatus.NeedsTare),
+			nameof(ScaleStatus.LostConnectionToMoreThanOneScale),
+			nameof(ScaleStatus.NoConnectedScale),
+			nameof(ScaleStatus.MultipleScales),
+			nameof(ScaleStatus.Disconnected),
+			nameof(ScaleStatus.MoveToStableSurface),
+			nameof(ScaleStatus.TestWithKnownWeight),
+			nameof(ScaleStatus.IgnoringScale),
+			nameof(ScaleStatus.Diagnostics),
+			nameof(ScaleStatus.ScaleReady)
 		};
 
         /// <summary>
         /// A fast version of Length.
         /// </summary>
         /// <returns>The count of ScaleStatus items.</returns>
-        public static int GetLengthFast() => 16;
+        public static int GetLengthFast() => 29;
 	}
 }

@@ -50,9 +50,9 @@ public record PennsylvaniaReading(double Value, WeightUnits Unit) : IParsable<Pe
 
         var parsedUnit = groupUnit.Value switch
         {
-            "kg" => WeightUnits.Kilogram,
-            "g" => WeightUnits.Gram,
-            "lb" => WeightUnits.Pound,
+            "kg" => WeightUnits.Kilograms,
+            "g" => WeightUnits.Grams,
+            "lb" => WeightUnits.Pounds,
             _ => default(WeightUnits?),
         };
 

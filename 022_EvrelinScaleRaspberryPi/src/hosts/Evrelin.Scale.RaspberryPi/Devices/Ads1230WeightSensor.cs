@@ -1,4 +1,3 @@
-using Evrelin.Scale.RaspberryPi.Definitions;
 using Evrelin.Scale.RaspberryPi.Pins;
 using Evrelin.Scale.Collections;
 using Evrelin.Scale.Core.Factories;
@@ -10,10 +9,8 @@ using Evrelin.Scale.Contracts;
 using System.Device.Gpio;
 using System.Linq;
 using System.Threading;
-using Evrelin.Scale.Constants;
+using static Evrelin.Scale.Constants;
 using Evrelin.Scale.RaspberryPi.Enums;
-using Evrelin.Scale.RaspberryPi.Definitions.Pins;
-using Evrelin.Scale.RaspberryPi.Pins.Base;
 
 
 namespace Evrelin.Scale.RaspberryPi.Devices

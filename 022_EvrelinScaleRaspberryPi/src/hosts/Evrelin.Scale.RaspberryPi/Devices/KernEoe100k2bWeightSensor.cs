@@ -8,7 +8,7 @@ using Evrelin.Scale.Contracts;
 using System.Device.Gpio;
 using System.Linq;
 using System.Threading;
-using Evrelin.Scale.Constants;
+using static Evrelin.Scale.Constants;
 using Evrelin.Scale.RaspberryPi.Enums;
 using Evrelin.Scale.Core.Factories;
 

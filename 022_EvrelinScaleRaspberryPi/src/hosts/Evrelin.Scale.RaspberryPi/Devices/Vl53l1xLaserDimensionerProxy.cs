@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Evrelin.Scale.Core.Dimensions;
 using Evrelin.Scale.RaspberryPi.Records;
 using System.Diagnostics;
 using System.IO;
@@ -15,6 +14,14 @@ namespace Evrelin.Scale.RaspberryPi.Devices
         private readonly Vl53l1xLaserSensorOptions z;
 
         private readonly JsonSerializerSettings jsonSettings;
+
+        public Vl53l1xLaserDimensionerProxy(string cppAppPath, Vl53l1xLaserSensorOptions x, Vl53l1xLaserSensorOptions y, Vl53l1xLaserSensorOptions z) : base(cppAppPath)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            jsonSettings = new JsonSerializerSettings();
+        }
 
         protected override void ConfigureProcessStartInfo(ProcessStartInfo processStartInfo)
         {

@@ -1,0 +1,7 @@
+namespace Evrelin.Scale.External.Core.Enums;
+
+public enum SupportedScaleReader
+{
+    Dymo,
+    MettlerToledo
+}

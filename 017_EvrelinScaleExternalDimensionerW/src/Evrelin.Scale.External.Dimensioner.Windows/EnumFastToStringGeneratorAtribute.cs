@@ -1,8 +1,0 @@
-namespace EnumFastToStringGenerated
-{
-    [System.AttributeUsage(System.AttributeTargets.Enum)]
-    public sealed class EnumGeneratorAttribute : System.Attribute
-    {
-        public EnumGeneratorAttribute() { }
-    }
-}

@@ -1,7 +1,0 @@
-namespace EnumFastToStringGenerated
-{
-    [AttributeUsage(AttributeTargets.Enum)]
-    public sealed class EnumGeneratorAttribute : Attribute
-    {
-    }
-}
