@@ -22,6 +22,23 @@ public class WritableOptions<
     private readonly Func<TOptions, object>? select;
     private readonly JsonSerializerSettings jsonSettings;
 
+    public WritableOptions(
+        IFileProvider contentRootFileProvider,
+        IConfigurationRoot configuration,
+        TOptions options,
+        string section,
+        string fileName,
+        Func<TOptions, object>? select = null)
+    {
+        this.contentRootFileProvider = contentRootFileProvider;
+        this.configuration = configuration;
+        this.options = options;
+        this.section = section;
+        this.fileName = fileName;
+        this.select = select;
+        this.jsonSettings = new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.StringEnumConverter() } };
+    }
+
     public TOptions Value => options;
 
     public void Update(Action<TOptions> update)

@@ -25,8 +25,6 @@ using Evrelin.Scale.External.Dimensioner.Dewalt.Core.Implementations;
 using Evrelin.Scale.External.Dimensioner.Jrt.Core.Implementations;
 using Evrelin.Scale.External.Dimensioner.RaspberryPi.Implementations;
 using Evrelin.Scale.External.Dimensioner.Windows.Implementations;
-using Evrelin.Scale.External.Extensions;
-using Evrelin.Scale.External.Implementations;
 using Evrelin.Scale.External.LibUsb.Contracts;
 using Evrelin.Scale.External.LibUsb.Implementations;
 using Evrelin.Scale.External.Pennsylvania.Contracts;
@@ -39,13 +37,10 @@ using Evrelin.Scale.Mock.Providers;
 using Evrelin.Scale.Options;
 using Evrelin.Scale.Options.Extensions;
 using Evrelin.Scale.Options.Models;
-using Evrelin.Scale.RaspberryPi.Implementations;
 using Evrelin.Scale.RaspberryPi.Options;
 using Evrelin.Scale.Services;
 using Evrelin.Scale.Services.Providers;
-using Evrelin.Scale.TestApp.Common.Constants;
 using Evrelin.Scale.TestApp.Common.Helpers;
-using Evrelin.Scale.TestApp.Common.Models;
 
 namespace Evrelin.Scale.TestApp;
 
@@ -142,13 +137,13 @@ public static class PoorMansDependencyInjection
     public static IMachineIdProvider ResolveMachineIdProvider()
     {
         var operatingSystem = OperatingSystemHelper.OperatingSystem;
-        var machineIdProvider =
+        IMachineIdProvider machineIdProvider =
             operatingSystem is not { } knownOperatingSystem
                 ? throw new NotSupportedException(
                     "Unknown operating system detected while trying to determine Machine ID provider!")
                 : knownOperatingSystem switch
                 {
-                    KnownOperatingSystem.RaspberryPi =>
+                    KnownOperatingSystem.Raspbian =>
                         new CpuSerialNumberBasedMachineIdProvider(),
                     KnownOperatingSystem.Linux =>
                         new FileMachineIdProvider(),
@@ -242,7 +237,7 @@ public static class PoorMansDependencyInjection
                 KnownOperatingSystem.Linux =>
                     (IHidStreamProvider)new BashHidStreamProvider(
                         bashCommandService),
-                KnownOperatingSystem.RaspberryPi =>
+                KnownOperatingSystem.Raspbian =>
                     (IHidStreamProvider)new BashHidStreamProvider(
                         bashCommandService),
                 _ => null
@@ -271,14 +266,14 @@ public static class PoorMansDependencyInjection
     public static ISerialDeviceEnumerationService
         ResolveSerialDeviceEnumerationService()
     {
-        var serialDeviceEnumerationService =
+        ISerialDeviceEnumerationService serialDeviceEnumerationService =
             OperatingSystemHelper.OperatingSystem
                 is not { } knownOperatingSystem
                 ? throw new NotSupportedException(
                     "Unknown operating system detected while trying to determine Serial Device enumeration service!")
                 : knownOperatingSystem switch
                 {
-                    KnownOperatingSystem.RaspberryPi =>
+                    KnownOperatingSystem.Raspbian =>
                         new BashSerialDeviceEnumerationService(),
                     KnownOperatingSystem.Linux =>
                         new BashSerialDeviceEnumerationService(),
@@ -571,12 +566,12 @@ public static class Program
                 var dimensionerSerialPortProvider =
                     currentDimensionerKind switch
                     {
-                        DimensionerKind.Dewalt =>
+                        DimensionerKind.EXTERNAL_DeWalt =>
                             PoorMansDependencyInjection
                                 .ResolveDewaltDimensionerSerialPortProvider(
                                     serialDeviceEnumerationService,
                                     logger),
-                        DimensionerKind.Jrt =>
+                        DimensionerKind.EXTERNAL_JRT =>
                             PoorMansDependencyInjection
                                 .ResolveJrtDimensionerSerialPortProvider(
                                     serialDeviceEnumerationService,

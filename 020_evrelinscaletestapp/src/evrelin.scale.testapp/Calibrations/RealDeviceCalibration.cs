@@ -3,7 +3,6 @@ using Microsoft.Extensions.FileProviders;
 
 using Evrelin.Scale.Contracts;
 using Evrelin.Scale.External.Core.Models;
-using Evrelin.Scale.External.LibUsb.Enums;
 using Evrelin.Scale.Options.Extensions;
 using Evrelin.Scale.Options.Models;
 using Evrelin.Scale.RaspberryPi.Options;

@@ -32,29 +32,29 @@ public static class MockDeviceDemo
         CommonScaleOptionsBase? calibrationOptions = hardwareKey?.WeightSensorKind switch
         {
             null or WeightSensorKind.None => null,
-            WeightSensorKind.Dispatch => null,
-            WeightSensorKind.UsbV2 => usbScaleV2Options,
-            WeightSensorKind.UartV2 => uartScaleV2Options,
+            WeightSensorKind.Kern or WeightSensorKind.Ads => null,
+            WeightSensorKind.Usb => usbScaleV2Options,
+            WeightSensorKind.Uart => uartScaleV2Options,
             _ => throw WeightSensorKindExtensions.DetectedUnknownKindException(hardwareKey?.WeightSensorKind)
         };
 
         using IWeightSensor scale = hardwareKey?.WeightSensorKind switch
         {
             null or WeightSensorKind.None => new MockWeightSensor(),
-            WeightSensorKind.Dispatch => new MockWeightSensor(),
-            WeightSensorKind.UsbV2 => new MockWeightSensor(),
-            WeightSensorKind.UartV2 => new MockWeightSensor(),
+            WeightSensorKind.Kern or WeightSensorKind.Ads => new MockWeightSensor(),
+            WeightSensorKind.Usb => new MockWeightSensor(),
+            WeightSensorKind.Uart => new MockWeightSensor(),
             _ => throw WeightSensorKindExtensions.DetectedUnknownKindException(hardwareKey?.WeightSensorKind)
         };
 
-        using IDimensioner? dimensioner = hardwareKey is not { DimensionerKind: DimensionerKind.None }
+        using IDimensioner? dimensioner = hardwareKey is not { DimensionerKind: DimensionerKind.Unknown }
             ? hardwareKey?.DimensionerKind switch
             {
                 null => new MockDimensioner(),
-                DimensionerKind.Jrt => new MockDimensioner(),
-                DimensionerKind.Dewalt => new MockDimensioner(),
-                DimensionerKind.Old => new MockDimensioner(),
-                DimensionerKind.Hypersonic => new MockDimensioner(),
+                DimensionerKind.EXTERNAL_JRT => new MockDimensioner(),
+                DimensionerKind.EXTERNAL_DeWalt => new MockDimensioner(),
+                DimensionerKind.LaserVL53L1X => new MockDimensioner(),
+                DimensionerKind.UltrasonicHCSR04 => new MockDimensioner(),
                 _ => throw DimensionerKindExtensions.DetectedUnknownKindException(hardwareKey?.DimensionerKind)
             }
             : null;

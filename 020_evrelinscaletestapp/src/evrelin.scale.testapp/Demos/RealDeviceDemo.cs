@@ -4,23 +4,17 @@ using Microsoft.Extensions.Configuration;
 
 using Evrelin.Scale.Contracts;
 using Evrelin.Scale.Core.Records;
-using Evrelin.Scale.DependencyInjection.Containers.Enums;
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Extensions;
 using Evrelin.Scale.External.Contracts;
 using Evrelin.Scale.External.Core.Contracts;
 using Evrelin.Scale.External.Core.Records;
-using Evrelin.Scale.External.Core.Services;
 using Evrelin.Scale.External.CrossPlatform.Devices;
-using Evrelin.Scale.External.CrossPlatform.Services;
 using Evrelin.Scale.External.Dimensioner.Core.Contracts;
-using Evrelin.Scale.External.Dimensioner.Core.Services;
 using Evrelin.Scale.External.Dimensioner.Dewalt.Core.Devices;
 using Evrelin.Scale.External.Dimensioner.Jrt.Core.Devices;
 using Evrelin.Scale.External.LibUsb.Contracts;
-using Evrelin.Scale.External.LibUsb.Services;
 using Evrelin.Scale.External.Pennsylvania.Contracts;
-using Evrelin.Scale.External.Pennsylvania.Services;
 using Evrelin.Scale.Options;
 using Evrelin.Scale.Options.Extensions;
 using Evrelin.Scale.Options.Models;
@@ -60,18 +54,18 @@ public static class RealDeviceDemo
 
         CommonScaleOptionsBase scale = hardwareKey?.WeightSensorKind switch
         {
-            null or WeightSensorKind.Ads1232 => scaleV1Options,
-            WeightSensorKind.Ads1230 => scaleV2Options,
-            WeightSensorKind.Ads1230Usb => scaleUsbV2Options,
-            WeightSensorKind.Ads1230Uart => scaleUartV2Options,
-            _ => throw hardwareKey?.WeightSensorKind.DetectedUnknownKindException()!
+            null or WeightSensorKind.Kern => scaleV1Options,
+            WeightSensorKind.Ads => scaleV2Options,
+            WeightSensorKind.Usb => scaleUsbV2Options,
+            WeightSensorKind.Uart => scaleUartV2Options,
+            _ => throw (hardwareKey?.WeightSensorKind).DetectedUnknownKindException()
         };
 
         Lazy<GpioController> gpioController = new(() => new());
         
         using IWeightSensor weightSensor = hardwareKey?.WeightSensorKind switch
         {
-            null or WeightSensorKind.Ads1232 => new Evrelin.Scale.RaspberryPi.Devices.KernEoe100k2bWeightSensor(
+            null or WeightSensorKind.Kern => new Evrelin.Scale.RaspberryPi.Devices.KernEoe100k2bWeightSensor(
                 gpioController.Value,
                 scaleV1Options.ClockPin,
                 scaleV1Options.DataPin,
@@ -82,7 +76,7 @@ public static class RealDeviceDemo
                 scaleV1Options.MovingAverageStepsBack,
                 scaleV1Options.RemoveGramPrecision
             ),
-            WeightSensorKind.Ads1230 => new Evrelin.Scale.RaspberryPi.Devices.Ads1230WeightSensor(
+            WeightSensorKind.Ads => new Evrelin.Scale.RaspberryPi.Devices.Ads1230WeightSensor(
                 gpioController.Value,
                 scaleV2Options.ClockPin,
                 scaleV2Options.DataPin,
@@ -93,7 +87,7 @@ public static class RealDeviceDemo
                 scaleV2Options.MovingAverageStepsBack,
                 scaleV2Options.RemoveGramPrecision
             ),
-            WeightSensorKind.Ads1230Usb => new ExternalWeightSensor(
+            WeightSensorKind.Usb => new ExternalWeightSensor(
                 hidSharpHidEnumeratorService,
                 hidStreamProvider,
                 hidScaleStreamInspector,
@@ -102,35 +96,35 @@ public static class RealDeviceDemo
                 scaleUsbV2Options.RawBaseWeightIfApplicable,
                 hardwareKey?.DeviceVersion
             ),
-            WeightSensorKind.Ads1230Uart => new ExternalUartWeightSensor(
+            WeightSensorKind.Uart => new ExternalUartWeightSensor(
                 usbEnumeratorService,
                 pennsylvaniaScaleSerialPortProvider,
                 Constants.UsbEventsThrottlingTime,
                 scaleUartV2Options
             ),
-            _ => throw hardwareKey?.WeightSensorKind.DetectedUnknownKindException()!
+            _ => throw (hardwareKey?.WeightSensorKind).DetectedUnknownKindException()
         };
 
         // Dimensioner
 
         using IDimensioner dimensioner = hardwareKey?.DimensionerKind switch
         {
-            null or DimensionerKind.Vl53l1x => new Evrelin.Scale.RaspberryPi.Devices.Vl53l1xLaserDimensionerProxy(
+            null or DimensionerKind.LaserVL53L1X => new Evrelin.Scale.RaspberryPi.Devices.Vl53l1xLaserDimensionerProxy(
                 laserDimensionerOptions.CppAppPath,
                 laserDimensionerOptions.X.ToRecord(),
                 laserDimensionerOptions.Y.ToRecord(),
                 laserDimensionerOptions.Z.ToRecord()
             ),
-            DimensionerKind.Dewalt => new DewaltTripletDimensionerAdapter(
+            DimensionerKind.EXTERNAL_DeWalt => new DewaltTripletDimensionerAdapter(
                 tripletDimensionerManager ?? throw new ArgumentNullException($"Failed to initiate dimensioner of kind {hardwareKey?.DimensionerKind}: '{nameof(tripletDimensionerManager)}' was null!"),
                 dewaltDimensionerOptions.ReadingOffsetToSubtract,
                 Dimensions.Empty
             ),
-            DimensionerKind.Jrt => new JrtTripletDimensionerAdapter(
+            DimensionerKind.EXTERNAL_JRT => new JrtTripletDimensionerAdapter(
                 tripletDimensionerManager ?? throw new ArgumentNullException($"Failed to initiate dimensioner of kind {hardwareKey?.DimensionerKind}: '{nameof(tripletDimensionerManager)}' was null!"),
                 Dimensions.Empty
             ),
-            _ => throw hardwareKey?.DimensionerKind.DetectedUnknownKindException()!
+            _ => throw (hardwareKey?.DimensionerKind).DetectedUnknownKindException()
         };
 
         // Package Detection
@@ -147,7 +141,7 @@ public static class RealDeviceDemo
         // Check required stuff
 
         bool isPackageDetectionSensorEnabled = packageDetectorOptions.IsEnabled;
-        bool is4d = hardwareKey is null || hardwareKey.DimensionerKind != DimensionerKind.None;
+        bool is4d = hardwareKey is null || hardwareKey.DimensionerKind != DimensionerKind.Unknown;
 
         bool? isWeightSensorCalibrated = scale?.IsCalibrated;
         bool? isDimensionerCalibrated = is4d ? containerOptions.IsCalibrated : null;

@@ -1,7 +1,7 @@
 namespace Evrelin.Scale.Services.Implementation;
 
 using Microsoft.Extensions.Options;
-using Evrelin.Scale.Constants;
+using static Evrelin.Scale.Constants;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Mock.Devices;
 using Evrelin.Scale.Options.Models;

@@ -8,7 +8,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using OneOf;
 using Evrelin.Scale.Common.Helpers;
-using Evrelin.Scale.Constants;
+using static Evrelin.Scale.Constants;
 using Evrelin.Scale.Contracts;
 using Evrelin.Scale.Core.Extensions;
 using Evrelin.Scale.Core.Records;
@@ -31,7 +31,6 @@ using Evrelin.Scale.External.Pennsylvania.Implementations;
 using Evrelin.Scale.External.RaspberryPi.Contracts;
 using Evrelin.Scale.External.RaspberryPi.Services;
 using Evrelin.Scale.External.Services;
-using Evrelin.Scale.External.Extensions;
 using Evrelin.Scale.External.Pennsylvania.Contracts;
 using Evrelin.Scale.External.Core;
 using Evrelin.Scale.External.Core.Contracts;
@@ -80,7 +79,8 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         IWritableOptions<ContainerOptions> writableContainerOptions,
         IWritableOptions<KernScaleV1Options> writableKernScaleV1Options,
         IWritableOptions<AdsScaleV2Options> writableAdsScaleV2Options,
-        IWritableOptions<UsbScaleV2Options> writableUsbScaleV2Options)
+        IWritableOptions<UsbScaleV2Options> writableUsbScaleV2Options,
+        IWritableOptions<UartScaleV2Options>? writableUartScaleV2Options = null)
     {
         this.hardwareKeyDevice = hardwareKeyDevice;
         this.jrtDimensionerV1Options = jrtDimensionerV1Options.Value;
@@ -97,6 +97,7 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         this.writableKernScaleV1Options = writableKernScaleV1Options;
         this.writableAdsScaleV2Options = writableAdsScaleV2Options;
         this.writableUsbScaleV2Options = writableUsbScaleV2Options;
+        this.writableUartScaleV2Options = writableUartScaleV2Options;
     }
 
     public async Task<IEnumerable<bool>> PerformCalibrationAsync(CancellationToken cancellationToken = default)
@@ -114,8 +115,8 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         {
             null or WeightSensorKind.Kern => CalibrateHx711Scale(cancellationToken),
             WeightSensorKind.Ads => CalibrateAdsScale(cancellationToken),
-            WeightSensorKind.ExternalHidUsb => await CalibrateExternalScaleAsync(ShortCalibrationDuration, hardwareKey, cancellationToken),
-            WeightSensorKind.ExternalUartUsb => await CalibrateExternalUartScaleAsync(ShortCalibrationDuration, hardwareKey, cancellationToken),
+            WeightSensorKind.Usb => await CalibrateExternalScaleAsync(ShortCalibrationDuration, hardwareKey, cancellationToken),
+            WeightSensorKind.Uart => await CalibrateExternalUartScaleAsync(ShortCalibrationDuration, hardwareKey, cancellationToken),
             var x => throw x.DetectedUnknownKindException(),
         };
 
@@ -135,8 +136,8 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
 
         Action<Weight> saveExternalRawBaseWeightAction = hardwareKey?.WeightSensorKind switch
         {
-            WeightSensorKind.ExternalHidUsb when result.Value is not null => SaveExternalScaleRawBaseWeight,
-            WeightSensorKind.ExternalUartUsb when result.Value is not null => SaveExternalUartScaleRawBaseWeight,
+            WeightSensorKind.Usb when result.Value is not null => SaveExternalScaleRawBaseWeight,
+            WeightSensorKind.Uart when result.Value is not null => SaveExternalUartScaleRawBaseWeight,
             _ => _ => throw (hardwareKey?.WeightSensorKind).DetectedUnknownKindException()
         };
 
@@ -239,14 +240,14 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         var streamProvider = OperatingSystemHelper.OperatingSystem switch
         {
             KnownOperatingSystem.Linux => (IHidStreamProvider)new BashHidStreamProvider(bashCommandService),
-            KnownOperatingSystem.RaspberryPi => new BashHidStreamProvider(bashCommandService),
+            KnownOperatingSystem.Raspbian => new BashHidStreamProvider(bashCommandService),
             KnownOperatingSystem.Windows => new HidSharpHidStreamProvider(enumerator),
             _ => throw new NotSupportedException("Serial device enumeration is not supported on this system.")
         };
         IHidScaleStreamInspector streamInspector = new HidScaleStreamInspector();
         using var scale = new ExternalWeightSensor(enumerator, streamProvider, streamInspector,
             supportedHidScalesOptions.ExtractSupportedHidScales(),
-            throttlingOptions.UsbEvents(), version: hardwareKey?.DeviceVersion);
+            TimeSpan.FromMilliseconds(throttlingOptions.UsbEvents), rawBaseWeight: null, deviceVersion: hardwareKey?.DeviceVersion);
         ReportStep("Reading data from weight sensor...");
         var rawReadingsOrError = await CollectReadingsOrErrorExternalWeightSensorAsync(scale, duration, cancellationToken);
         if (!rawReadingsOrError.Readings.Any())
@@ -264,7 +265,7 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         ReportStep("Initializing weight sensor...");
         using IUsbEnumeratorService usbEnumeratorService = new UsbEnumeratorService();
         IPennsylvaniaScaleSerialPortProvider portProvider = new PennsylvaniaScaleSerialPortProvider();
-        using var scale = new ExternalUartWeightSensor(usbEnumeratorService, portProvider, throttlingOptions.UsbEvents());
+        using var scale = new ExternalUartWeightSensor(usbEnumeratorService, portProvider, TimeSpan.FromMilliseconds(throttlingOptions.UsbEvents));
         ReportStep("Reading data from weight sensor...");
         var rawReadingsOrError =
             await CollectReadingsOrErrorExternalUartWeightSensorAsync(scale, duration, cancellationToken);
@@ -285,9 +286,9 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         {
             dimensions = await (hardwareKey?.DimensionerKind switch
             {
-                null or DimensionerKind.Laser => CalibrateVl53l1xLaserDimensionerAsync(ShortCalibrationDuration, cancellationToken),
-                DimensionerKind.Dewalt => CalibrateExternaDewaltlDimensionerAsync(LongCalibrationDuration, cancellationToken),
-                DimensionerKind.Jrt => CalibrateExternalJrtDimensionerAsync(ShortCalibrationDuration, cancellationToken),
+                null or DimensionerKind.LaserVL53L1X => CalibrateVl53l1xLaserDimensionerAsync(ShortCalibrationDuration, cancellationToken),
+                DimensionerKind.EXTERNAL_DeWalt => CalibrateExternaDewaltlDimensionerAsync(LongCalibrationDuration, cancellationToken),
+                DimensionerKind.EXTERNAL_JRT => CalibrateExternalJrtDimensionerAsync(ShortCalibrationDuration, cancellationToken),
                 var x => throw x.DetectedUnknownKindException(),
             });
         }
@@ -328,7 +329,7 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         ISerialDeviceEnumerationService serialDeviceEnumerationService = OperatingSystemHelper.OperatingSystem switch
         {
             KnownOperatingSystem.Linux => new BashSerialDeviceEnumerationService(),
-            KnownOperatingSystem.RaspberryPi => new BashSerialDeviceEnumerationService(),
+            KnownOperatingSystem.Raspbian => new BashSerialDeviceEnumerationService(),
             KnownOperatingSystem.Windows => new SerialPortStreamSerialDeviceEnumerationService(),
             _ => throw new NotSupportedException("Serial device enumeration is not supported on this system.")
         };
@@ -358,7 +359,7 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         ISerialDeviceEnumerationService serialDeviceEnumerationService = OperatingSystemHelper.OperatingSystem switch
         {
             KnownOperatingSystem.Linux => new BashSerialDeviceEnumerationService(),
-            KnownOperatingSystem.RaspberryPi => new BashSerialDeviceEnumerationService(),
+            KnownOperatingSystem.Raspbian => new BashSerialDeviceEnumerationService(),
             KnownOperatingSystem.Windows => new SerialPortStreamSerialDeviceEnumerationService(),
             _ => throw new NotSupportedException("Serial device enumeration is not supported on this system.")
         };

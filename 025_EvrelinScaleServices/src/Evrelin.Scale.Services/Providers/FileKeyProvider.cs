@@ -13,7 +13,7 @@ namespace Evrelin.Scale.Services.Providers
 
             if (model.HasValue)
             {
-                return HardwareKeyParser.Parse(model: model.Value);
+                return HardwareKeyParser.Parse(model.Value);
             }
 
             return null;

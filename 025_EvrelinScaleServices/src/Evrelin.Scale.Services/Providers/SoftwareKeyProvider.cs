@@ -11,7 +11,7 @@ namespace Evrelin.Scale.Services.Providers
 
         public static HardwareKey ResolveKey()
         {
-            return HardwareKeyParser.Parse(model: ResolveModel());
+            return HardwareKeyParser.Parse(ResolveModel());
         }
 
         public static long ResolveModel()

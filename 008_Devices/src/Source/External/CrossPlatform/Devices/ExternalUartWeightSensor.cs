@@ -43,7 +43,7 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
     private const string ManufacturerWhenOk = "UART USB Scale";
     private const string ManufacturerWhenUsbError = "UART USB Error";
 
-    public ExternalUartWeightSensor(IUsbEnumeratorService usbEnumeratorService, IPennsylvaniaScaleSerialPortProvider pennsylvaniaScaleSerialPortProvider, TimeSpan usbEventsThrottlingTime, UartScaleV2Options uartScaleV2Options)
+    public ExternalUartWeightSensor(IUsbEnumeratorService usbEnumeratorService, IPennsylvaniaScaleSerialPortProvider pennsylvaniaScaleSerialPortProvider, TimeSpan usbEventsThrottlingTime, UartScaleV2Options? uartScaleV2Options = null)
     {
         weightRollingBuffer = new RollingBuffer<Weight>(100);
         throttler = new Scale.External.Helpers.Throttle<string>(

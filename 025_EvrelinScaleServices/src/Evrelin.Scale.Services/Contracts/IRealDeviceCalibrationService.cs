@@ -1,0 +1,5 @@
+namespace Evrelin.Scale.Services.Contracts;
+
+public interface IRealDeviceCalibrationService : IDeviceCalibrationService
+{
+}
