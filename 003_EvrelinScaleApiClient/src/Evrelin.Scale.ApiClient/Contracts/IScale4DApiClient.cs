@@ -1,8 +1,8 @@
 using Melterex.Rest.ResponseModels;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Rest.ResponseModels;
-using SellerCloud.Net.Http.Models;
-using SellerCloud.Results;
+using EvnoLia.Net.Http.Models;
+using EvnoLia.Results;
 
 namespace Evrelin.Scale.ApiClient.Contracts;
 

@@ -4,9 +4,9 @@ using Evrelin.Scale.ApiClient.Contracts;
 using Evrelin.Scale.ApiClient.Extensions;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Rest.ResponseModels;
-using SellerCloud.Net.Http.Api;
-using SellerCloud.Net.Http.Models;
-using SellerCloud.Results;
+using EvnoLia.Net.Http.Api;
+using EvnoLia.Net.Http.Models;
+using EvnoLia.Results;
 
 namespace Evrelin.Scale.ApiClient.Implementation;
 
@@ -115,9 +115,9 @@ public class Scale4DApiClient(HttpClient httpClient) : IScale4DApiClient
 		return result;
 	}
 
-	private SellerCloud.Net.Http.Api.IHttpApiClient ConstructApiClient(string baseUri)
+	private EvnoLia.Net.Http.Api.IHttpApiClient ConstructApiClient(string baseUri)
 	{
-		return new SellerCloud.Net.Http.Api.HttpApiClient(this.httpClient, baseUri);
+		return new EvnoLia.Net.Http.Api.HttpApiClient(this.httpClient, baseUri);
 	}
 
 	private StringContent ResolveMeasurementsStringContent(

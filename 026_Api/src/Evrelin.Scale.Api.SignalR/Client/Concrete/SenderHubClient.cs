@@ -15,6 +15,13 @@ using Evrelin.Scale.Rest.ResponseModels;
 
 using EvnoLia.Results;
 
+using DeviceMeta = Evrelin.Scale.Core.Records.DeviceMeta;
+using DimensionalWeight = Evrelin.Scale.Core.Records.DimensionalWeight;
+using Dimensions = Evrelin.Scale.Core.Records.Dimensions;
+using ReceiverMeta = Evrelin.Scale.Api.Client.SignalR.Models.ReceiverMeta;
+using UnhandledException = Evrelin.Scale.Core.Records.UnhandledException;
+using Weight = Evrelin.Scale.Core.Records.Weight;
+
 namespace Evrelin.Scale.Api.Client.SignalR.Concrete;
 
 public class SenderHubClient : ISenderHubClient

@@ -1,8 +1,0 @@
-using System;
-
-namespace EnumFastToStringGenerated;
-
-[AttributeUsage(AttributeTargets.Enum)]
-public sealed class EnumGeneratorAttribute : Attribute
-{
-}

@@ -1,0 +1,13 @@
+// Stand-in for the maker's Melterex.Enums library (not served): a minimal set of members inferred from the names and doc comments.
+namespace Melterex.Enums
+{
+    /// <summary>
+    /// The picking status of an order.
+    /// </summary>
+    public enum OrderPickingStatus
+    {
+        NotPicked,
+        PartiallyPicked,
+        Picked
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the maker's Melterex.Enums library (not served): a minimal set of members inferred from the names and doc comments.
+namespace Melterex.Enums
+{
+    /// <summary>
+    /// The classification of a picklist.
+    /// </summary>
+    public enum PicklistType
+    {
+        SingleOrder,
+        MultipleOrders
+    }
+}

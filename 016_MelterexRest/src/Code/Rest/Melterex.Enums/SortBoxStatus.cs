@@ -1,0 +1,13 @@
+// Stand-in for the maker's Melterex.Enums library (not served): a minimal set of members inferred from the names and doc comments.
+namespace Melterex.Enums
+{
+    /// <summary>
+    /// The status of a sorting box.
+    /// </summary>
+    public enum SortBoxStatus
+    {
+        Unknown,
+        Empty,
+        Assigned
+    }
+}
