@@ -1,6 +1,6 @@
 using System;
 using Evrelin.Scale.Network.Common.Contracts;
-using Evrelin.Scale.Network.RaspberryPi.Properties;
+using Evrelin.Scale.Network.Linux.Properties;
 
 namespace Evrelin.Scale.Network.RaspberryPi.Providers
 {

@@ -1,6 +1,5 @@
 using Evrelin.Scale.Network.Common.Contracts;
 using Evrelin.Scale.Network.Common.Enums;
-using Evrelin.Scale.Network.Common.Interfaces;
 using Evrelin.Scale.Network.Common.Models;
 using Evrelin.Scale.Network.Common.Records;
 using Evrelin.Scale.Wifi.Common.Extensions;

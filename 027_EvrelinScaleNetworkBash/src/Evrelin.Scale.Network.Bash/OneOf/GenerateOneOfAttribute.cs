@@ -1,8 +1,0 @@
-namespace OneOf
-{
-    [System.AttributeUsage(System.AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    internal sealed class GenerateOneOfAttribute : System.Attribute
-    {
-        public GenerateOneOfAttribute() { }
-    }
-}
