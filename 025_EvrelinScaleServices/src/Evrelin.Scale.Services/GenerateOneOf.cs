@@ -1,8 +1,0 @@
-using System;
-namespace OneOf
-{
-    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    sealed class GenerateOneOfAttribute : Attribute
-    {
-    }
-}
