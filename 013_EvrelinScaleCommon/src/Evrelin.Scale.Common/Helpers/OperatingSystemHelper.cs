@@ -8,7 +8,7 @@ public static class OperatingSystemHelper
 {
     private static readonly KnownLinuxRelease? linuxRelease = new LinuxOsReleaseProvider().TryDetermineRelease();
 
-    public static bool IsRunningOnRealHardware => !IsRunningOnRaspberryPi;
+    public static bool IsRunningOnRealHardware => IsRunningOnRaspberryPi;
 
     public static bool IsRunningOnRaspberryPi => OperatingSystem == KnownOperatingSystem.Raspbian;
 

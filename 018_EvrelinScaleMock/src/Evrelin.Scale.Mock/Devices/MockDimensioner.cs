@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace Evrelin.Scale.Mock.Devices;
 
 [UsedImplicitly]
-public sealed class MockDimensioner : IDimensioner
+public sealed class MockDimensioner : IDimensioner, IComponentMetaProvider
 {
     private readonly RollingBuffer<Dimensions> rollingBuffer;
     private CancellationTokenSource cancellationTokenSource;

@@ -9,7 +9,7 @@ using System.Threading;
 namespace Evrelin.Scale.Mock.Devices;
 
 [UsedImplicitly]
-public sealed class MockPackageDetectionSensor : IPackageDetectionSensor
+public sealed class MockPackageDetectionSensor : IPackageDetectionSensor, IComponentMetaProvider
 {
     private readonly RollingValueBuffer<Boolean> rollingBuffer;
     private CancellationTokenSource backgroundLoopCancellationTokenSource;

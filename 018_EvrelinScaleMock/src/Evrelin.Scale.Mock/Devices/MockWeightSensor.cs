@@ -11,7 +11,7 @@ using System.Threading;
 namespace Evrelin.Scale.Mock.Devices;
 
 [UsedImplicitly]
-public sealed class MockWeightSensor : IWeightSensor
+public sealed class MockWeightSensor : IWeightSensor, ITareable, IComponentMetaProvider
 {
     private readonly Random random;
     private readonly RollingValueBuffer<Double> rollingBuffer;
