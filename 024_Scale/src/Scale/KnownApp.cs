@@ -2,6 +2,8 @@ namespace Evrelin.Scale.Enums
 {
     public enum KnownApp
     {
-        Embedded4DScale
+        Embedded4DScale,
+        WeightAndCubingApp,
+        ScaleApp
     }
 }

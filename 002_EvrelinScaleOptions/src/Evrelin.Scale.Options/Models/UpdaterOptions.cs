@@ -11,4 +11,5 @@ public class UpdateOptions
     public string UpdateApp { get; set; } = string.Empty;
     public string App { get; set; } = string.Empty;
     public string LaserSensorsService { get; set; } = string.Empty;
+    public string ApiUrl { get; set; } = string.Empty;
 }

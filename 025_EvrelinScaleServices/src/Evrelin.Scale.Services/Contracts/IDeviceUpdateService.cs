@@ -1,4 +1,4 @@
-using SellerCloud.Results;
+using EvnoLia.Results;
 
 namespace Evrelin.Scale.Services.Contracts;
 

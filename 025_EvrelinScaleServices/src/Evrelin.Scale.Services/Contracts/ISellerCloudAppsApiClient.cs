@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Evrelin.Scale.Services.Models;
 using EnumFastToStringGenerated;
-using SellerCloud.Results;
+using EvnoLia.Results;
 
 namespace Evrelin.Scale.Services.Contracts
 {

@@ -1,7 +1,7 @@
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Options.Models;
 using Microsoft.Extensions.Options;
-using SellerCloud.Results;
+using EvnoLia.Results;
 using System;
 using System.Linq;
 using System.Threading;
@@ -15,11 +15,11 @@ namespace Evrelin.Scale.Services.Implementation
 {
     public class DeviceUpdateService<T> : UpdateServiceBase, IDeviceUpdateService<T> where T : class
     {
-        private readonly ISellerCloudAppsApiClient<T> sellerCloudAppsApiClient;
+        private readonly IEvnoLiaAppsApiClient<T> sellerCloudAppsApiClient;
         private readonly UpdateOptions updateOptions;
         private readonly TimeSpan updaterTimeout = TimeSpan.FromSeconds(2);
 
-        public DeviceUpdateService(IDownloadService downloadService, ISellerCloudAppsApiClient<T> sellerCloudAppsApiClient, IOptions<UpdateOptions> updateOptions) : base(downloadService)
+        public DeviceUpdateService(IDownloadService downloadService, IEvnoLiaAppsApiClient<T> sellerCloudAppsApiClient, IOptions<UpdateOptions> updateOptions) : base(downloadService)
         {
             this.sellerCloudAppsApiClient = sellerCloudAppsApiClient;
             this.updateOptions = updateOptions.Value;
@@ -27,7 +27,7 @@ namespace Evrelin.Scale.Services.Implementation
 
         public async Task<Result<T>> GetLatestReleaseAsync()
         {
-            Result<T> requestTask = await sellerCloudAppsApiClient.GetLatestReleaseForKnownAppAsync(baseUri: Constants.SellerHardwareCdnApiBaseUri, knownApp: KnownApp.WeightAndCubingApp);
+            Result<T> requestTask = await sellerCloudAppsApiClient.GetLatestReleaseForKnownAppAsync(baseUri: Constants.SellerHardwareCdnApiBaseUri, app: KnownApp.WeightAndCubingApp);
 
             if (!requestTask.IsSuccessful)
             {
@@ -39,7 +39,7 @@ namespace Evrelin.Scale.Services.Implementation
 
         public async Task<Result<T>> GetReleaseAsync(string version)
         {
-            Result<T> requestTask = await sellerCloudAppsApiClient.GetReleaseForKnownAppByVersionAsync(baseUri: Constants.SellerHardwareCdnApiBaseUri, knownApp: KnownApp.WeightAndCubingApp, version: version);
+            Result<T> requestTask = await sellerCloudAppsApiClient.GetReleaseForKnownAppByVersionAsync(baseUri: Constants.SellerHardwareCdnApiBaseUri, app: KnownApp.WeightAndCubingApp, version: version);
 
             if (!requestTask.IsSuccessful)
             {
@@ -60,14 +60,14 @@ namespace Evrelin.Scale.Services.Implementation
 
                 string filePath = Path.Combine(updateOptions.DownloadDirectory, updateOptions.UpdateFileNameWithVersion(version));
 
-                if (await downloadService.TryCheckFileLengthAsync(uri: uri, path: filePath, progressTracker: progressTracker, token: token) is bool check && check)
+                if (await downloadService.TryCheckFileLengthAsync(url: uri, filePath: filePath, progressTracker: progressTracker, token: token) is bool check && check)
                 {
                     return true;
                 }
 
                 RemoveOldFiles(progressTracker);
 
-                await downloadService.DownloadFileAsync(uri: uri, path: filePath, progressTracker: progressTracker, token: token);
+                await downloadService.DownloadFileAsync(url: uri, localFile: filePath, progressTracker: progressTracker, token: token);
 
                 return true;
             }

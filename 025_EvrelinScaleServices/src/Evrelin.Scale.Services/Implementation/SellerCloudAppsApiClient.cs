@@ -1,14 +1,11 @@
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Services.Contracts;
-using SellerCloud.Net.Http.Api;
-using SellerCloud.Net.Http.Api.Extensions;
-using SellerCloud.Results.Http.Extensions;
-using SellerCloud.Results.Extensions;
-using SellerCloud.Results;
+using EvnoLia.Net.Http.Api;
+using EvnoLia.Results;
 
 namespace Evrelin.Scale.Services.Implementation;
 
-public class SellerCloudAppsApiClient<T> : ISellerCloudAppsApiClient<T> where T : class
+public class SellerCloudAppsApiClient<T> : IEvnoLiaAppsApiClient<T> where T : class
 {
     private readonly HttpClient httpClient;
 

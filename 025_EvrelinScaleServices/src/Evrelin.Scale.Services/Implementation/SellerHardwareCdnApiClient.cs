@@ -1,15 +1,12 @@
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Services.Contracts;
 using Evrelin.Scale.Services.Models;
-using SellerCloud.Net.Http.Api;
-using SellerCloud.Net.Http.Api.Extensions;
-using SellerCloud.Results.Http.Extensions;
-using SellerCloud.Results;
-using SellerCloud.Results.Extensions;
+using EvnoLia.Net.Http.Api;
+using EvnoLia.Results;
 
 namespace Evrelin.Scale.Services.Implementation;
 
-public class SellerHardwareCdnApiClient : ISellerCloudAppsApiClient<CdnApiRelease>
+public class SellerHardwareCdnApiClient : IEvnoLiaAppsApiClient<CdnApiRelease>
 {
     private readonly HttpClient httpClient;
 

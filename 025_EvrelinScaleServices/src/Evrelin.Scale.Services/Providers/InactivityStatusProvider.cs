@@ -23,7 +23,7 @@ namespace Evrelin.Scale.Services.Providers
         {
             DeviceActivityReading reading = new DeviceActivityReading(Timestamp: timestamp, Weight: weight, Dimensions: dimensions);
 
-            inactivityReadingsBuffer.Add(item: reading);
+            inactivityReadingsBuffer.Add(value: reading);
         }
 
         public void ClearReadings()
