@@ -161,6 +161,7 @@ namespace Evrelin.Scale.External.CrossPlatform.Devices
             this.backgroundLoopCancellationTokenSource = new();
 
             hidEnumeratorService.HidDevicesChanged += OnDevicesChanged;
+            Started?.Invoke(this, EventArgs.Empty);
 
             if (hidEnumeratorService.TryListUsbDevices() is { IsSuccessful: true } listHidDevicesResult)
             {

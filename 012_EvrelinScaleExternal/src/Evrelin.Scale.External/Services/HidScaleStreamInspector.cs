@@ -33,7 +33,7 @@ public sealed class HidScaleStreamInspector : IHidScaleStreamInspector
         {
             var start = offset;
 
-            if (Enumerable.Range(0, offsetProbes).All(index => probe[start + index * bufferSize] == headerPrefix))
+            if (Enumerable.Range(0, offsetProbes).All(index => IsReportStart(probe, start + index * bufferSize, headerPrefix)))
             {
                 return ResultFactory.SuccessValue(offset);
             }
@@ -41,4 +41,11 @@ public sealed class HidScaleStreamInspector : IHidScaleStreamInspector
 
         return ResultFactory.ErrorValue<int>($"No offset repeats the header 0x{headerPrefix:X2} every {bufferSize} bytes.", nameof(HidScaleStreamInspector));
     }
+
+    // A scale report starts with its id, then a status (1-8) and a unit (1-12) of the HID point-of-sale scale usages:
+    // the id byte alone can't tell a report's start from a status or unit byte of the same value.
+    private static bool IsReportStart(byte[] probe, int at, byte headerPrefix) =>
+        probe[at] == headerPrefix
+        && (at + 1 >= probe.Length || probe[at + 1] is >= 1 and <= 8)
+        && (at + 2 >= probe.Length || probe[at + 2] is >= 1 and <= 12);
 }

@@ -244,6 +244,7 @@ namespace Evrelin.Scale.External.Dimensioner.Core.Devices
                 }
                 else
                 {
+                    await Task.Delay(TimeSpan.FromSeconds(1));
                     continue;
                 }
 

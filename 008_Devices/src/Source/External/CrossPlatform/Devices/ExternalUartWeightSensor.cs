@@ -94,6 +94,7 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
         Stop();
         backgroundLoopCancellationTokenSource = new CancellationTokenSource();
         usbEnumeratorService.UsbDevicesChanged += OnDevicesChanged;
+        Started?.Invoke(this, EventArgs.Empty);
         OnDevicesChanged(this, EventArgs.Empty);
     }
 
