@@ -11,7 +11,6 @@ using Evrelin.Scale.External;
 using Evrelin.Scale.External.CrossPlatform.Devices;
 using Evrelin.Scale.External.Dimensioner.Dewalt.Core.Devices;
 using Evrelin.Scale.External.Dimensioner.Jrt.Core.Devices;
-using Evrelin.Scale.External.Extensions;
 using Evrelin.Scale.Extensions;
 using Evrelin.Scale.Mock.Devices;
 using Evrelin.Scale.Options;
@@ -36,8 +35,8 @@ namespace Evrelin.Scale.Avalonia.ViewModels
             var detectedWeightSensorKind = UsePennsylvaniaScale ? WeightSensorKind.Uart : hardwareKey?.WeightSensorKind;
             var weightSensor = mock ? new MockWeightSensor() : detectedWeightSensorKind switch
             {
-                null or WeightSensorKind.KernEoe100k2b => TryInitializeKernEoe100k2bWeightSensor(),
-                WeightSensorKind.Ads1230 => TryInitializeAds1230WeightSensor(),
+                null or WeightSensorKind.Kern => TryInitializeKernEoe100k2bWeightSensor(),
+                WeightSensorKind.Ads => TryInitializeAds1230WeightSensor(),
                 WeightSensorKind.Usb => InitializeExternalWeightSensor(),
                 WeightSensorKind.Uart => InitializeExternalUartWeightSensor(),
                 _ => throw detectedWeightSensorKind.DetectedUnknownKindException()
@@ -54,7 +53,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                     }
                 };
             }
-            ReportScaleStatus(ScaleStatus.Ok);
+            ReportScaleStatus(ScaleStatus.Initialized);
             return weightSensor;
         }
 
@@ -65,9 +64,9 @@ namespace Evrelin.Scale.Avalonia.ViewModels
 
             Log("Initializing Kern EOE 100K-2 weight sensor...");
             return new KernEoe100k2bWeightSensor(
-                gpioController: controller,
-                clockPin: kernScaleV1Options.ClockPin,
-                dataPin: kernScaleV1Options.DataPin,
+                controller: controller,
+                clockPinNumber: kernScaleV1Options.ClockPin,
+                dataPinNumber: kernScaleV1Options.DataPin,
                 gain: kernScaleV1Options.Gain,
                 rawToGramsCoefficient: kernScaleV1Options.RawToGramsCoefficient,
                 rawBaseWeight: kernScaleV1Options.RawBaseWeight,
@@ -83,9 +82,9 @@ namespace Evrelin.Scale.Avalonia.ViewModels
 
             Log("Initializing ADS1230 weight sensor...");
             return new Ads1230WeightSensor(
-                gpioController: controller,
-                clockPin: adsScaleV2Options.ClockPin,
-                dataPin: adsScaleV2Options.DataPin,
+                controller: controller,
+                clockPinNumber: adsScaleV2Options.ClockPin,
+                dataPinNumber: adsScaleV2Options.DataPin,
                 gain: adsScaleV2Options.Gain,
                 rawToGramsCoefficient: adsScaleV2Options.RawToGramsCoefficient,
                 rawBaseWeight: adsScaleV2Options.RawBaseWeight,
@@ -98,23 +97,23 @@ namespace Evrelin.Scale.Avalonia.ViewModels
         {
             Log("Initializing External USB weight sensor...");
             return new ExternalWeightSensor(
-                hidSharp: hidSharpHidEnumeratorService,
+                hidEnumeratorService: hidSharpHidEnumeratorService,
                 hidStreamProvider: hidStreamProvider,
                 hidScaleStreamInspector: hidScaleStreamInspector,
-                supportedScales: supportedHidScalesOptions.ExtractSupportedHidScales(),
-                throttling: throttlingOptions.UsbEvents(),
+                supportedHidScales: supportedHidScalesOptions.ExtractSupportedHidScales(),
+                usbEventsThrottlingTime: TimeSpan.FromMilliseconds(throttlingOptions.UsbEvents),
                 rawBaseWeight: usbScaleV2Options.RawBaseWeightIfApplicable,
-                kernModelId: hardwareKey?.DeviceVersion);
+                deviceVersion: hardwareKey?.DeviceVersion);
         }
 
         private IWeightSensor InitializeExternalUartWeightSensor()
         {
             Log("Initializing External UART weight sensor...");
             return new ExternalUartWeightSensor(
-                enumerator: usbEnumeratorService,
-                serialPortProvider: pennsylvaniaScaleSerialPortProvider,
-                throttling: throttlingOptions.UsbEvents(),
-                options: uartScaleV2Options);
+                usbEnumeratorService: usbEnumeratorService,
+                pennsylvaniaScaleSerialPortProvider: pennsylvaniaScaleSerialPortProvider,
+                usbEventsThrottlingTime: TimeSpan.FromMilliseconds(throttlingOptions.UsbEvents),
+                uartScaleV2Options: uartScaleV2Options);
         }
 
         private IDimensioner TryInitializeDimensioner(bool mock)
@@ -128,9 +127,9 @@ namespace Evrelin.Scale.Avalonia.ViewModels
             var detectedDimensionerKind = hardwareKey?.DimensionerKind;
             var dimensioner = mock ? new MockDimensioner() : detectedDimensionerKind switch
             {
-                null or DimensionerKind.Vl53L1X => InitializeVl53l1xLaserDimensioner(),
-                DimensionerKind.Dewalt => TryInitializeDewaltDimensioner(),
-                DimensionerKind.Jrt => TryInitializeJrtDimensioner(),
+                null or DimensionerKind.LaserVL53L1X => InitializeVl53l1xLaserDimensioner(),
+                DimensionerKind.EXTERNAL_DeWalt => TryInitializeDewaltDimensioner(),
+                DimensionerKind.EXTERNAL_JRT => TryInitializeJrtDimensioner(),
                 _ => throw detectedDimensionerKind.DetectedUnknownKindException()
             };
             var containerDimensions = containerOptions.ToRecordOrDefault();
@@ -147,7 +146,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                     }
                 };
             }
-            ReportDimensionerStatus(DimensionerStatus.Ok);
+            ReportDimensionerStatus(DimensionerStatus.Initialized);
             return dimensioner;
         }
 
@@ -165,17 +164,17 @@ namespace Evrelin.Scale.Avalonia.ViewModels
         {
             Log("Initializing DW dimensioner...");
             return new DewaltTripletDimensionerAdapter(
-                triplet: PoorMansDependencyInjection.ResolveTripletDimensionerManager(hardwareKey),
-                containerReadingOffsetToSubtract: dewaltDimensionerV1Options.ReadingOffsetToSubtract,
-                Dimensions.Empty);
+                tripletDimensionerManager: PoorMansDependencyInjection.ResolveTripletDimensionerManager(hardwareKey),
+                readingOffset: dewaltDimensionerV1Options.ReadingOffsetToSubtract,
+                global::Evrelin.Scale.Core.Records.Dimensions.Empty);
         }
 
         private IDimensioner TryInitializeJrtDimensioner()
         {
             Log("Initializing JR dimensioner...");
             return new JrtTripletDimensionerAdapter(
-                triplet: PoorMansDependencyInjection.ResolveTripletDimensionerManager(hardwareKey),
-                Dimensions.Empty);
+                tripletDimensionerManager: PoorMansDependencyInjection.ResolveTripletDimensionerManager(hardwareKey),
+                global::Evrelin.Scale.Core.Records.Dimensions.Empty);
         }
 
         private IPackageDetectionSensor TryInitializePackageDetector(bool mock)
@@ -199,7 +198,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                     }
                 };
             }
-            ReportPackageDetectorStatus(PackageDetectorStatus.Ok);
+            ReportPackageDetectorStatus(PackageDetectorStatus.Initialized);
             return packageDetector;
         }
 
@@ -209,10 +208,10 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                 throw new NotSupportedException("GPIO is not supported on this system.");
 
             return new Tcrt5000InfraredPackageDetectionSensor(
-                gpioController: controller,
+                controller: controller,
                 defaultOffValue: packageDetectorOptions.DefaultOffValue,
-                dataPin: packageDetectorOptions.DataPin,
-                controlPin: packageDetectorOptions.ControlPin);
+                dataPinNumber: packageDetectorOptions.DataPin,
+                controlPinNumber: packageDetectorOptions.ControlPin);
         }
 
         private void AttachDeviceOperationsEventHandlers(bool refreshOnBackgroundReading)
@@ -280,7 +279,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                 tareableScale.TareCalculating += (s, _) => ClearWeight();
                 tareableScale.TareCalculated += (s, _) => ClearWeight();
                 tareableScale.TareCalculating += (s, _) => ReportScaleStatus(ScaleStatus.CalculatingTare);
-                tareableScale.TareCalculated += (s, w) => ReportScaleStatus(ScaleStatus.TareCalculated);
+                tareableScale.TareCalculated += (s, w) => ReportScaleStatus(ScaleStatus.CalculatedTare);
                 tareableScale.TareCalculating += (s, _) => PerformAsync(() => UpdateSignalRForTareCalculating());
                 tareableScale.TareCalculated += (s, tare) => PerformAsync(() => UpdateSignalRForTareCalculated(tare));
             }
@@ -289,15 +288,15 @@ namespace Evrelin.Scale.Avalonia.ViewModels
             {
                 var throttler = new DebounceDispatcher();
                 var signalRThrottler = new DebounceDispatcher();
-                backgroundScale.Started += (s, _) => ReportScaleStatus(ScaleStatus.Running);
+                backgroundScale.Started += (s, _) => ReportScaleStatus(ScaleStatus.BackgroundReadingStarted);
                 backgroundScale.Stopped += (s, _) => ReportScaleStatus(ScaleStatus.NotRunning);
-                backgroundScale.Interrupted += (s, _) => ReportScaleStatus(ScaleStatus.Interrupted, NoMoreEventsId);
+                backgroundScale.Interrupted += (s, _) => ReportScaleStatus(ScaleStatus.BackgroundReadingInterrupted, NoMoreEventsId);
                 if (refreshOnBackgroundReading)
                 {
                     backgroundScale.ReadingReceived += (s, w) => throttler.Throttle(throttlingOptions.ScaleReadings, eventId =>
                     {
                         RefreshData();
-                        ReportScaleStatus(ScaleStatus.ReadingReceived, eventId);
+                        ReportScaleStatus(ScaleStatus.SuccessfulReading, eventId);
                     });
                     backgroundScale.ReadingLost += (s, exception) => signalRThrottler.Throttle(throttlingOptions.ScaleReadings, eventId =>
                     {
@@ -305,7 +304,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                         PerformAsync(() => UpdateSignalRForScaleInterrupted(exception));
                     });
                 }
-                backgroundScale.ErrorReceived += (s, e) => throttler.Throttle(throttlingOptions.ScaleErrors, eventId => ReportScaleStatus(ScaleStatus.ErrorReceived, eventId));
+                backgroundScale.ErrorReceived += (s, e) => throttler.Throttle(throttlingOptions.ScaleErrors, eventId => ReportScaleStatus(ScaleStatus.ErrorReading, eventId));
                 backgroundScale.StatusReceived += (s, e) => throttler.Throttle(throttlingOptions.ScaleErrors, eventId => ReportScaleStatus(e, eventId));
             }
         }
@@ -316,17 +315,17 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                 return;
 
             var throttler = new DebounceDispatcher();
-            dimensioner.Started += (s, _) => ReportDimensionerStatus(DimensionerStatus.Running);
+            dimensioner.Started += (s, _) => ReportDimensionerStatus(DimensionerStatus.BackgroundReadingStarted);
             dimensioner.Stopped += (s, _) => ReportDimensionerStatus(DimensionerStatus.NotRunning);
-            dimensioner.Interrupted += (s, _) => ReportDimensionerStatus(DimensionerStatus.Interrupted, NoMoreEventsId);
+            dimensioner.Interrupted += (s, _) => ReportDimensionerStatus(DimensionerStatus.BackgroundReadingInterrupted, NoMoreEventsId);
             dimensioner.Interrupted += (s, exception) => PerformAsync(() => UpdateSignalRForDimensionerInterrupted(exception));
             if (refreshOnBackgroundReading)
                 dimensioner.ReadingReceived += (s, d) => throttler.Throttle(throttlingOptions.DimensionerReadings, eventId =>
                 {
                     RefreshData();
-                    ReportDimensionerStatus(DimensionerStatus.ReadingReceived, eventId);
+                    ReportDimensionerStatus(DimensionerStatus.SuccessfulReading, eventId);
                 });
-            dimensioner.ErrorReceived += (s, e) => throttler.Throttle(throttlingOptions.DimensionerErrors, eventId => ReportDimensionerStatus(DimensionerStatus.ErrorReceived, eventId));
+            dimensioner.ErrorReceived += (s, e) => throttler.Throttle(throttlingOptions.DimensionerErrors, eventId => ReportDimensionerStatus(DimensionerStatus.ErrorReading, eventId));
             dimensioner.ErrorReceived += (s, m) => PerformAsync(() => UpdateSignalRForDimensionerError(m));
         }
 
@@ -336,19 +335,19 @@ namespace Evrelin.Scale.Avalonia.ViewModels
                 return;
 
             var throttler = new DebounceDispatcher();
-            packageDetector.Started += (s, _) => ReportPackageDetectorStatus(PackageDetectorStatus.Running);
+            packageDetector.Started += (s, _) => ReportPackageDetectorStatus(PackageDetectorStatus.BackgroundReadingStarted);
             packageDetector.Stopped += (s, _) => ReportPackageDetectorStatus(PackageDetectorStatus.NotRunning);
-            packageDetector.Interrupted += (s, _) => ReportPackageDetectorStatus(PackageDetectorStatus.Interrupted, NoMoreEventsId);
+            packageDetector.Interrupted += (s, _) => ReportPackageDetectorStatus(PackageDetectorStatus.BackgroundReadingInterrupted, NoMoreEventsId);
             packageDetector.Interrupted += (s, exception) => PerformAsync(() => UpdateSignalRForPackageDetectorInterrupted(exception));
             if (refreshOnBackgroundReading)
                 packageDetector.ReadingReceived += (s, d) => throttler.Throttle(throttlingOptions.PackageDetectorReadings, eventId =>
                 {
                     var lastReading = packageDetector?.UseLastReading();
-                    var packageDetectorStatus = lastReading is null ? PackageDetectorStatus.ErrorReceived : (bool)lastReading ? PackageDetectorStatus.HasPackage : PackageDetectorStatus.NoPackage;
+                    var packageDetectorStatus = lastReading is null ? PackageDetectorStatus.ErrorReading : (bool)lastReading ? PackageDetectorStatus.SuccessfulReadingPackageDetected : PackageDetectorStatus.SuccessfulReadingNothingDetected;
                     RefreshData();
                     ReportPackageDetectorStatus(packageDetectorStatus, eventId);
                 });
-            packageDetector.ErrorReceived += (s, e) => throttler.Throttle(throttlingOptions.PackageDetectorErrors, eventId => ReportPackageDetectorStatus(PackageDetectorStatus.ErrorReceived, eventId));
+            packageDetector.ErrorReceived += (s, e) => throttler.Throttle(throttlingOptions.PackageDetectorErrors, eventId => ReportPackageDetectorStatus(PackageDetectorStatus.ErrorReading, eventId));
         }
 
         private void AttachScaleLoggingEventHandlers()

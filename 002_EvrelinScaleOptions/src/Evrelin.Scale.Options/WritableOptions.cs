@@ -23,18 +23,18 @@ public class WritableOptions<
     private readonly JsonSerializerSettings jsonSettings;
 
     public WritableOptions(
-        IFileProvider contentRootFileProvider,
-        IConfigurationRoot configuration,
+        IFileProvider fileProvider,
+        IConfigurationRoot root,
         TOptions options,
         string section,
-        string fileName,
+        string file,
         Func<TOptions, object>? select = null)
     {
-        this.contentRootFileProvider = contentRootFileProvider;
-        this.configuration = configuration;
+        this.contentRootFileProvider = fileProvider;
+        this.configuration = root;
         this.options = options;
         this.section = section;
-        this.fileName = fileName;
+        this.fileName = file;
         this.select = select;
         this.jsonSettings = new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.StringEnumConverter() } };
     }

@@ -39,10 +39,10 @@ public static class PoorMansDependencyInjection
 
         return operatingSystem switch
         {
-            KnownOperatingSystem.Unix => new CpuSerialNumberBasedMachineIdProvider(),
+            KnownOperatingSystem.Raspbian => new CpuSerialNumberBasedMachineIdProvider(),
             KnownOperatingSystem.Linux => new FileMachineIdProvider(),
             KnownOperatingSystem.Windows => new WindowsNetbiosMachineIdProvider(),
-            KnownOperatingSystem.MacOs => new WindowsNetbiosMachineIdProvider(),
+            KnownOperatingSystem.Mac => new WindowsNetbiosMachineIdProvider(),
             null => throw new NotSupportedException("Unknown operating system detected while trying to determine Machine ID provider!"),
             _ => throw new NotSupportedException($"Unexpected operating system {operatingSystem} while trying to determine Machine ID provider!")
         };
@@ -116,10 +116,10 @@ public static class PoorMansDependencyInjection
              
         return operatingSystem switch
         {
-            KnownOperatingSystem.Unix => new BashSerialDeviceEnumerationService(),
+            KnownOperatingSystem.Raspbian => new BashSerialDeviceEnumerationService(),
             KnownOperatingSystem.Linux => new BashSerialDeviceEnumerationService(),
             KnownOperatingSystem.Windows => new SerialPortStreamSerialDeviceEnumerationService(),
-            KnownOperatingSystem.MacOs => new BashSerialDeviceEnumerationService(),
+            KnownOperatingSystem.Mac => new BashSerialDeviceEnumerationService(),
             null => throw new NotSupportedException("Unknown operating system detected while trying to determine Serial Device enumeration service!"),
             _ => throw new NotSupportedException($"Unexpected operating system {operatingSystem} while trying to determine Serial Device enumeration service!")
         };
@@ -137,8 +137,8 @@ public static class PoorMansDependencyInjection
     {
         return hardwareKey?.DimensionerKind switch
         {
-            DimensionerKind.Dewalt => new DewaltDimensionerSerialPortProvider(serialDeviceEnumerationService, logger),
-            DimensionerKind.Jrt => new JrtDimensionerSerialPortProvider(serialDeviceEnumerationService, logger),
+            DimensionerKind.EXTERNAL_DeWalt => new DewaltDimensionerSerialPortProvider(serialDeviceEnumerationService, logger),
+            DimensionerKind.EXTERNAL_JRT => new JrtDimensionerSerialPortProvider(serialDeviceEnumerationService, logger),
             _ => throw new NotSupportedException($"Could not resolve a SerialPort provider for dimensioner of type {hardwareKey?.DimensionerKind}!")
         };
     }

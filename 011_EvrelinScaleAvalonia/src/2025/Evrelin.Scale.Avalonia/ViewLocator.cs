@@ -11,7 +11,7 @@ public class ViewLocator : IDataTemplate
 {
     public bool SupportsRecycling => false;
 
-    public IControl Build(object? data)
+    public Control? Build(object? data)
     {
         if (data is null)
         {

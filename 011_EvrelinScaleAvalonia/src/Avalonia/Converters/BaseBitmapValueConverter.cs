@@ -18,7 +18,7 @@ namespace Evrelin.Scale.Avalonia.Converters
             }
 
             var uri = new Uri(imageSource!, UriKind.RelativeOrAbsolute);
-            var bitmap = new Bitmap(AvaloniaLocator.Current.GetRequiredService<IAssetLoader>().Open(uri));
+            var bitmap = new Bitmap(AssetLoader.Open(uri));
 
             Store.TryAdd(imageSource, bitmap);
             return bitmap;

@@ -21,7 +21,7 @@ namespace Evrelin.Scale.Avalonia.Converters
             var imageSource = platform switch
             {
                 Platform.Unknown => "avares://Evrelin.Scale.Avalonia/Assets/question-square.png",
-                Platform.Browser => "avares://Evrelin.Scale.Avalonia/Assets/browser.png",
+                Platform.Web => "avares://Evrelin.Scale.Avalonia/Assets/browser.png",
                 Platform.Mobile => "avares://Evrelin.Scale.Avalonia/Assets/mobile.png",
                 Platform.Desktop => "avares://Evrelin.Scale.Avalonia/Assets/desktop.png",
                 _ => "avares://Evrelin.Scale.Avalonia/Assets/question-square.png",

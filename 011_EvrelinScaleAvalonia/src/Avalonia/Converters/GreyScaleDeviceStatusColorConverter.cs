@@ -19,10 +19,10 @@ namespace Evrelin.Scale.Avalonia.Converters
 
             return statusKind switch
             {
-                Enums.StatusKind.Gray => Brushes.Gray,
-                Enums.StatusKind.DarkGray => Brushes.DarkGray,
-                Enums.StatusKind.White => Brushes.White,
-                Enums.StatusKind.RedLight => Brushes.DimGray,
+                Evrelin.Scale.Enums.StatusKind.Progress => Brushes.Gray,
+                Evrelin.Scale.Enums.StatusKind.None => Brushes.DarkGray,
+                Evrelin.Scale.Enums.StatusKind.Success => Brushes.White,
+                Evrelin.Scale.Enums.StatusKind.Failure => Brushes.DimGray,
                 _ => Brushes.Black
             };
         }

@@ -19,21 +19,21 @@ namespace Evrelin.Scale.Avalonia.Converters
 
             string analog = key.WeightSensorKind switch
             {
-                WeightSensorKind.Unknown => "???",
-                WeightSensorKind.Hx711Analog => "HX",
-                WeightSensorKind.Ads1015Analog => "ADS",
-                WeightSensorKind.PennsylvaniaUsb => "X",
-                WeightSensorKind.XtremeU212UsbOverSerial => "XU",
+                WeightSensorKind.None => "???",
+                WeightSensorKind.Kern => "HX",
+                WeightSensorKind.Ads => "ADS",
+                WeightSensorKind.Usb => "X",
+                WeightSensorKind.Uart => "XU",
                 _ => "???"
             };
 
             string? distance = key.DimensionerKind switch
             {
-                DimensionerKind.None => null,
-                DimensionerKind.Hcsr04Ultrasonic => "HC",
-                DimensionerKind.Vl53l0xTimeOfFlight => "VL",
-                DimensionerKind.DeWaltUsb => "XD",
-                DimensionerKind.JrtUsb => "XJ",
+                DimensionerKind.Unknown => null,
+                DimensionerKind.UltrasonicHCSR04 => "HC",
+                DimensionerKind.LaserVL53L1X => "VL",
+                DimensionerKind.EXTERNAL_DeWalt => "XD",
+                DimensionerKind.EXTERNAL_JRT => "XJ",
                 _ => "???"
             };
 

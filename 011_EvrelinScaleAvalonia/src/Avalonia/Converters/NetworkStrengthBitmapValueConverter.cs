@@ -34,16 +34,16 @@ namespace Evrelin.Scale.Avalonia.Converters
                 ? signalStrength switch
                 {
                     SignalStrength.Unknown => "avares://Evrelin.Scale.Avalonia/Assets/question-square.png",
-                    SignalStrength.Low => "avares://Evrelin.Scale.Avalonia/Assets/wifi-low-gray-lock.png",
-                    SignalStrength.Medium => "avares://Evrelin.Scale.Avalonia/Assets/wifi-med-gray-lock.png",
+                    SignalStrength.Weak => "avares://Evrelin.Scale.Avalonia/Assets/wifi-low-gray-lock.png",
+                    SignalStrength.Good => "avares://Evrelin.Scale.Avalonia/Assets/wifi-med-gray-lock.png",
                     SignalStrength.Strong => "avares://Evrelin.Scale.Avalonia/Assets/wifi-full-gray-lock.png",
                     _ => "avares://Evrelin.Scale.Avalonia/Assets/question-square.png"
                 }
                 : signalStrength switch
                 {
                     SignalStrength.Unknown => "avares://Evrelin.Scale.Avalonia/Assets/question-square.png",
-                    SignalStrength.Low => "avares://Evrelin.Scale.Avalonia/Assets/wifi-low-gray.png",
-                    SignalStrength.Medium => "avares://Evrelin.Scale.Avalonia/Assets/wifi-med-gray.png",
+                    SignalStrength.Weak => "avares://Evrelin.Scale.Avalonia/Assets/wifi-low-gray.png",
+                    SignalStrength.Good => "avares://Evrelin.Scale.Avalonia/Assets/wifi-med-gray.png",
                     SignalStrength.Strong => "avares://Evrelin.Scale.Avalonia/Assets/wifi-full-gray.png",
                     _ => "avares://Evrelin.Scale.Avalonia/Assets/question-square.png"
                 };

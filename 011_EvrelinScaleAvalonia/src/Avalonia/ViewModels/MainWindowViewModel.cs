@@ -19,29 +19,19 @@ using Evrelin.Scale.Avalonia.Factories;
 using Evrelin.Scale.Avalonia.Models;
 using Evrelin.Scale.Avalonia.Records;
 using Evrelin.Scale.Avalonia.ViewModels;
-using Evrelin.Scale.Common.Options;
 using Evrelin.Scale.Contracts;
 using Evrelin.Scale.Core.Extensions;
-using Evrelin.Scale.Core.Options;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Enums;
-using Evrelin.Scale.External.CrossPlatform.Options;
-using Evrelin.Scale.External.Dimensioner.Dewalt.Core.Options;
-using Evrelin.Scale.External.Dimensioner.Jrt.Core.Options;
-using Evrelin.Scale.External.Pennsylvania.Options;
 using Evrelin.Scale.Factories;
 using Evrelin.Scale.Linux;
 using Evrelin.Scale.Mock.Devices;
 using Evrelin.Scale.Options;
+using Evrelin.Scale.Options.Extensions;
 using Evrelin.Scale.RaspberryPi.Devices;
 using Evrelin.Scale.Rest.ResponseModels;
 using Evrelin.Scale.Services;
-using Evrelin.Scale.Services.Options.Devices;
 using Evrelin.Scale.Services.Providers;
-using Evrelin.Scale.Services.Timers;
-using Evrelin.Scale.Storage;
-using EvrelinScale.ThrowHelpers;
-using EvrelinScale.Windows.Options;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -102,7 +92,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 			Result<AuthToken> authTokenResult = await ResolveAuthTokenAsync();
 			authTokenResult.ThrowIfUnsuccessful();
 
-			Result result = await scale4DApiClient.TestEvnoLiaAppIntegrationConfiguredCredentials("https://api.measurements.example", authTokenResult.Data);
+			Result result = await scale4DApiClient.TestSellerCloudAppIntegrationConfiguredCredentials("https://api.measurements.example", authTokenResult.Data);
 			AppIntegrationConnectionStatus = result.IsSuccessful;
 		}
 		catch (Exception ex)
@@ -164,7 +154,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 
 		viewModel.RestartDevices = new Action(() =>StartDevices());
 
-		viewModel.HardwareKeyPennsylvaniaScale = hardwareKey?.WeightSensorKind == WeightSensorKind.PennsylvaniaScale;
+		viewModel.HardwareKeyPennsylvaniaScale = hardwareKey?.WeightSensorKind == WeightSensorKind.Uart;
 
 		if (senderHubClient is not null)
 			viewModel.UseSignalR(senderHubClient);
@@ -240,7 +230,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 
 		string formattedAdditionalMetadataText = string.Join(", ", formattedAdditionalMetadata);
 
-		Log(command: $"Logging reading: {weightValue} / {dimensionsValue} using {feature}{(formattedAdditionalMetadata.Any() ? $" with {formattedAdditionalMetadataText}" : string.Empty)}");
+		Log(text: $"Logging reading: {weightValue} / {dimensionsValue} using {feature}{(formattedAdditionalMetadata.Any() ? $" with {formattedAdditionalMetadataText}" : string.Empty)}");
 
 		Dictionary<string, string> initialMetadata = new()
 		{

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Configuration;
-using Evrelin.Scale.Avalonia.Configuration;
 using Evrelin.Scale.Common.Configuration;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Options.Extensions;

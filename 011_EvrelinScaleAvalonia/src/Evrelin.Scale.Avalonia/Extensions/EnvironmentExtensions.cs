@@ -28,23 +28,23 @@ public static class OptionsSplatExtensions
 
         IConfiguration configuration,
         IConfigurationSection section,
-        TOptions options,
+        TOptions baseline,
 
-        string fileName,
-        Func<TOptions, object>? select = null)
+        string file,
+        Func<TOptions, object>? onWriteOptions = null)
         where TOptions : class, new()
     {
         AppConfigurationBuilder.ResolvePathToContentRoot();
         var fileProvider = resolver.GetRequiredService<IFileProvider>();
         var root = (IConfigurationRoot)configuration;
-        var optionsInstance = ConstructOptions(options);
+        var optionsInstance = ConstructOptions(baseline);
         IWritableOptions<TOptions> writableOptionsInstance = new WritableOptions<TOptions>(
             fileProvider: fileProvider,
             root: root,
-            options: options,
+            options: baseline,
             section: section.Key,
-            file: fileName,
-            select: select
+            file: file,
+            select: onWriteOptions
         );
 
         services.RegisterConstant(optionsInstance);

@@ -6,6 +6,6 @@ namespace Evrelin.Scale.Avalonia.Extensions;
 public static class ReadingLogFilterExtensions
 {
     public static bool SupportsEvnoLiaIntegration(this object? source)
-        => source?.ToString() == ReadingLogFilter.SourceRowId.ToDisplayFast()
-        || source?.ToString() == ReadingLogFilter.SubscriberId.ToDisplayFast();
+        => source?.ToString() == ReadingLogFilter.Order.ToDisplayFast()
+        || source?.ToString() == ReadingLogFilter.Product.ToDisplayFast();
 }

@@ -10,7 +10,7 @@ public static class ScreenExtensions
 
     public static Size SizeInPoints(this Screen screen)
     {
-        var pixelDensity = screen.PixelDensity;
+        var pixelDensity = screen.Scaling;
         return SizeInPixels(screen).ToSize(pixelDensity);
     }
 
@@ -22,7 +22,7 @@ public static class ScreenExtensions
 
     public static Size WorkingAreaSizeInPoints(this Screen screen)
     {
-        var pixelDensity = screen.PixelDensity;
+        var pixelDensity = screen.Scaling;
         return WorkingAreaSizeInPixels(screen).ToSize(pixelDensity);
     }
 }

@@ -16,7 +16,6 @@ using Evrelin.Scale.Avalonia.Models;
 using Evrelin.Scale.Api.Client.SignalR.Concrete;
 using Evrelin.Scale.Api.Client.SignalR.Extensions;
 using EvnoLia.Results;
-using EvnoLia.Net.Http.Extensions;
 
 
 namespace Evrelin.Scale.Avalonia.ViewModels

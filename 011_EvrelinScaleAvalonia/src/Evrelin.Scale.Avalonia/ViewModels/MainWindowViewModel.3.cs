@@ -71,15 +71,6 @@ public partial class MainWindowViewModel : ViewModelBase,
         return eventIgnoreKeywords.Any(keyword => error?.Contains(keyword) ?? false);
     }
 
-    private async Task RunNetworkStateTimerAsync()
-    {
-        while(isNetworkStateTimerRunning)
-        {
-	        await RefreshNetworkStateAsync();
-            await Task.Delay(timerOptions.RefreshNetworkStateInterval);
-        }
-    }
-
     private void ConfigureNetworkConnectionTimer()
     {
         networkConnectionTimer.AutoReset = true;
@@ -171,7 +162,7 @@ public partial class MainWindowViewModel : ViewModelBase,
     {
         var cts = new CancellationTokenSource();
         measurementsTimerCancellationTokenSource = cts;
-        Task.Run(RunMeasurementsTimerAsync);
+        Task.Run(() => UpdateMeasurements(cts.Token));
     }
 
     private void StopMeasurementsTimer()
@@ -181,26 +172,6 @@ public partial class MainWindowViewModel : ViewModelBase,
         cts?.Cancel();
         cts?.Dispose();
         this.measurementsState = null;
-    }
-
-    private async Task RunMeasurementsTimerAsync()
-    {
-        var cancelToken = measurementsTimerCancellationTokenSource?.Token;
-        try
-        {
-	        using var measurementsTimer = new PeriodicTimer(hardwareOptions?.InactivityTimerInterval ?? TimeSpan.FromSeconds(30));
-            while(await measurementsTimer.WaitForNextTickAsync(cancelToken ?? default))
-            {
-                var timeSinceLastReading = DateTime.UtcNow - lastReadingTime;
-                var isInactive = timeSinceLastReading >= (hardwareOptions?.InactivityTimeout ?? TimeSpan.FromSeconds(30) - TimeSpan.FromSeconds(1));
-                inactivityStatusProvider?.SetReadings(dimensions, weight, barcodes, !isInactive);
-                await ShowInactivityPromptAsync();
-            }
-        }
-        catch(OperationCanceledException)
-        {
-            logger.LogWarning("Measurements Timer monitoring was cancelled (OperationCanceledExceptions). Possibly because the Scale went into sleep mode");
-        }
     }
 
     private async Task ShowInactivityPromptAsync()
@@ -228,7 +199,7 @@ public partial class MainWindowViewModel : ViewModelBase,
                             });
         if(senderHubClient is not null)
         {
-	        await StopAndCleanupAsync(senderHubClient.Connection, sendUnregister: true);
+	        await StopAndCleanupAsync(senderHubClient.Connection, pausedState: true);
         }
 
         senderHubClient = null;
@@ -406,8 +377,7 @@ public partial class MainWindowViewModel : ViewModelBase,
             return;
         }
         var svg = GenerateScaleSvg(width, height, Dimensions, dimensionUnit);
-        var svgSource = new SvgSource();
-        svgSource.FromSvg(svg);
+        var svgSource = SvgSource.LoadFromSvg(svg);
         PerformOnMainThread(() => {
                                 Cube = new() { Source = svgSource };
                             });
@@ -597,7 +567,7 @@ public partial class MainWindowViewModel : ViewModelBase,
         TryExecuteTopLevelOperation(async () => {
                         try
                         {
-	                        var result = await LogReadingAsync(Constants.LogReadingFeatureButton, order, null, product, rma, reference!);
+	                        var result = await SaveLogReadingAsync(order, null, product, rma, reference!, Constants.LogReadingFeatureButton);
                             result.ThrowIfUnsuccessful();
                         }
                         catch(Exception e)
@@ -628,7 +598,7 @@ public partial class MainWindowViewModel : ViewModelBase,
         {
             product = value;
         }
-        else if(SelectedFilter == ReadingLogFilter.RMA.ToDisplayFast())
+        else if(SelectedFilter == ReadingLogFilter.Rma.ToDisplayFast())
         {
             rma = value;
         }

@@ -7,25 +7,16 @@ using Avalonia;
 using Avalonia.Controls.ApplicationLifetimes;
 using ReactiveUI;
 using EvnoLia.Results;
-using EvnoLia.Results.Extensions;
 using Evrelin.Scale.Api.Client;
-using Evrelin.Scale.Api.Client.Contracts;
 using Evrelin.Scale.Avalonia.Contracts;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Extensions;
-using Evrelin.Scale.Avalonia.Extensions.ReactiveUI;
 using Evrelin.Scale.Avalonia.Factories;
 using Evrelin.Scale.Avalonia.Helpers;
-using Evrelin.Scale.Avalonia.InputProviders;
 using Evrelin.Scale.Avalonia.Models;
-using Evrelin.Scale.Avalonia.Services;
-using Evrelin.Scale.Avalonia.ViewModels.Validations.Extensions;
-using Evrelin.Scale.Client.Common.Contracts;
 using Evrelin.Scale.Common;
 using Evrelin.Scale.Common.Contracts;
-using Evrelin.Scale.Common.Extensions;
 using Evrelin.Scale.Common.Helpers;
-using Evrelin.Scale.Common.Options.Models;
 using Evrelin.Scale.Contracts;
 using Evrelin.Scale.Core.Extensions;
 using Evrelin.Scale.Core.Records;
@@ -37,16 +28,11 @@ using Evrelin.Scale.Linux;
 using Evrelin.Scale.Network.Bash;
 using Evrelin.Scale.Options.Extensions;
 using Evrelin.Scale.Options.Models;
-using Evrelin.Scale.Models;
 using Evrelin.Scale.Mock;
 using Evrelin.Scale.RaspberryPi;
-using Evrelin.Scale.Rest.Contracts;
 using Evrelin.Scale.Rest.ResponseModels;
 using Evrelin.Scale.Services.Models;
-using Evrelin.Scale.ViewModels.Models;
 using Melterex.Rest.ResponseModels;
-using Melterex.EvnoLia.Net.ResponseModels.Extensions;
-using Melterex.EvnoLia.Net.Shared.ResponseModels;
 
 namespace Evrelin.Scale.Avalonia.ViewModels;
 
@@ -251,7 +237,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 
     private void HandleRestart() {
         TryExecuteTopLevelOperation(
-            () => HandleDevicePowerOff(PowerLevel.SoftReboot));
+            () => HandleDevicePowerOff(PowerLevel.RestartApp));
     }
 
     private void HandleUpdate() {
@@ -323,7 +309,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 
     private void HandleLogReading(string order, string package, string product, string rma, string reference) {
         TryExecuteTopLevelOperation(
-            () => LogReadingAsync(Constants.LogReadingFeatureSignalR, order, package, product, rma, reference));
+            () => SaveLogReadingAsync(order, package, product, rma, reference, Constants.LogReadingFeatureSignalR));
     }
 
     private void HandleAddImageToLoggedReading(string loggedReadingId) {
@@ -344,17 +330,16 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 
     private void HandleShowNetworking() {
         switch (OperatingSystemHelper.OperatingSystem) {
-            case KnownOperatingSystem.RaspberryPi:
+            case KnownOperatingSystem.Raspbian:
                 TryExecuteTopLevelOperation(PerformNetworkingCodeWorkflowAsync);
                 break;
-            case KnownOperatingSystem.ArchLinux:
+            case KnownOperatingSystem.Linux:
                 TryExecuteTopLevelOperation(PerformSystemNetworkingCodeWorkflowAsync);
                 break;
-            case KnownOperatingSystem.Macintosh:
+            case KnownOperatingSystem.Mac:
                 TryExecuteTopLevelOperation(PerformNetworkingCodeWorkflowAsync);
                 break;
             case KnownOperatingSystem.Windows:
-            case KnownOperatingSystem.Linux:
                 throw new Exception($"Unsupported platform {OperatingSystemHelper.OperatingSystem}");
         }
     }
@@ -369,7 +354,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 
     private void HandleCalibrate() {
         TryExecuteTopLevelOperation(
-            () => PerformCalibrationWorkflowAsync());
+            () => PerformCalibrationWorkflowAsync(false));
     }
 
     private void HandleAutoCalibrate() {
@@ -491,9 +476,9 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
     private void StopDevices() {
         StopMeasurementsTimer();
 
-        ReportScaleStatus(ScaleStatus.Disconnected, NoMoreEventsId);
-        ReportDimensionerStatus(DimensionerStatus.Disconnected, NoMoreEventsId);
-        ReportPackageDetectorStatus(PackageDetectorStatus.Disconnected, NoMoreEventsId);
+        ReportScaleStatus(ScaleStatus.BackgroundReadingStopped, NoMoreEventsId);
+        ReportDimensionerStatus(DimensionerStatus.BackgroundReadingStopped, NoMoreEventsId);
+        ReportPackageDetectorStatus(PackageDetectorStatus.BackgroundReadingStopped, NoMoreEventsId);
 
         scale?.Dispose();
         scale = null;
@@ -523,19 +508,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
     }
 
     private void RefreshData() {
-        PerformAsync(() => {
-            var reading = controller?.ReadSnapshot();
-
-            if (reading is null) return;
-            
-            UpdateViewModel(
-                reading.Tare,
-                reading.Weight,
-                reading.ContainerDimensions,
-                reading.Dimensions,
-                reading.DimensionalWeight,
-                reading.PackageDetected);
-        });
+        PerformAsync(() => UpdateMeasurements());
     }
 
     private void UpdateViewModel(

@@ -20,7 +20,7 @@ public class ViewModelBase : ReactiveObject
         {
             var window = FindOwnerWindow();
             var dialog = dialogFactory();
-            Configure(dialog, window, out var viewModel);
+            Configure<ReactiveWindow<TViewModel>, TViewModel>(dialog, window, out var viewModel);
 
             configure?.Invoke(dialog, viewModel);
 
@@ -38,7 +38,7 @@ public class ViewModelBase : ReactiveObject
         {
             var window = FindOwnerWindow();
             var (dialog, content) = dialogFactory();
-            Configure(dialog, window, out var viewModel);
+            Configure<ReactiveWindow<TViewModel>, TViewModel>(dialog, window, out var viewModel);
 
             configure?.Invoke(dialog, content, viewModel);
 

@@ -16,7 +16,7 @@ namespace Evrelin.Scale.Avalonia.Extensions
                 return null;
             }
 
-            var density = screen.PixelDensity;
+            var density = screen.Scaling;
             return PixelSize.FromSize(new Size(window.Width, window.Height), density);
         }
 

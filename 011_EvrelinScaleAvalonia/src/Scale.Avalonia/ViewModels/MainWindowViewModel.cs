@@ -30,38 +30,26 @@ using ReactiveUI;
 using Melterex.Rest.ResponseModels;
 using Evrelin.Scale.Api.Client.SignalR.Contracts;
 using Evrelin.Scale.ApiClient.Contracts;
-using Evrelin.Scale.Avalonia.Async;
-using Evrelin.Scale.Avalonia.Commands;
 using Evrelin.Scale.Avalonia.Contracts;
-using Evrelin.Scale.Avalonia.Enumerations;
 using Evrelin.Scale.Avalonia.Extensions;
 using Evrelin.Scale.Avalonia.Helpers;
 using Evrelin.Scale.Avalonia.Mapping;
 using Evrelin.Scale.Avalonia.Models;
 using Evrelin.Scale.Avalonia.Records;
-using Evrelin.Scale.Avalonia.Validations;
 using Evrelin.Scale.Common.Contracts;
 using Evrelin.Scale.Contracts;
-using Evrelin.Scale.Core.Constants;
-using Evrelin.Scale.Core.Enums;
 using Evrelin.Scale.Core.Exceptions;
 using Evrelin.Scale.Core.Extensions;
-using Evrelin.Scale.Core.Models;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Enums;
-using Evrelin.Scale.ExistingImplementations.Contracts;
 using Evrelin.Scale.External.Contracts;
 using Evrelin.Scale.External.Core.Contracts;
 using Evrelin.Scale.External.Core.Extensions;
 using Evrelin.Scale.External.Core.Models;
 using Evrelin.Scale.External.LibUsb.Contracts;
 using Evrelin.Scale.External.Pennsylvania.Contracts;
-using Evrelin.Scale.External.Scale523.Options;
-using Evrelin.Scale.External.Scale4329.Options;
 using Evrelin.Scale.Mock;
 using Evrelin.Scale.Network.Common.Contracts;
-using Evrelin.Scale.Network.Common.Enumerations;
-using Evrelin.Scale.Network.Common.Extensions;
 using Evrelin.Scale.Network.Common.Models;
 using Evrelin.Scale.Network.Common.Records;
 using Evrelin.Scale.Options;
@@ -73,10 +61,8 @@ using Evrelin.Scale.RaspberryPi.Options;
 using Evrelin.Scale.Rest.ResponseModels;
 using Evrelin.Scale.Services;
 using Evrelin.Scale.Services.Contracts;
-using Evrelin.Scale.Services.Exceptions;
 using Evrelin.Scale.Services.Models;
 using Evrelin.Scale.Services.Providers;
-using Evrelin.Scale.Windows;
 
 namespace Evrelin.Scale.Avalonia.ViewModels;
 
@@ -283,7 +269,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         var version = typeof(MainWindowViewModel).Assembly.GetName().Version ?? new(0, 0);
         this.appVersion = version.ToSmartVersionString();
         this.machineId = this.dataContextMapper.MapMachineId(this.machineIdProvider.MachineId, this.machineIdProvider.MachineCrc);
-        this.deviceWebUrl = Constants.ShortLink4DScaleWebMonitorUrl(this.machineId.Crc);
+        this.deviceWebUrl = Constants.ShortLinkpriteFenWebMonitorUrl(this.machineId.Crc);
 
         this.rawHardwareKey = this.hardwareKeyDevice.TryReadRaw();
         this.hardwareKey = this.hardwareKeyDevice.TryReadHardwareKey() ?? SoftwareKeyProvider.ResolveKey();
@@ -332,7 +318,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
                 if (AvaloniaHelper.TryGetPrimaryScreen() is { } screen)
                 {
                     this.Log($"Detected screen size in points {screen.SizeInPoints()}");
-                    this.Log($"Detected screen size in pixels {screen.SizeInPixels()} (scaling factor {screen.PixelDensity:P0})");
+                    this.Log($"Detected screen size in pixels {screen.SizeInPixels()} (scaling factor {screen.Scaling:P0})");
                 }
 
                 this.senderHubClient = this.ConstructSenderHubClient("https://api.device-portal.example");
@@ -378,7 +364,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         this.allPackages = new ObservableCollection<OrderPackage>();
         this.allProducts = new ObservableCollection<ProductByBarcodeMatch>();
         
-        Task.Run(this.RunNetworkStateTimerAsync);
+        Task.Run(this.RefreshNetworkStateLoopAsync);
         this.ConfigureNetworkConnectionTimer();
         this.ConfigureUpdateTimer();
         this.ConfigureAppIntegrationConnectionStatusTimer();
@@ -418,7 +404,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
     public bool IsDesktopModel => this.HardwareKey?.DeviceVersion.IsDesktop() ?? false;
     public bool IsMicroModel => this.HardwareKey?.DeviceVersion.IsMicro() ?? false;
     public bool DeviceHasWeightSensor => true;
-    public bool DeviceHasDimensioner => this.HardwareKey?.DimensionerKind is not DimensionerKind.None;
+    public bool DeviceHasDimensioner => this.HardwareKey?.DimensionerKind is not DimensionerKind.Unknown;
 
     public bool DeviceHasPackageDetector => !this.packageDetectorOptions.IsEmpty;
 

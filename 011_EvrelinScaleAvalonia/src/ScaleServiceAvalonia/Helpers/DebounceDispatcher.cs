@@ -13,7 +13,7 @@ namespace Evrelin.Scale.Avalonia.Helpers {
 
         private DateTime TimerLastHit { get; set; } = DateTime.UtcNow.AddYears(-1);
 
-        public void Debounce(int interval, Action action, DispatcherPriority priority = DispatcherPriority.ApplicationIdle) {
+        public void Debounce(int interval, Action action, DispatcherPriority? priority = null) {
             if (interval == 0) {
                 action.Invoke();
                 return;
@@ -26,7 +26,7 @@ namespace Evrelin.Scale.Avalonia.Helpers {
 
             timer = null;
 
-            timer = new DispatcherTimer(TimeSpan.FromMilliseconds(interval), priority, (s, e) => {
+            timer = new DispatcherTimer(TimeSpan.FromMilliseconds(interval), priority ?? DispatcherPriority.ApplicationIdle, (s, e) => {
                 if (timer == null)
                     return;
 
@@ -43,7 +43,7 @@ namespace Evrelin.Scale.Avalonia.Helpers {
             timer.Start();
         }
 
-        public void Throttle(int interval, Action<uint?> action, DispatcherPriority priority = DispatcherPriority.ApplicationIdle) {
+        public void Throttle(int interval, Action<uint?> action, DispatcherPriority? priority = null) {
             if (interval == 0) {
                 action.Invoke(null);
                 return;
@@ -51,7 +51,7 @@ namespace Evrelin.Scale.Avalonia.Helpers {
 
             var eventId = Interlocked.Increment(ref lastEventId);
 
-            PerformOnMainThread(() => ThrottleCore(interval, action, eventId, priority));
+            PerformOnMainThread(() => ThrottleCore(interval, action, eventId, priority ?? DispatcherPriority.ApplicationIdle));
         }
 
         private void ThrottleCore(int interval, Action<uint?> action, uint eventId, DispatcherPriority priority) {

@@ -17,7 +17,7 @@ namespace Evrelin.Scale.Avalonia.Mapping {
 
             var weight = normalize ? source.Normalize() : lessPrecise;
 
-            if (source.Unit == WeightUnits.Pound) {
+            if (source.Unit == WeightUnits.Pounds) {
                 var (pounds, ounces, hasNegativeParts) = lessPrecise.GetPoundsAndOunces();
 
                 return new() {

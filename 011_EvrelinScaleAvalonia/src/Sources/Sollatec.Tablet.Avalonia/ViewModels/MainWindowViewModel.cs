@@ -213,7 +213,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
 
         Weight tare = containerOptions.Tare?.ToRecord();
 
-        tareable.SetTare(tare ?? Weight.Zero);
+        tareable.SetTare(tare ?? global::Evrelin.Scale.Core.Records.Weight.Zero);
 
         RefreshData();
     }
@@ -263,7 +263,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
 
     private Task PerformSettingsCodeWorkflowAsync()
     {
-        return this.ShowDialogAsync<SettingsWindowViewModel, bool>(ViewFactory.Settings, SpecifyChild);
+        return this.ShowDialogAsync<SettingsWindowViewModel, bool>(ViewFactory.Settings, ConfigureSettingsWindow);
     }
 
     private Task<bool?> PerformInactivityPromptWorkflowAsync()
@@ -335,10 +335,10 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
                 case ResetOptions.Team:
                     await deviceResetService.ResetTeamAsync();
                     break;
-                case ResetOptions.Settings:
+                case ResetOptions.UserPreferences:
                     await deviceResetService.ResetUserPreferencesAsync();
                     break;
-                case ResetOptions.Calibration:
+                case ResetOptions.HardwareCalibration:
                     await deviceResetService.ResetHardwareCalibrationAsync();
                     break;
                 default:
@@ -365,7 +365,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
             case PowerLevel.RestartDevice:
                 await devicePowerOffService.RestartDeviceAsync();
                 break;
-            case PowerLevel.Shutdown:
+            case PowerLevel.ShutdownDevice:
                 await devicePowerOffService.ShutdownAsync();
                 break;
             default:
@@ -634,7 +634,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
         }
 
         Log("Starting NFC initialization script...");
-        string shortLink = Constants.ShortLink4DScaleNfcUrl(machineId.Crc);
+        string shortLink = Constants.ShortLinkpriteFenNfcUrl(machineId.Crc);
 
         try
         {

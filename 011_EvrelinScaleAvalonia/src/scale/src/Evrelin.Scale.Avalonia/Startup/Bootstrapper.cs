@@ -12,12 +12,10 @@ using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Avalonia.Views;
 using Evrelin.Scale.Common.Configuration;
 using Evrelin.Scale.Common.Contracts;
-using Evrelin.Scale.Common.Data;
 using Evrelin.Scale.Common.Helpers;
 using Evrelin.Scale.Common.Providers;
 using Evrelin.Scale.Common.Services;
 using Evrelin.Scale.Contracts;
-using Evrelin.Scale.Data;
 using Evrelin.Scale.External.Contracts;
 using Evrelin.Scale.External.Core.Contracts;
 using Evrelin.Scale.External.Core.Models;
@@ -98,16 +96,15 @@ public static class Bootstrapper
     {
         switch (OperatingSystemHelper.OperatingSystem)
         {
-            case Enums.KnownOperatingSystem.MacOs:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Raspbian:
                 services.RegisterSingleton<IMachineIdProvider, CpuSerialNumberBasedMachineIdProvider>(resolver);
                 break;
 
-            case Enums.KnownOperatingSystem.Linux:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Linux:
                 services.RegisterSingleton<IMachineIdProvider, FileMachineIdProvider>(resolver);
                 break;
 
-            case Enums.KnownOperatingSystem.Windows:
-            case Enums.KnownOperatingSystem.WindowsCe:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Windows:
                 services.RegisterSingleton<IMachineIdProvider, Mock.Providers.WindowsNetbiosMachineIdProvider>(resolver);
                 break;
 
@@ -135,14 +132,14 @@ public static class Bootstrapper
 
         services.RegisterSingleton<IAppContentRootProvider, AppContentRootProvider>(resolver);
 
-        var hardwareKey = configuration.ReadHardwareKey();
+        var hardwareKey = PoorMansDependencyInjection.ReadHardwareKey(configuration);
 
         switch (hardwareKey?.DimensionerKind)
         {
-            case Enums.DimensionerKind.Dewalt:
+            case Evrelin.Scale.Enums.DimensionerKind.EXTERNAL_DeWalt:
                 services.RegisterSingleton<IDimensionerSerialPortProvider, DewaltDimensionerSerialPortProvider>(resolver);
                 break;
-            case Enums.DimensionerKind.Jrt:
+            case Evrelin.Scale.Enums.DimensionerKind.EXTERNAL_JRT:
                 services.RegisterSingleton<IDimensionerSerialPortProvider, JrtDimensionerSerialPortProvider>(resolver);
                 break;
             default:
@@ -153,10 +150,10 @@ public static class Bootstrapper
 
         switch (OperatingSystemHelper.OperatingSystem)
         {
-            case Enums.KnownOperatingSystem.MacOs:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Raspbian:
                 services.RegisterSingleton<IWifiScriptsProvider, Network.Linux.Providers.LinuxWifiScriptsProvider>(resolver);
                 break;
-            case Enums.KnownOperatingSystem.Linux:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Linux:
                 services.RegisterSingleton<IWifiScriptsProvider, Network.Linux.Providers.LinuxWifiScriptsProvider>(resolver);
                 break;
         }
@@ -295,7 +292,6 @@ public static class Bootstrapper
 
         services.ConfigureUserWritableOptions(
             resolver: resolver,
-            services: services,
             configuration: configuration,
             section: presentationSection,
             baseline: presentationBaseline,
@@ -313,7 +309,6 @@ public static class Bootstrapper
 
         services.ConfigureUserWritableOptions(
             resolver: resolver,
-            services: services,
             configuration: configuration,
             section: timerSection,
             baseline: timerOptionsBaseline,
@@ -322,7 +317,6 @@ public static class Bootstrapper
 
         services.ConfigureUserWritableOptions(
             resolver: resolver,
-            services: services,
             configuration: configuration,
             section: appIntegrationSection,
             baseline: appIntegrationBaseline,
@@ -335,7 +329,6 @@ public static class Bootstrapper
 
         services.ConfigureUserWritableOptions(
             resolver: resolver,
-            services: services,
             configuration: configuration,
             section: containerSection,
             baseline: containerOptionsBaseline,
@@ -346,7 +339,6 @@ public static class Bootstrapper
 
         services.ConfigureUserWritableOptions(
             resolver: resolver,
-            services: services,
             configuration: configuration,
             section: kernSection,
             baseline: kernBaseline,
@@ -362,7 +354,6 @@ public static class Bootstrapper
 
         services.ConfigureUserWritableOptions(
             resolver: resolver,
-            services: services,
             configuration: configuration,
             section: adsSection,
             baseline: adsBaseline,
@@ -378,7 +369,6 @@ public static class Bootstrapper
 
         services.ConfigureUserWritableOptions(
             resolver: resolver,
-            services: services,
             configuration: configuration,
             section: usbSection,
             baseline: usbBaseline,
@@ -513,12 +503,12 @@ public static class Bootstrapper
         services.RegisterScoped<IPennsylvaniaScaleSerialPortProvider, PennsylvaniaScaleSerialPortProvider>(resolver);
 
         // Loggers.
-        services.RegisterScoped<ILogger, Evrelin.Scale.External.Dimensioner.Core.Logging.DebugLogger>(resolver);
+        services.RegisterScoped<Microsoft.Extensions.Logging.ILogger, Evrelin.Scale.External.Dimensioner.Core.Logging.DebugLogger>(resolver);
 
         // Platform-specific implementations.
         switch (OperatingSystemHelper.OperatingSystem)
         {
-            case Enums.KnownOperatingSystem.MacOs:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Raspbian:
                 services.RegisterScoped<IBashCommandService, BashCommandService>(resolver);
 
                 services.RegisterScoped<IHidStreamProvider, BashHidStreamProvider>(resolver);
@@ -528,7 +518,7 @@ public static class Bootstrapper
                 services.RegisterScoped<ISerialDeviceEnumerationService, BashSerialDeviceEnumerationService>(resolver);
                 break;
 
-            case Enums.KnownOperatingSystem.Linux:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Linux:
                 services.RegisterScoped<IBashCommandService, BashCommandService>(resolver);
 
                 services.RegisterScoped<IHidStreamProvider, BashHidStreamProvider>(resolver);
@@ -538,7 +528,7 @@ public static class Bootstrapper
                 services.RegisterScoped<ISerialDeviceEnumerationService, BashSerialDeviceEnumerationService>(resolver);
                 break;
 
-            case Enums.KnownOperatingSystem.Windows:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Windows:
                 services.RegisterScoped<IHidStreamProvider, HidSharpHidStreamProvider>(resolver);
                 services.RegisterScoped<INetworkConfigService, NullNetworkConfigService>(resolver);
                 services.RegisterScoped<IKeyboardInterfaceService, NullKeyboardInterfaceService>(resolver);
@@ -546,20 +536,19 @@ public static class Bootstrapper
                 services.RegisterScoped<ISerialDeviceEnumerationService, SerialPortStreamSerialDeviceEnumerationService>(resolver);
                 break;
 
-            case Enums.KnownOperatingSystem.Unknown:
-            case Enums.KnownOperatingSystem.WindowsCe:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Unknown:
                 throw new Exception($"Unsupported platform {OperatingSystemHelper.OperatingSystem}");
         }
 
         services.RegisterScoped<IHidScaleStreamInspector, HidScaleStreamInspector>(resolver);
 
         // Dimension factory.
-        var hardwareKey = configuration.ReadHardwareKey();
+        var hardwareKey = PoorMansDependencyInjection.ReadHardwareKey(configuration);
 
         switch (hardwareKey?.DimensionerKind)
         {
-            case Enums.DimensionerKind.Dewalt:
-            case Enums.DimensionerKind.Jrt:
+            case Evrelin.Scale.Enums.DimensionerKind.EXTERNAL_DeWalt:
+            case Evrelin.Scale.Enums.DimensionerKind.EXTERNAL_JRT:
                 services.RegisterScoped<IDimensionerManager, DimensionerManager>(resolver);
                 services.RegisterScoped<ITripletDimensionerManager, TripletDimensionerManager>(resolver);
                 break;
@@ -577,8 +566,8 @@ public static class Bootstrapper
 
         switch (OperatingSystemHelper.OperatingSystem)
         {
-            case Enums.KnownOperatingSystem.MacOs:
-            case Enums.KnownOperatingSystem.Linux:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Raspbian:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Linux:
                 {
                     services.RegisterScoped<IDeviceResetService, DeviceResetService>(resolver);
                     services.RegisterScoped<IDevicePowerOffService, Evrelin.Scale.Common.Linux.Services.GuiNixPowerOffService>(resolver);
@@ -586,7 +575,7 @@ public static class Bootstrapper
                 }
                 break;
 
-            case Enums.KnownOperatingSystem.Windows:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Windows:
                 {
                     services.RegisterScoped<IDeviceResetService, DeviceResetService>(resolver);
                     services.RegisterScoped<IDevicePowerOffService, Evrelin.Scale.Common.Windows.Services.CliWinPowerOffService>(resolver);
@@ -594,8 +583,7 @@ public static class Bootstrapper
                 }
                 break;
 
-            case Enums.KnownOperatingSystem.Unknown:
-            case Enums.KnownOperatingSystem.WindowsCe:
+            case Evrelin.Scale.Enums.KnownOperatingSystem.Unknown:
                 throw new Exception($"Unsupported platform {OperatingSystemHelper.OperatingSystem}");
         }
     }

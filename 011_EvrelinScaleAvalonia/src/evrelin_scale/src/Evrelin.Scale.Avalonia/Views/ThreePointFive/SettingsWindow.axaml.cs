@@ -78,14 +78,14 @@ public class SettingsWindow
     private void HandleAppSettingChanged(object? sender, RoutedEventArgs args)
     {
         this.appSettingsThrottler.Throttle(
-            milliseconds: this.throttlingOptions.SaveAppSettings,
+            interval: this.throttlingOptions.SaveAppSettings,
             action: _ => this.ViewModel?.SaveAppSettings());
     }
 
     private void HandleAppSettingChanged(object? sender, SelectionChangedEventArgs args)
     {
         this.appSettingsThrottler.Throttle(
-            milliseconds: this.throttlingOptions.SaveAppSettings,
+            interval: this.throttlingOptions.SaveAppSettings,
             action: _ => this.ViewModel?.SaveAppSettings());
     }
 }

@@ -1,4 +1,4 @@
-namespace Evrelin.Scale.Rest.ResponseModels;
+namespace Evrelin.Scale.Core.Records;
 
 /// <summary>
 /// A package of an order in the app integration.

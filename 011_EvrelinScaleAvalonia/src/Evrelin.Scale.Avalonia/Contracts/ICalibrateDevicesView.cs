@@ -1,0 +1,10 @@
+using Evrelin.Scale.Avalonia.ViewModels;
+using ReactiveUI;
+
+namespace Evrelin.Scale.Avalonia.Contracts;
+
+public interface ICalibrateDevicesView : IViewFor<CalibrateDevicesWindowViewModel>
+{
+    void WithCancellationToken(CancellationToken cancellationToken);
+    void PeformCalibration();
+}

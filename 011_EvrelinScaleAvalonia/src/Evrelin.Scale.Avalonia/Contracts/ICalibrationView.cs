@@ -1,0 +1,6 @@
+namespace Evrelin.Scale.Avalonia.Contracts;
+
+public interface ICalibrationView
+{
+    bool UsePartialCalibration { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace Evrelin.Scale.Avalonia.Contracts;
+
+public interface INotActivatedView
+{
+}

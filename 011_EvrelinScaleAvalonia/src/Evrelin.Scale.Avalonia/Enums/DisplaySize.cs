@@ -1,0 +1,7 @@
+namespace Evrelin.Scale.Avalonia.Enums;
+
+public enum DisplaySize
+{
+    Ten,
+    ThreePointFive
+}

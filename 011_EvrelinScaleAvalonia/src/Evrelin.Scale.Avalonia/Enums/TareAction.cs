@@ -1,0 +1,8 @@
+namespace Evrelin.Scale.Avalonia.Enums;
+
+public enum TareAction
+{
+    RestoreLast,
+    ZeroOut,
+    UseCurrentReading
+}
