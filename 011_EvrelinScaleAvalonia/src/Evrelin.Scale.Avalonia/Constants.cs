@@ -18,7 +18,24 @@ public static class Constants
         return $"https://nfc.weighstation.example/d/{serialNumber.ToLowerInvariant()}";
     }
 
-    public const string SentryDsn = "https://<sentry-public-key>@<sentry-org>.ingest.sentry.io/<sentry-project-id>";
+    /// <summary>
+    /// The Sentry DSN from the settings (appsettings.json, appsettings.Overrides.json); empty turns Sentry off.
+    /// Read before anything else, so a missing or broken settings file leaves Sentry off and the error window shows it.
+    /// </summary>
+    public static string SentryDsn
+    {
+        get
+        {
+            try
+            {
+                return AppConfigurationBuilder.GetInitialConfiguration()[nameof(SentryDsn)] ?? string.Empty;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+        }
+    }
 
     public const string ProductionpriteFenApiUrl = "https://api.weighstation.example";
 

@@ -8,8 +8,8 @@ namespace Evrelin.Scale.Tests.Services;
 
 public sealed class DeviceUpdateServiceTests : IDisposable
 {
-    // The service's CDN base URI is a constant; the in-test handler answers, nothing leaves the machine.
-    private const string AppRoute = "https://api.device-cdn.example/cdn/apps/WeightAndCubingApp";
+    // The CDN base URI comes from the Updater settings; the in-test handler answers, nothing leaves the machine.
+    private const string AppRoute = "http://127.0.0.1:9/cdn/apps/WeightAndCubingApp";
 
     private static readonly Uri DownloadUri = new("http://127.0.0.1:9/files/release.zip");
     private static readonly Version Release = new(2, 1, 0);
@@ -27,7 +27,8 @@ public sealed class DeviceUpdateServiceTests : IDisposable
         ExtractTarget = "publish",
         ExtractLocation = "/opt/4DScale",
         App = "/opt/4DScale/Evrelin.Scale.Avalonia",
-        UpdateApp = Path.Combine(folder, "updater.sh")
+        UpdateApp = Path.Combine(folder, "updater.sh"),
+        ApiUrl = "http://127.0.0.1:9/cdn"
     };
 
     public void Dispose() => Directory.Delete(folder, true);

@@ -6,4 +6,5 @@ public class AppIntegrationOptions
 
     public bool UseAppIntegration { get; set; }
     public bool UsePennsylvaniaScale { get; set; }
+    public bool UseSimulatedDevices { get; set; }
 }

@@ -92,7 +92,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 			Result<AuthToken> authTokenResult = await ResolveAuthTokenAsync();
 			authTokenResult.ThrowIfUnsuccessful();
 
-			Result result = await scale4DApiClient.TestSellerCloudAppIntegrationConfiguredCredentials("https://api.measurements.example", authTokenResult.Data);
+			Result result = await scale4DApiClient.TestSellerCloudAppIntegrationConfiguredCredentials(apiOptions.MeasurementsUrl, authTokenResult.Data);
 			AppIntegrationConnectionStatus = result.IsSuccessful;
 		}
 		catch (Exception ex)
@@ -246,7 +246,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 			.Concat(measurementsMetadata)
 			.ToDictionary(pair => pair.Key, pair => pair.Value);
 
-		Result<DeviceState> saveDeviceStateResult = await scale4DApiClient.SaveDeviceStateAsync("https://api.measurements.example", authTokenResult.Data, machineId.Crc, scaleMetadata);
+		Result<DeviceState> saveDeviceStateResult = await scale4DApiClient.SaveDeviceStateAsync(apiOptions.MeasurementsUrl, authTokenResult.Data, machineId.Crc, scaleMetadata);
 
 		if (!saveDeviceStateResult.IsSuccessful)
 		{

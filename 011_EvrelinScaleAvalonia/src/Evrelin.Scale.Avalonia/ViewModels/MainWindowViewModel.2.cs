@@ -106,7 +106,8 @@ namespace Evrelin.Scale.Avalonia.ViewModels
 
         private ISenderHubClient ConstructSenderHubClient(string apiServer)
         {
-            var url = new Uri(apiServer.WithRoute("/hubs/sender")).WithScheme("wss");
+            var url = new Uri(apiServer.WithRoute("/hubs/sender"));
+            url = url.WithScheme(url.Scheme == Uri.UriSchemeHttps ? "wss" : "ws");
 
             var connection = new HubConnectionBuilder()
                 .WithUrl(url)

@@ -87,7 +87,7 @@ public partial class MainWindowViewModel : ViewModelBase,
         {
             return;
         }
-        var pingResult = NetworkAvailabilityHelper.Check();
+        var pingResult = NetworkAvailabilityHelper.Check(apiOptions.PingAddress);
         NetworkConnectionState = pingResult switch
                                  {
 	                                 IPStatus.Unknown => ConnectionState.Disconnected,
@@ -214,7 +214,7 @@ public partial class MainWindowViewModel : ViewModelBase,
             return;
         }
         StartDevices();
-        senderHubClient = ConstructSenderHubClient("https://api.scale-device.example");
+        senderHubClient = ConstructSenderHubClient(apiOptions.HubUrl);
         if(senderHubClient is not null)
         {
 	        _ = Task.Run(() => InitializeSenderHubClientAsync(senderHubClient, ConstructDeviceMeta));

@@ -235,12 +235,12 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         TryExecuteTopLevelOperation(Shutdown);
     }
 
-    private void HandleRestart() {
+    public void HandleRestart() {
         TryExecuteTopLevelOperation(
             () => HandleDevicePowerOff(PowerLevel.RestartApp));
     }
 
-    private void HandleUpdate() {
+    public void HandleUpdate() {
         var version = ShouldUpdateVersion;
 
         if (version is null) return;
@@ -259,11 +259,11 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         }
     }
 
-    private void HandleStartDevices() {
+    public void HandleStartDevices() {
         TryExecuteTopLevelOperation(StartDevices);
     }
 
-    private void HandleStopDevices() {
+    public void HandleStopDevices() {
         TryExecuteTopLevelOperation(
             StopDevices);
     }
@@ -272,7 +272,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         TryExecuteTopLevelOperation(RefreshData);
     }
 
-    private void HandleReadTara() {
+    public void HandleReadTara() {
         TryExecuteTopLevelOperation(ReadTara);
     }
 
@@ -316,19 +316,19 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         TryExecuteTopLevelOperation(() => AddImageToLoggedReadingAsync(loggedReadingId));
     }
 
-    private void HandleShowQrCode() {
+    public void HandleShowQrCode() {
         TryExecuteTopLevelOperation(PerformQrCodeWorkflowAsync);
     }
 
-    private void HandleShowLog() {
+    public void HandleShowLog() {
         TryExecuteTopLevelOperation(PerformLogCodeWorkflowAsync);
     }
 
-    private void HandleShowSubscribers() {
+    public void HandleShowSubscribers() {
         TryExecuteTopLevelOperation(PerformSubscribersCodeWorkflowAsync);
     }
 
-    private void HandleShowNetworking() {
+    public void HandleShowNetworking() {
         switch (OperatingSystemHelper.OperatingSystem) {
             case KnownOperatingSystem.Raspbian:
                 TryExecuteTopLevelOperation(PerformNetworkingCodeWorkflowAsync);
@@ -344,7 +344,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         }
     }
 
-    private void HandleShowSettings() {
+    public void HandleShowSettings() {
         TryExecuteTopLevelOperation(PerformSettingsCodeWorkflowAsync);
     }
 
@@ -352,7 +352,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         TryExecute(ChangeExposedOptionForDeviceAsync);
     }
 
-    private void HandleCalibrate() {
+    public void HandleCalibrate() {
         TryExecuteTopLevelOperation(
             () => PerformCalibrationWorkflowAsync(false));
     }

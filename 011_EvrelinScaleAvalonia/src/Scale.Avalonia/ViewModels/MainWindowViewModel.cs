@@ -97,6 +97,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
     private readonly IWritableOptions<AppIntegrationOptions> writableAppIntegrationOptions;
     private readonly ContainerOptions containerOptions;
     private readonly ThrottlingOptions throttlingOptions;
+    private readonly ApiOptions apiOptions;
     private readonly KernScaleV1Options kernScaleV1Options;
     private readonly AdsScaleV2Options adsScaleV2Options;
     private readonly UsbScaleV2Options usbScaleV2Options;
@@ -217,6 +218,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         IWritableOptions<ContainerOptions> writableContainerOptions,
         IOptions<ContainerOptions> containerOptions,
         IOptions<ThrottlingOptions> throttlingOptions,
+        IOptions<ApiOptions> apiOptions,
         IOptions<KernScaleV1Options> kernScaleV1Options,
         IOptions<AdsScaleV2Options> adsScaleV2Options,
         IOptions<UsbScaleV2Options> usbScaleV2Options,
@@ -254,6 +256,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         this.writableContainerOptions = writableContainerOptions;
         this.containerOptions = containerOptions.Value;
         this.throttlingOptions = throttlingOptions.Value;
+        this.apiOptions = apiOptions.Value;
         this.kernScaleV1Options = kernScaleV1Options.Value;
         this.adsScaleV2Options = adsScaleV2Options.Value;
         this.usbScaleV2Options = usbScaleV2Options.Value;
@@ -274,7 +277,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         this.rawHardwareKey = this.hardwareKeyDevice.TryReadRaw();
         this.hardwareKey = this.hardwareKeyDevice.TryReadHardwareKey() ?? SoftwareKeyProvider.ResolveKey();
 
-        this.useSimulatedDevices = false;
+        this.useSimulatedDevices = this.appIntegrationOptions.UseSimulatedDevices;
 
         this.weightUnit = this.presentationOptions.WeightUnit;
         this.dimensionUnit = this.presentationOptions.DimensionUnit;
@@ -321,7 +324,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
                     this.Log($"Detected screen size in pixels {screen.SizeInPixels()} (scaling factor {screen.Scaling:P0})");
                 }
 
-                this.senderHubClient = this.ConstructSenderHubClient("https://api.device-portal.example");
+                this.senderHubClient = this.ConstructSenderHubClient(this.apiOptions.HubUrl);
 
                 Task.Run(()=>InitializeSenderHubClientAsync(this.senderHubClient, this.ConstructDeviceMeta));
                 

@@ -27,7 +27,7 @@ namespace Evrelin.Scale.Services.Implementation
 
         public async Task<Result<T>> GetLatestReleaseAsync()
         {
-            Result<T> requestTask = await sellerCloudAppsApiClient.GetLatestReleaseForKnownAppAsync(baseUri: Constants.SellerHardwareCdnApiBaseUri, app: KnownApp.WeightAndCubingApp);
+            Result<T> requestTask = await sellerCloudAppsApiClient.GetLatestReleaseForKnownAppAsync(baseUri: updateOptions.ApiUrl, app: KnownApp.WeightAndCubingApp);
 
             if (!requestTask.IsSuccessful)
             {
@@ -39,7 +39,7 @@ namespace Evrelin.Scale.Services.Implementation
 
         public async Task<Result<T>> GetReleaseAsync(string version)
         {
-            Result<T> requestTask = await sellerCloudAppsApiClient.GetReleaseForKnownAppByVersionAsync(baseUri: Constants.SellerHardwareCdnApiBaseUri, app: KnownApp.WeightAndCubingApp, version: version);
+            Result<T> requestTask = await sellerCloudAppsApiClient.GetReleaseForKnownAppByVersionAsync(baseUri: updateOptions.ApiUrl, app: KnownApp.WeightAndCubingApp, version: version);
 
             if (!requestTask.IsSuccessful)
             {

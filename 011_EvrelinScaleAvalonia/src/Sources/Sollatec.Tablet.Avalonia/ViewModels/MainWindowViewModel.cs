@@ -404,12 +404,12 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
 
     private Task<Result<IEnumerable<OrderPackage>>> ResolveScannedOrderPackages(AuthToken authToken, string order)
     {
-        return scale4DApiClient.FetchOrderPackagesAsync("https://api.weighing-service.example", authToken, order);
+        return scale4DApiClient.FetchOrderPackagesAsync(apiOptions.WeighingServiceUrl, authToken, order);
     }
 
     public Task<Result<IEnumerable<ProductByBarcodeMatch>>> ResolveBarcodeProducts(AuthToken authToken, string barcode)
     {
-        return scale4DApiClient.FetchProductsByBarcodeAsync("https://api.weighing-service.example", authToken, barcode);
+        return scale4DApiClient.FetchProductsByBarcodeAsync(apiOptions.WeighingServiceUrl, authToken, barcode);
     }
 
     private async Task<OrderPackage> ResolveSelectedPackageAsync(AuthToken authToken, string order)

@@ -88,7 +88,7 @@ public class ErrorWindowViewModel : ViewModelBase
         set => this.RaiseAndSetIfChanged(ref stackTrace, value);
     }
 
-    private void HandleShutdown()
+    public void HandleShutdown()
     {
         TryExecuteTopLevelOperation(Shutdown);
     }

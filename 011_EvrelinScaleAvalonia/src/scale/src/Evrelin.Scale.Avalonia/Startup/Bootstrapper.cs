@@ -453,6 +453,7 @@ public static class Bootstrapper
         #region Update
         
         services.ConfigureReadOnlyOptions(resolver, updateOptions);
+        services.ConfigureReadOnlyOptions(resolver, configuration.GetSection(ApiOptions.SectionName).GetRequired<ApiOptions>());
 
         #endregion
 
