@@ -1,6 +1,7 @@
 // Stand-in for the maker's servers: the REST routes Scale4DApiClient calls, each checked against the api key the hub pushed.
 using System.Text.Json;
 using Evrelin.Scale.Api.Client.SignalR.Concrete;
+using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Rest.ResponseModels;
 using Microsoft.AspNetCore.SignalR;
 

@@ -11,6 +11,7 @@ using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Factories;
 using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Tests.ModelSwitcher;
+using EvnoLia.Net.Http.Models;
 using Splat;
 
 namespace Evrelin.Scale.Tests.Gui;
@@ -20,13 +21,16 @@ public sealed class MainWindowTests : IDisposable
 {
     // The hub address is a listener on this machine; the ping target is this machine.
     private readonly TcpListener hub = new(IPAddress.Loopback, 0);
+    private readonly TcpListener rest = new(IPAddress.Loopback, 0);
 
     // The program opens one main window whose view model lives as long as it: each test registers the program anew and closes its window.
     private MainWindowViewModel RegisterProgram()
     {
         File.Delete(KeyFileBackup.KeyFilePath);
         hub.Start();
+        rest.Start();
         var hubUrl = $"http://127.0.0.1:{((IPEndPoint)hub.LocalEndpoint).Port}";
+        var restUrl = $"http://127.0.0.1:{((IPEndPoint)rest.LocalEndpoint).Port}";
         var folder = Directory.CreateTempSubdirectory("gui-").FullName;
 
         foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "appsettings.*json")
@@ -41,7 +45,7 @@ public sealed class MainWindowTests : IDisposable
             {
               "AppIntegration": { "UseSimulatedDevices": true },
               "Timer": { "CheckNetworkConnectionInterval": "00:00:00.500" },
-              "Api": { "MeasurementsUrl": "{{hubUrl}}", "WeighingServiceUrl": "{{hubUrl}}", "HubUrl": "{{hubUrl}}", "PingAddress": "127.0.0.1" },
+              "Api": { "MeasurementsUrl": "{{restUrl}}", "WeighingServiceUrl": "{{restUrl}}", "HubUrl": "{{hubUrl}}", "PingAddress": "127.0.0.1" },
               "Updater": { "ApiUrl": "{{hubUrl}}/cdn" }
             }
             """);
@@ -50,7 +54,11 @@ public sealed class MainWindowTests : IDisposable
         return Locator.Current.GetService<MainWindowViewModel>()!;
     }
 
-    public void Dispose() => hub.Stop();
+    public void Dispose()
+    {
+        hub.Stop();
+        rest.Stop();
+    }
 
     private static async Task<bool> WaitUntil(Func<bool> condition)
     {
@@ -84,7 +92,7 @@ public sealed class MainWindowTests : IDisposable
     }
 
     [AvaloniaFact]
-    public async Task The_hub_and_the_ping_target_are_the_addresses_from_the_settings()
+    public async Task The_hub_the_weighing_service_and_the_ping_target_are_the_addresses_from_the_settings()
     {
         Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = DisplaySize.Ten;
         var viewModel = RegisterProgram();
@@ -97,6 +105,13 @@ public sealed class MainWindowTests : IDisposable
         Assert.True(await WaitUntil(() => viewModel.NetworkConnectionState == Evrelin.Scale.Enums.ConnectionState.Connected));
 
         hubConnection.Result.Dispose();
+
+        var restConnection = rest.AcceptTcpClientAsync();
+        _ = viewModel.ResolveBarcodeProducts(new AuthToken("Bearer", "key"), "012345678905");
+        Assert.True(await WaitUntil(() => restConnection.IsCompleted), "the products were not asked of the configured weighing service");
+        using var request = new StreamReader(restConnection.Result.GetStream());
+        Assert.EndsWith("/products/by-barcode/012345678905 HTTP/1.1", await request.ReadLineAsync());
+        restConnection.Result.Dispose();
     }
 
     [AvaloniaFact]
