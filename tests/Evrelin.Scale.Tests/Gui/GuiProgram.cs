@@ -1,0 +1,81 @@
+using System.Net;
+using System.Net.Sockets;
+using Avalonia.Threading;
+using Evrelin.Scale.Avalonia;
+using Evrelin.Scale.Avalonia.ViewModels;
+using Evrelin.Scale.Tests.ModelSwitcher;
+using Splat;
+
+namespace Evrelin.Scale.Tests.Gui;
+
+/// <summary>
+/// The GUI program registered as its start registers it (<see cref="Bootstrapper.Register"/>), from its shipped settings
+/// copied into a folder of its own, with the simulated devices, a calibrated container and every server address on this machine:
+/// the hub and the REST API are listeners here that nothing answers, unless <paramref name="serverUrl"/> names a server.
+/// The program opens one main window whose view model lives as long as it: each test registers the program anew and closes its windows.
+/// Tests that use it belong to the <see cref="KeyFileCollection"/> (the program reads the hardware key file, which this deletes).
+/// </summary>
+public sealed class GuiProgram : IDisposable
+{
+    public readonly TcpListener Hub = new(IPAddress.Loopback, 0);
+    public readonly TcpListener Rest = new(IPAddress.Loopback, 0);
+    public readonly string Folder = Directory.CreateTempSubdirectory("gui-").FullName;
+
+    public GuiProgram(string? userSettings = null, bool calibrated = true, string? serverUrl = null)
+    {
+        File.Delete(KeyFileBackup.KeyFilePath);
+        Hub.Start();
+        Rest.Start();
+        var hubUrl = serverUrl ?? $"http://127.0.0.1:{((IPEndPoint)Hub.LocalEndpoint).Port}";
+        var restUrl = serverUrl ?? $"http://127.0.0.1:{((IPEndPoint)Rest.LocalEndpoint).Port}";
+
+        foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "appsettings.*json")
+                     .Where(file => !file.EndsWith("User.json") && !file.EndsWith("HardwareCalibration.json") && !file.EndsWith("Overrides.json")))
+        {
+            File.Copy(file, Path.Combine(Folder, Path.GetFileName(file)));
+        }
+
+        if (calibrated)
+        {
+            File.WriteAllText(Path.Combine(Folder, "appsettings.HardwareCalibration.json"),
+                """{ "Container": { "Unit": "Centimeters", "X": 50.0, "Y": 50.0, "Z": 50.0 } }""");
+        }
+
+        File.WriteAllText(Path.Combine(Folder, "appsettings.Overrides.json"), $$"""
+            {
+              "AppIntegration": { "UseSimulatedDevices": true },
+              "Timer": { "CheckNetworkConnectionInterval": "00:00:00.500" },
+              "Api": { "MeasurementsUrl": "{{restUrl}}", "WeighingServiceUrl": "{{restUrl}}", "HubUrl": "{{hubUrl}}", "PingAddress": "127.0.0.1" },
+              "Updater": { "ApiUrl": "{{hubUrl}}/cdn" }
+            }
+            """);
+
+        if (userSettings is not null)
+        {
+            File.WriteAllText(Path.Combine(Folder, "appsettings.User.json"), userSettings);
+        }
+
+        Bootstrapper.Register(Locator.CurrentMutable, Locator.Current, AppConfigurationBuilder.BuildConfiguration(Folder));
+        ViewModel = Locator.Current.GetService<MainWindowViewModel>()!;
+    }
+
+    public MainWindowViewModel ViewModel { get; }
+
+    public void Dispose()
+    {
+        Hub.Stop();
+        Rest.Stop();
+    }
+
+    /// <summary>Runs the UI thread's jobs until <paramref name="condition"/> holds, for up to 10 s.</summary>
+    public static async Task<bool> WaitUntil(Func<bool> condition)
+    {
+        for (var i = 0; i < 200 && !condition(); i++)
+        {
+            Dispatcher.UIThread.RunJobs();
+            await Task.Delay(50);
+        }
+
+        return condition();
+    }
+}
