@@ -14,8 +14,8 @@ using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Common.Contracts;
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Options.Models;
-using Microsoft.Extensions.Options;
 using Evrelin.Scale.Tests.ModelSwitcher;
+using Microsoft.Extensions.Options;
 using Splat;
 
 namespace Evrelin.Scale.Tests.Gui;
