@@ -1,0 +1,171 @@
+using System.Reactive.Disposables;
+using System.Reflection;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.VisualTree;
+using EvnoLia.Results;
+using Evrelin.Scale.Api.Client.SignalR.Contracts;
+using Evrelin.Scale.Avalonia.Enums;
+using Evrelin.Scale.Avalonia.Factories;
+using Evrelin.Scale.Avalonia.ViewModels;
+using Evrelin.Scale.Avalonia.Views.TenInch;
+using Evrelin.Scale.Rest.ResponseModels;
+using Evrelin.Scale.Tests.ModelSwitcher;
+using Newtonsoft.Json.Linq;
+
+namespace Evrelin.Scale.Tests.Gui;
+
+[Collection(KeyFileCollection.Name)]
+public sealed class CalibrationAndPromptsTests
+{
+    [AvaloniaFact]
+    public async Task At_first_start_the_calibration_window_calibrates_the_empty_plate_into_the_calibration_file()
+    {
+        var calibrationFile = Path.Combine(AppContext.BaseDirectory, "appsettings.HardwareCalibration.json");
+        using var deleteCalibration = Disposable.Create(() => File.Delete(calibrationFile));
+        using var program = new GuiProgram(calibrated: false);
+        var main = ShowMainWindow(program, DisplaySize.Ten);
+        using var closeMain = Disposable.Create(main.Close);
+
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<CalibrateDevicesWindow>().Any()), "the calibration window did not open");
+        var window = main.OwnedWindows.OfType<CalibrateDevicesWindow>().Single();
+        using var closeWindow = Disposable.Create(window.Close);
+        Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Ready to calibrate.")));
+
+        Click(window, "Calibrate");
+
+        Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Reading data from dimensioner. Please wait...")));
+        // The empty plate is read for 10 s.
+        Assert.True(await GuiProgram.WaitUntil(() => !window.IsVisible) || await GuiProgram.WaitUntil(() => !window.IsVisible), "the calibration did not finish");
+        var container = JObject.Parse(File.ReadAllText(calibrationFile))["Container"]!;
+        Assert.Equal("Centimeters", (string?)container["Unit"]);
+        Assert.All(new[] { "X", "Y", "Z" }, side => Assert.InRange((double)container[side]!, 25 * 1.7, 34 * 1.7));
+        Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.Weight is not null), "the devices did not start after the calibration");
+    }
+
+    [AvaloniaFact]
+    public async Task A_calibration_stopped_before_any_reading_shows_why_and_the_devices_stay_off_until_calibrated()
+    {
+        using var program = new GuiProgram(calibrated: false);
+        var main = ShowMainWindow(program, DisplaySize.Ten);
+        using var closeMain = Disposable.Create(main.Close);
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<CalibrateDevicesWindow>().Any()), "the calibration window did not open");
+        var window = main.OwnedWindows.OfType<CalibrateDevicesWindow>().Single();
+        using var closeWindow = Disposable.Create(window.Close);
+
+        Click(window, "Calibrate");
+        Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Started dimensioner. Please wait...")));
+        Click(window, "Stop");
+
+        Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Did not receive any readings from the dimensioner!")), "the error was not shown");
+        Assert.Contains("Calibration could not finish.", Texts(window));
+        Click(window, "Close");
+        Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.Error == "Please calibrate the 4D Scale."));
+        Assert.False(program.ViewModel.AreDevicesInitialized);
+    }
+
+    [AvaloniaFact]
+    public async Task A_failed_log_reading_opens_the_error_prompt_with_the_reason()
+    {
+        using var program = new GuiProgram();
+        var main = ShowMainWindow(program, DisplaySize.Ten);
+        using var closeMain = Disposable.Create(main.Close);
+
+        Click(main, "Log reading");
+
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<ErrorPromptWindow>().Any()), "the error prompt did not open");
+        var prompt = main.OwnedWindows.OfType<ErrorPromptWindow>().Single();
+        Assert.Contains(Texts(prompt), text => text.StartsWith("No App Integration API Key received from Cloud!"));
+        Click(prompt, "Close");
+        Assert.True(await GuiProgram.WaitUntil(() => !prompt.IsVisible));
+    }
+
+    [AvaloniaFact]
+    public async Task The_inactivity_prompt_counts_down_yes_keeps_the_devices_and_no_answer_puts_them_to_sleep()
+    {
+        using var program = new GuiProgram(userSettings: """{ "Timer": { "InactivityCheckResponseTimeout": "00:00:02" } }""");
+        var viewModel = program.ViewModel;
+        var main = ShowMainWindow(program, DisplaySize.Ten);
+        using var closeMain = Disposable.Create(main.Close);
+        Assert.True(await GuiProgram.WaitUntil(() => viewModel.AreDevicesInitialized));
+
+        // The simulated devices' readings never rest (random weights and sizes): do what the measurements do
+        // once the readings have not changed for Timer:InactivityInterval.
+        Invoke(viewModel, "StopInactivityTracking");
+        var answered = (Task)Invoke(viewModel, "ShowInactivityPromptAsync")!;
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<InactivityPromptWindow>().Any()), "the inactivity prompt did not open");
+        var prompt = main.OwnedWindows.OfType<InactivityPromptWindow>().Single();
+        Click(prompt, "Yes");
+        Assert.True(await GuiProgram.WaitUntil(() => answered.IsCompleted));
+        Assert.True(viewModel.AreDevicesInitialized);
+        Assert.False(viewModel.Inactive);
+
+        Invoke(viewModel, "StopInactivityTracking");
+        answered = (Task)Invoke(viewModel, "ShowInactivityPromptAsync")!;
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<InactivityPromptWindow>().Any()));
+        prompt = main.OwnedWindows.OfType<InactivityPromptWindow>().Single();
+        Assert.True(await GuiProgram.WaitUntil(() => Texts(prompt).Contains("No (1...)")), "the prompt did not count down");
+        Assert.True(await GuiProgram.WaitUntil(() => !prompt.IsVisible), "the prompt did not time out");
+        Assert.True(await GuiProgram.WaitUntil(() => !viewModel.AreDevicesInitialized && viewModel.Inactive), "the devices were not put to sleep");
+    }
+
+    [AvaloniaTheory]
+    [InlineData(DisplaySize.Ten)]
+    [InlineData(DisplaySize.ThreePointFive)]
+    public async Task The_hubs_not_activated_answer_opens_the_not_activated_window_until_the_device_is_activated(DisplaySize size)
+    {
+        using var program = new GuiProgram();
+        var viewModel = program.ViewModel;
+        var main = ShowMainWindow(program, size);
+        using var closeMain = Disposable.Create(main.Close);
+        var hub = DispatchProxy.Create<ISenderHubClient, NotActivatedHub>();
+
+        await (Task)Invoke(viewModel, "RegisterDeviceAsync", hub, null)!;
+
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.Any(window => window.DataContext is NotActivatedWindowViewModel)), "the not-activated window did not open");
+        var window = main.OwnedWindows.Single(window => window.DataContext is NotActivatedWindowViewModel);
+        using var closeWindow = Disposable.Create(window.Close);
+        Assert.Contains(Texts(window), text => text == $"Serial # {viewModel.MachineId.Crc}");
+
+        await (Task)Invoke(viewModel, "DeviceActivationStatusChanged", true)!;
+        Assert.True(await GuiProgram.WaitUntil(() => !window.IsVisible), "the not-activated window stayed open after the activation");
+    }
+
+    /// <summary>Opens the main window as the program does; its dialogs find it through the application's desktop lifetime.</summary>
+    private static Window ShowMainWindow(GuiProgram program, DisplaySize size)
+    {
+        Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = size;
+        if (Application.Current!.ApplicationLifetime is not ClassicDesktopStyleApplicationLifetime desktop)
+        {
+            desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            // The headless platform starts the application without a lifetime and allows none to be set afterwards.
+            typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(Application.Current, desktop);
+        }
+
+        var window = ViewFactory.MainWindow(view => view.DataContext = program.ViewModel);
+        desktop.MainWindow = window;
+        window.Show();
+        return window;
+    }
+
+    private static object? Invoke(object target, string method, params object?[] arguments)
+        => target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(target, arguments);
+
+    private static string[] Texts(Window window)
+        => window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
+
+    private static void Click(Window window, string content)
+        => window.GetVisualDescendants().OfType<Button>().Single(button => Equals(button.Content, content) && button.IsEffectivelyEnabled)
+            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+    public class NotActivatedHub : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+            => method!.Name == nameof(ISenderHubClient.RegisterDeviceAsync)
+                ? Task.FromResult(ResultFactory.Success(new Device(null!, IsActivated: false)))
+                : throw new NotSupportedException(method.Name);
+    }
+}
