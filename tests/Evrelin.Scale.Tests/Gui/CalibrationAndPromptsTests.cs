@@ -5,6 +5,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
+using Avalonia.ReactiveUI;
 using Avalonia.VisualTree;
 using EvnoLia.Results;
 using Evrelin.Scale.Api.Client.SignalR.Contracts;
@@ -30,8 +31,7 @@ public sealed class CalibrationAndPromptsTests
         var main = ShowMainWindow(program, DisplaySize.Ten);
         using var closeMain = Disposable.Create(main.Close);
 
-        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<CalibrateDevicesWindow>().Any()), "the calibration window did not open");
-        var window = main.OwnedWindows.OfType<CalibrateDevicesWindow>().Single();
+        var window = await Opened<CalibrateDevicesWindow>(main);
         using var closeWindow = Disposable.Create(window.Close);
         Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Ready to calibrate.")));
 
@@ -52,8 +52,7 @@ public sealed class CalibrationAndPromptsTests
         using var program = new GuiProgram(calibrated: false);
         var main = ShowMainWindow(program, DisplaySize.Ten);
         using var closeMain = Disposable.Create(main.Close);
-        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<CalibrateDevicesWindow>().Any()), "the calibration window did not open");
-        var window = main.OwnedWindows.OfType<CalibrateDevicesWindow>().Single();
+        var window = await Opened<CalibrateDevicesWindow>(main);
         using var closeWindow = Disposable.Create(window.Close);
 
         Click(window, "Calibrate");
@@ -76,8 +75,7 @@ public sealed class CalibrationAndPromptsTests
 
         Click(main, "Log reading");
 
-        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<ErrorPromptWindow>().Any()), "the error prompt did not open");
-        var prompt = main.OwnedWindows.OfType<ErrorPromptWindow>().Single();
+        var prompt = await Opened<ErrorPromptWindow>(main);
         Assert.Contains(Texts(prompt), text => text.StartsWith("No App Integration API Key received from Cloud!"));
         Click(prompt, "Close");
         Assert.True(await GuiProgram.WaitUntil(() => !prompt.IsVisible));
@@ -96,8 +94,7 @@ public sealed class CalibrationAndPromptsTests
         // once the readings have not changed for Timer:InactivityInterval.
         Invoke(viewModel, "StopInactivityTracking");
         var answered = (Task)Invoke(viewModel, "ShowInactivityPromptAsync")!;
-        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<InactivityPromptWindow>().Any()), "the inactivity prompt did not open");
-        var prompt = main.OwnedWindows.OfType<InactivityPromptWindow>().Single();
+        var prompt = await Opened<InactivityPromptWindow>(main);
         Click(prompt, "Yes");
         Assert.True(await GuiProgram.WaitUntil(() => answered.IsCompleted));
         Assert.True(viewModel.AreDevicesInitialized);
@@ -105,8 +102,7 @@ public sealed class CalibrationAndPromptsTests
 
         Invoke(viewModel, "StopInactivityTracking");
         answered = (Task)Invoke(viewModel, "ShowInactivityPromptAsync")!;
-        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<InactivityPromptWindow>().Any()));
-        prompt = main.OwnedWindows.OfType<InactivityPromptWindow>().Single();
+        prompt = await Opened<InactivityPromptWindow>(main);
         Assert.True(await GuiProgram.WaitUntil(() => Texts(prompt).Contains("No (1...)")), "the prompt did not count down");
         Assert.True(await GuiProgram.WaitUntil(() => !prompt.IsVisible), "the prompt did not time out");
         Assert.True(await GuiProgram.WaitUntil(() => !viewModel.AreDevicesInitialized && viewModel.Inactive), "the devices were not put to sleep");
@@ -125,8 +121,7 @@ public sealed class CalibrationAndPromptsTests
 
         await (Task)Invoke(viewModel, "RegisterDeviceAsync", hub, null)!;
 
-        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.Any(window => window.DataContext is NotActivatedWindowViewModel)), "the not-activated window did not open");
-        var window = main.OwnedWindows.Single(window => window.DataContext is NotActivatedWindowViewModel);
+        var window = await Opened<ReactiveWindow<NotActivatedWindowViewModel>>(main);
         using var closeWindow = Disposable.Create(window.Close);
         Assert.Contains(Texts(window), text => text == $"Serial # {viewModel.MachineId.Crc}");
 
@@ -149,6 +144,12 @@ public sealed class CalibrationAndPromptsTests
         desktop.MainWindow = window;
         window.Show();
         return window;
+    }
+
+    private static async Task<TWindow> Opened<TWindow>(Window main) where TWindow : Window
+    {
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<TWindow>().Any()), $"no {typeof(TWindow).Name} opened");
+        return main.OwnedWindows.OfType<TWindow>().Single();
     }
 
     private static object? Invoke(object target, string method, params object?[] arguments)
