@@ -2,7 +2,6 @@ using System.Reactive.Disposables;
 using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.ReactiveUI;
@@ -28,7 +27,7 @@ public sealed class CalibrationAndPromptsTests
         var calibrationFile = Path.Combine(AppContext.BaseDirectory, "appsettings.HardwareCalibration.json");
         using var deleteCalibration = Disposable.Create(() => File.Delete(calibrationFile));
         using var program = new GuiProgram(calibrated: false);
-        var main = ShowMainWindow(program, DisplaySize.Ten);
+        var main = program.ShowMainWindow(DisplaySize.Ten);
         using var closeMain = Disposable.Create(main.Close);
 
         var window = await Opened<CalibrateDevicesWindow>(main);
@@ -50,7 +49,7 @@ public sealed class CalibrationAndPromptsTests
     public async Task A_calibration_stopped_before_any_reading_shows_why_and_the_devices_stay_off_until_calibrated()
     {
         using var program = new GuiProgram(calibrated: false);
-        var main = ShowMainWindow(program, DisplaySize.Ten);
+        var main = program.ShowMainWindow(DisplaySize.Ten);
         using var closeMain = Disposable.Create(main.Close);
         var window = await Opened<CalibrateDevicesWindow>(main);
         using var closeWindow = Disposable.Create(window.Close);
@@ -70,7 +69,7 @@ public sealed class CalibrationAndPromptsTests
     public async Task A_failed_log_reading_opens_the_error_prompt_with_the_reason()
     {
         using var program = new GuiProgram();
-        var main = ShowMainWindow(program, DisplaySize.Ten);
+        var main = program.ShowMainWindow(DisplaySize.Ten);
         using var closeMain = Disposable.Create(main.Close);
 
         Click(main, "Log reading");
@@ -86,7 +85,7 @@ public sealed class CalibrationAndPromptsTests
     {
         using var program = new GuiProgram(userSettings: """{ "Timer": { "InactivityCheckResponseTimeout": "00:00:02" } }""");
         var viewModel = program.ViewModel;
-        var main = ShowMainWindow(program, DisplaySize.Ten);
+        var main = program.ShowMainWindow(DisplaySize.Ten);
         using var closeMain = Disposable.Create(main.Close);
         Assert.True(await GuiProgram.WaitUntil(() => viewModel.AreDevicesInitialized));
 
@@ -115,7 +114,7 @@ public sealed class CalibrationAndPromptsTests
     {
         using var program = new GuiProgram();
         var viewModel = program.ViewModel;
-        var main = ShowMainWindow(program, size);
+        var main = program.ShowMainWindow(size);
         using var closeMain = Disposable.Create(main.Close);
         var hub = DispatchProxy.Create<ISenderHubClient, NotActivatedHub>();
 
@@ -127,23 +126,6 @@ public sealed class CalibrationAndPromptsTests
 
         await (Task)Invoke(viewModel, "DeviceActivationStatusChanged", true)!;
         Assert.True(await GuiProgram.WaitUntil(() => !window.IsVisible), "the not-activated window stayed open after the activation");
-    }
-
-    /// <summary>Opens the main window as the program does; its dialogs find it through the application's desktop lifetime.</summary>
-    private static Window ShowMainWindow(GuiProgram program, DisplaySize size)
-    {
-        Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = size;
-        if (Application.Current!.ApplicationLifetime is not ClassicDesktopStyleApplicationLifetime desktop)
-        {
-            desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
-            // The headless platform starts the application without a lifetime and allows none to be set afterwards.
-            typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(Application.Current, desktop);
-        }
-
-        var window = ViewFactory.MainWindow(view => view.DataContext = program.ViewModel);
-        desktop.MainWindow = window;
-        window.Show();
-        return window;
     }
 
     private static async Task<TWindow> Opened<TWindow>(Window main) where TWindow : Window

@@ -1,7 +1,13 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Threading;
 using Evrelin.Scale.Avalonia;
+using Evrelin.Scale.Avalonia.Enums;
+using Evrelin.Scale.Avalonia.Factories;
 using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using Splat;
@@ -65,6 +71,30 @@ public sealed class GuiProgram : IDisposable
     {
         Hub.Stop();
         Rest.Stop();
+    }
+
+    /// <summary>Opens the main window at <paramref name="size"/> as the program does, as the desktop's main window.</summary>
+    public Window ShowMainWindow(DisplaySize size)
+    {
+        Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = size;
+        return ShowAsMainWindow(ViewFactory.MainWindow(view => view.DataContext = ViewModel));
+    }
+
+    /// <summary>
+    /// Shows <paramref name="window"/> as the desktop's main window: the program's dialogs take it as their owner. The headless
+    /// platform starts the application without a desktop lifetime and takes none afterwards but through Avalonia's own field.
+    /// </summary>
+    public static Window ShowAsMainWindow(Window window)
+    {
+        if (Application.Current!.ApplicationLifetime is not ClassicDesktopStyleApplicationLifetime desktop)
+        {
+            desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(Application.Current, desktop);
+        }
+
+        desktop.MainWindow = window;
+        window.Show();
+        return window;
     }
 
     /// <summary>Runs the UI thread's jobs until <paramref name="condition"/> holds, for up to 10 s.</summary>

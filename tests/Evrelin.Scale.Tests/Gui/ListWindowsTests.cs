@@ -2,7 +2,6 @@ using System.Reactive.Disposables;
 using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Media;
@@ -21,25 +20,16 @@ namespace Evrelin.Scale.Tests.Gui;
 [Collection(KeyFileCollection.Name)]
 public sealed class ListWindowsTests : IDisposable
 {
-    // The view model opens its dialogs over the desktop lifetime's last window; the headless test application has no lifetime,
-    // and Avalonia takes none after its start but through this field.
-    private static readonly FieldInfo ApplicationLifetime = typeof(Application).GetField("_applicationLifetime", BindingFlags.Instance | BindingFlags.NonPublic)!;
     private readonly GuiProgram program = new();
 
-    public void Dispose()
-    {
-        ApplicationLifetime.SetValue(Application.Current, null);
-        program.Dispose();
-    }
+    public void Dispose() => program.Dispose();
 
     /// <summary>Shows the main window (or <paramref name="window"/>) as the desktop's main window, the owner of the dialogs.</summary>
     private Window ShowOwner(DisplaySize size, Window? window = null)
     {
         Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = size;
         window ??= ViewFactory.MainWindow(view => view.DataContext = program.ViewModel);
-        ApplicationLifetime.SetValue(Application.Current, new ClassicDesktopStyleApplicationLifetime { MainWindow = window });
-        window.Show();
-        return window;
+        return GuiProgram.ShowAsMainWindow(window);
     }
 
     private static async Task<Window> OpenedDialog(Window owner)

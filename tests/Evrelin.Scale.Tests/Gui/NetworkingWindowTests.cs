@@ -1,8 +1,6 @@
 using System.Reactive.Disposables;
-using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
@@ -33,7 +31,6 @@ public sealed class NetworkingWindowTests : IDisposable
 
     private readonly string? path = Environment.GetEnvironmentVariable("PATH");
     private readonly string state = Directory.CreateTempSubdirectory("wifi-tool-").FullName;
-    private readonly ClassicDesktopStyleApplicationLifetime desktop;
     private readonly GuiProgram program;
 
     public NetworkingWindowTests()
@@ -47,14 +44,6 @@ public sealed class NetworkingWindowTests : IDisposable
         Environment.SetEnvironmentVariable("WIFI_TOOL_STATE", state);
         Environment.SetEnvironmentVariable("PATH", $"{WifiTool}:{Path.GetDirectoryName(sleep)}:{path}");
 
-        if (Application.Current!.ApplicationLifetime is not ClassicDesktopStyleApplicationLifetime lifetime)
-        {
-            lifetime = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
-            // The headless platform starts the application without a lifetime and allows none to be set afterwards.
-            typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(Application.Current, lifetime);
-        }
-
-        desktop = lifetime;
         program = new GuiProgram();
     }
 
@@ -89,9 +78,7 @@ public sealed class NetworkingWindowTests : IDisposable
         var window = ViewFactory.Networking();
         window.ViewModel = viewModel;
         window.DataContext = viewModel;
-        desktop.MainWindow = window;
-        window.Show();
-        return window;
+        return GuiProgram.ShowAsMainWindow(window);
     }
 
     private static string[] Texts(Window window) => window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
@@ -155,11 +142,8 @@ public sealed class NetworkingWindowTests : IDisposable
     [AvaloniaFact]
     public async Task On_linux_the_main_windows_network_button_opens_the_system_networking_window()
     {
-        Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = DisplaySize.Ten;
         Assert.Equal(KnownOperatingSystem.Linux, OperatingSystemHelper.OperatingSystem);
-        var main = ViewFactory.MainWindow(view => view.DataContext = program.ViewModel);
-        desktop.MainWindow = main;
-        main.Show();
+        var main = program.ShowMainWindow(DisplaySize.Ten);
         using var closeMain = Disposable.Create(main.Close);
 
         program.ViewModel.HandleShowNetworking();

@@ -2,7 +2,6 @@ using System.Reactive.Disposables;
 using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
@@ -108,17 +107,7 @@ public sealed class SettingsWindowTests : IDisposable
     /// <summary>Opens the main window as the program does and, through its own Settings handler, the settings window it owns.</summary>
     private async Task<(IDisposable Main, Window Settings)> OpenSettingsAsync(DisplaySize size)
     {
-        Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = size;
-        if (Application.Current!.ApplicationLifetime is not ClassicDesktopStyleApplicationLifetime desktop)
-        {
-            desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
-            // The headless platform starts the application without a lifetime and allows none to be set afterwards.
-            typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(Application.Current, desktop);
-        }
-
-        var main = ViewFactory.MainWindow(view => view.DataContext = program.ViewModel);
-        desktop.MainWindow = main;
-        main.Show();
+        var main = program.ShowMainWindow(size);
 
         program.ViewModel.HandleShowSettings();
         Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.Count == 1), "the settings window did not open");
