@@ -66,21 +66,6 @@ public sealed class CalibrationAndPromptsTests
     }
 
     [AvaloniaFact]
-    public async Task A_failed_log_reading_opens_the_error_prompt_with_the_reason()
-    {
-        using var program = new GuiProgram();
-        var main = program.ShowMainWindow(DisplaySize.Ten);
-        using var closeMain = Disposable.Create(main.Close);
-
-        Click(main, "Log reading");
-
-        var prompt = await Opened<ErrorPromptWindow>(main);
-        Assert.Contains(Texts(prompt), text => text.StartsWith("No App Integration API Key received from Cloud!"));
-        Click(prompt, "Close");
-        Assert.True(await GuiProgram.WaitUntil(() => !prompt.IsVisible));
-    }
-
-    [AvaloniaFact]
     public async Task The_inactivity_prompt_counts_down_yes_keeps_the_devices_and_no_answer_puts_them_to_sleep()
     {
         using var program = new GuiProgram(userSettings: """{ "Timer": { "InactivityCheckResponseTimeout": "00:00:02" } }""");

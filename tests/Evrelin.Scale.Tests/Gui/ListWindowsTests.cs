@@ -10,7 +10,6 @@ using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Factories;
 using Evrelin.Scale.Avalonia.Models;
 using Evrelin.Scale.Avalonia.ViewModels;
-using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using Melterex.Rest.ResponseModels;
 
@@ -118,29 +117,9 @@ public sealed class ListWindowsTests : IDisposable
         Assert.False(none.IsVisible);
     }
 
-    // The pickers open inside a top-level operation of the main window, during which its input box leaves the focus to them:
-    // here a plain window owns them.
-    [AvaloniaFact]
-    public async Task A_package_picked_by_its_number_is_returned_to_the_caller()
-    {
-        var owner = ShowOwner(DisplaySize.Ten, new Window());
-        using var closeOwner = Disposable.Create(owner.Close);
-
-        var picked = Perform<OrderPackage>("PerformOrderPackagesWorkflowAsync", new[] { new OrderPackage(1), new OrderPackage(2), new OrderPackage(12) });
-        var dialog = await OpenedDialog(owner);
-        using var closeDialog = Disposable.Create(dialog.Close);
-        Assert.Contains("Package 12", Texts(dialog));
-
-        dialog.GetVisualDescendants().OfType<TextBox>().Single(box => box.Name == "InputBox").Text = "package twelve";
-        await Task.Delay(1000);
-        Assert.Null(dialog.GetVisualDescendants().OfType<ListBox>().Single().SelectedItem);
-
-        Assert.True(await TypeAndWaitForSelection(dialog, "12"));
-        ClickSelect(dialog);
-        Assert.True(await GuiProgram.WaitUntil(() => picked.IsCompleted));
-        Assert.Equal(new OrderPackage(12), picked.Result);
-    }
-
+    // The picker opens inside a top-level operation of the main window, during which its input box leaves the focus to it:
+    // here a plain window owns it. Nothing in the program opens the products picker yet; the order packages picker is
+    // opened by a log reading (LogReadingTests).
     [AvaloniaFact]
     public async Task A_product_picked_by_its_sku_in_any_case_is_returned_to_the_caller()
     {

@@ -1,0 +1,145 @@
+using System.Reactive.Disposables;
+using System.Text.Json;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.VisualTree;
+using Evrelin.Scale.Avalonia.Enums;
+using Evrelin.Scale.Avalonia.Views.TenInch;
+using Evrelin.Scale.Tests.ModelSwitcher;
+
+namespace Evrelin.Scale.Tests.Gui;
+
+/// <summary>
+/// Log readings, the order package picker and the app integration's credentials test against the server stand-in. The stand-in
+/// answers "not activated", so the jobs run behind the not-activated window, with the api key the hub pushed.
+/// </summary>
+[Collection(KeyFileCollection.Name)]
+public sealed class LogReadingTests : IDisposable
+{
+    private readonly StubServer stub = new();
+    private GuiProgram? program;
+    private Window? mainWindow;
+
+    public void Dispose()
+    {
+        program?.Dispose();
+        stub.Dispose();
+    }
+
+    /// <summary>The main window and the dialogs it owns.</summary>
+    private IEnumerable<Window> Windows => mainWindow is null ? [] : mainWindow.OwnedWindows.Prepend(mainWindow);
+
+    /// <summary>Shows the main window against the stand-in, until the not-activated window is open and the api key arrived.</summary>
+    private async Task<Window> ShowMainWindow(string? userSettings = null)
+    {
+        program = new GuiProgram(userSettings: userSettings, serverUrl: stub.Url);
+        var main = mainWindow = program.ShowMainWindow(DisplaySize.Ten);
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.Any()), "the not-activated window did not open");
+        Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.AppIntegrationConnectionStatus == true), "no api key arrived");
+        return main;
+    }
+
+    private IDisposable CloseAllWindows() => Disposable.Create(() =>
+    {
+        foreach (var window in Windows.Reverse().ToList())
+        {
+            window.Close();
+        }
+    });
+
+    private async Task<TWindow> Opened<TWindow>() where TWindow : Window
+    {
+        Assert.True(await GuiProgram.WaitUntil(() => Windows.OfType<TWindow>().Any()), $"no {typeof(TWindow).Name} opened");
+        return Windows.OfType<TWindow>().Single();
+    }
+
+    /// <summary>The parameters of the states the stand-in saved for the device.</summary>
+    private async Task<Dictionary<string, string>[]> SavedStates(int count)
+    {
+        var states = Array.Empty<Dictionary<string, string>>();
+        await GuiProgram.WaitUntil(() =>
+        {
+            var device = stub.DeviceAsync(program!.ViewModel.MachineId.Crc).GetAwaiter().GetResult();
+            states = device?.GetProperty("states").EnumerateArray()
+                .Select(state => state.GetProperty("parameters").Deserialize<Dictionary<string, string>>()!).ToArray() ?? [];
+            return states.Length >= count;
+        });
+        Assert.Equal(count, states.Length);
+        return states;
+    }
+
+    private static void Type(Window window, string text) => window.GetVisualDescendants().OfType<TextBox>().Single(box => box.Name == "InputBox").Text = text;
+
+    private static void Click(Window window, string content) => window.GetVisualDescendants().OfType<Button>()
+        .Single(button => Equals(button.Content, content)).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+    [AvaloniaFact]
+    public async Task The_hubs_log_request_saves_the_state_with_the_package_picked_of_the_order()
+    {
+        await ShowMainWindow();
+        using var close = CloseAllWindows();
+
+        await stub.CommandAsync(program!.ViewModel.MachineId.Crc, "log", "order=1001&reference=R-9");
+
+        var picker = await Opened<OrderPackagesWindow>();
+        Assert.Contains(picker.GetVisualDescendants().OfType<TextBlock>(), text => text.Text == "Package 48212");
+        Type(picker, "package 48212");
+        await Task.Delay(1000);
+        Assert.Null(picker.GetVisualDescendants().OfType<ListBox>().Single().SelectedItem);
+        Type(picker, "48212");
+        Assert.True(await GuiProgram.WaitUntil(() => picker.GetVisualDescendants().OfType<ListBox>().Single().SelectedItem is not null));
+        Click(picker, "Select");
+
+        var state = (await SavedStates(1))[0];
+        Assert.Equal(("1001", "48212", "R-9", "Cloud"), (state["order"], state["package"], state["reference"], state["feature"]));
+    }
+
+    [AvaloniaFact]
+    public async Task The_log_reading_button_saves_the_state_with_the_order_typed_into_the_input_and_without_one_when_it_is_empty()
+    {
+        var main = await ShowMainWindow();
+        using var close = CloseAllWindows();
+
+        Click(main, "Log reading");
+        var empty = (await SavedStates(1))[0];
+        Assert.Equal("On-Screen Button", empty["feature"]);
+        Assert.DoesNotContain("order", empty.Keys);
+
+        // The input is read 500 ms after its last change.
+        Type(main, "1002");
+        await Task.Delay(1500);
+        Click(main, "Log reading");
+
+        var state = (await SavedStates(2))[1];
+        Assert.Equal(("1002", "48213"), (state["order"], state["package"]));
+    }
+
+    [AvaloniaFact]
+    public async Task An_order_the_server_does_not_know_opens_the_error_prompt_with_its_answer()
+    {
+        var main = await ShowMainWindow();
+        using var close = CloseAllWindows();
+
+        Type(main, "9999");
+        await Task.Delay(1500);
+        Click(main, "Log reading");
+
+        var prompt = await Opened<ErrorPromptWindow>();
+        Assert.Contains(prompt.GetVisualDescendants().OfType<TextBlock>(), text => text.Text!.StartsWith("404 Not Found: Order 9999 not found."));
+        Click(prompt, "Close");
+        Assert.True(await GuiProgram.WaitUntil(() => !prompt.IsVisible));
+        await SavedStates(0);
+    }
+
+    [AvaloniaFact]
+    public async Task The_app_integration_credentials_are_tested_again_on_the_timer()
+    {
+        await ShowMainWindow("""{ "Timer": { "AppIntegrationConnectionStatusInterval": "00:00:01" } }""");
+        using var close = CloseAllWindows();
+
+        program!.ViewModel.AppIntegrationConnectionStatus = null;
+
+        Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.AppIntegrationConnectionStatus == true), "the credentials were not tested again");
+    }
+}
