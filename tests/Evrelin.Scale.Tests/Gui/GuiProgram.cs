@@ -71,6 +71,7 @@ public sealed class GuiProgram : IDisposable
     {
         Hub.Stop();
         Rest.Stop();
+        Directory.Delete(Folder, true);
     }
 
     /// <summary>Opens the main window at <paramref name="size"/> as the program does, as the desktop's main window.</summary>
