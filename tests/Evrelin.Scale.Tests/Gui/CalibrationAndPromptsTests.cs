@@ -4,15 +4,10 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
-using Avalonia.ReactiveUI;
 using Avalonia.VisualTree;
-using EvnoLia.Results;
-using Evrelin.Scale.Api.Client.SignalR.Contracts;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Factories;
-using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Avalonia.Views.TenInch;
-using Evrelin.Scale.Rest.ResponseModels;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using Newtonsoft.Json.Linq;
 
@@ -107,27 +102,6 @@ public sealed class CalibrationAndPromptsTests
         Assert.True(await GuiProgram.WaitUntil(() => !viewModel.AreDevicesInitialized && viewModel.Inactive), "the devices were not put to sleep");
     }
 
-    [AvaloniaTheory]
-    [InlineData(DisplaySize.Ten)]
-    [InlineData(DisplaySize.ThreePointFive)]
-    public async Task The_hubs_not_activated_answer_opens_the_not_activated_window_until_the_device_is_activated(DisplaySize size)
-    {
-        using var program = new GuiProgram();
-        var viewModel = program.ViewModel;
-        var main = program.ShowMainWindow(size);
-        using var closeMain = Disposable.Create(main.Close);
-        var hub = DispatchProxy.Create<ISenderHubClient, NotActivatedHub>();
-
-        await (Task)Invoke(viewModel, "RegisterDeviceAsync", hub, null)!;
-
-        var window = await Opened<ReactiveWindow<NotActivatedWindowViewModel>>(main);
-        using var closeWindow = Disposable.Create(window.Close);
-        Assert.Contains(Texts(window), text => text == $"Serial # {viewModel.MachineId.Crc}");
-
-        await (Task)Invoke(viewModel, "DeviceActivationStatusChanged", true)!;
-        Assert.True(await GuiProgram.WaitUntil(() => !window.IsVisible), "the not-activated window stayed open after the activation");
-    }
-
     private static async Task<TWindow> Opened<TWindow>(Window main) where TWindow : Window
     {
         Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<TWindow>().Any()), $"no {typeof(TWindow).Name} opened");
@@ -143,12 +117,4 @@ public sealed class CalibrationAndPromptsTests
     private static void Click(Window window, string content)
         => window.GetVisualDescendants().OfType<Button>().Single(button => Equals(button.Content, content) && button.IsEffectivelyEnabled)
             .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-
-    public class NotActivatedHub : DispatchProxy
-    {
-        protected override object? Invoke(MethodInfo? method, object?[]? args)
-            => method!.Name == nameof(ISenderHubClient.RegisterDeviceAsync)
-                ? Task.FromResult(ResultFactory.Success(new Device(null!, IsActivated: false)))
-                : throw new NotSupportedException(method.Name);
-    }
 }

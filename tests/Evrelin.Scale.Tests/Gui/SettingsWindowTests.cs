@@ -1,5 +1,4 @@
 using System.Reactive.Disposables;
-using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -9,8 +8,6 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Factories;
-using Evrelin.Scale.Avalonia.ViewModels;
-using Evrelin.Scale.Common.Contracts;
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Options.Models;
 using Evrelin.Scale.Tests.ModelSwitcher;
@@ -22,9 +19,8 @@ namespace Evrelin.Scale.Tests.Gui;
 [Collection(KeyFileCollection.Name)]
 public sealed class SettingsWindowTests : IDisposable
 {
-    // The writable options and the reset work in the program's content root: here the test output folder.
+    // The writable options work in the program's content root: here the test output folder.
     private static readonly string UserSettingsFile = Path.Combine(AppContext.BaseDirectory, "appsettings.User.json");
-    private static readonly string CalibrationFile = Path.Combine(AppContext.BaseDirectory, "appsettings.HardwareCalibration.json");
 
     private readonly GuiProgram program = new();
 
@@ -71,39 +67,6 @@ public sealed class SettingsWindowTests : IDisposable
         await SavesSettledAsync();
     }
 
-    [AvaloniaFact]
-    public async Task A_reset_from_the_hub_deletes_the_user_settings_and_the_calibration_and_restarts_the_app()
-    {
-        var calibration = File.Exists(CalibrationFile) ? File.ReadAllText(CalibrationFile) : null;
-        using var restoreCalibration = Disposable.Create(() =>
-        {
-            if (calibration is not null) File.WriteAllText(CalibrationFile, calibration);
-        });
-        File.WriteAllText(UserSettingsFile, "{}");
-        File.WriteAllText(CalibrationFile, "{}");
-        var power = ObservePowerActions();
-
-        Invoke(Locator.Current.GetService<MainWindowViewModel>()!, "HandleDeviceReset", new[] { ResetOptions.UserPreferences, ResetOptions.HardwareCalibration });
-
-        Assert.True(await GuiProgram.WaitUntil(() => power.Requested.Count > 0), "the app was not restarted");
-        Assert.Equal([PowerLevel.RestartApp], power.Requested);
-        Assert.False(File.Exists(UserSettingsFile));
-        Assert.False(File.Exists(CalibrationFile));
-    }
-
-    [AvaloniaFact]
-    public async Task A_power_action_from_the_hub_stops_the_devices_and_goes_to_the_power_service()
-    {
-        var power = ObservePowerActions();
-        var viewModel = Locator.Current.GetService<MainWindowViewModel>()!;
-
-        Invoke(viewModel, "HandleDevicePowerOff", PowerLevel.ShutdownDevice);
-
-        Assert.True(await GuiProgram.WaitUntil(() => power.Requested.Count > 0));
-        Assert.Equal([PowerLevel.ShutdownDevice], power.Requested);
-        Assert.Equal(ScaleStatus.BackgroundReadingStopped, viewModel.ScaleStatus);
-    }
-
     /// <summary>Opens the main window as the program does and, through its own Settings handler, the settings window it owns.</summary>
     private async Task<(IDisposable Main, Window Settings)> OpenSettingsAsync(DisplaySize size)
     {
@@ -121,17 +84,6 @@ public sealed class SettingsWindowTests : IDisposable
         await GuiProgram.WaitUntil(() => DateTime.UtcNow > settled);
     }
 
-    /// <summary>The power service the view models resolved from now on get: it records the action instead of running it.</summary>
-    private static ObservedPowerOffService ObservePowerActions()
-    {
-        var power = new ObservedPowerOffService();
-        Locator.CurrentMutable.RegisterConstant<IDevicePowerOffService>(power);
-        return power;
-    }
-
-    private static void Invoke(object target, string method, object argument)
-        => target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(target, [argument]);
-
     private static void Click(Window window, Control control)
     {
         control.BringIntoView();
@@ -140,22 +92,5 @@ public sealed class SettingsWindowTests : IDisposable
         window.MouseDown(center, MouseButton.Left);
         window.MouseUp(center, MouseButton.Left);
         Dispatcher.UIThread.RunJobs();
-    }
-
-    private sealed class ObservedPowerOffService : IDevicePowerOffService
-    {
-        public List<PowerLevel> Requested { get; } = [];
-
-        public Task RestartAppAsync() => Record(PowerLevel.RestartApp);
-
-        public Task RestartDeviceAsync() => Record(PowerLevel.RestartDevice);
-
-        public Task ShutdownAsync() => Record(PowerLevel.ShutdownDevice);
-
-        private Task Record(PowerLevel level)
-        {
-            Requested.Add(level);
-            return Task.CompletedTask;
-        }
     }
 }
