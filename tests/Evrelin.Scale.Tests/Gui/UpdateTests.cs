@@ -1,6 +1,7 @@
 using System.IO.Compression;
 using System.Reactive.Disposables;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
@@ -53,7 +54,7 @@ public sealed class UpdateTests : IDisposable
     /// <summary>A release archive in the stand-in's releases folder: the app under publish/, a script writing the marker.</summary>
     private void Release(string version)
     {
-        using var zip = ZipFile.Open(Path.Combine(stub.Releases, $"4DScale-linux-x64-{version}.zip"), ZipArchiveMode.Create);
+        using var zip = ZipFile.Open(Path.Combine(stub.Releases, $"4DScale-{RuntimeInformation.RuntimeIdentifier}-{version}.zip"), ZipArchiveMode.Create);
         using var writer = new StreamWriter(zip.CreateEntry("publish/app.sh").Open());
         writer.Write($"#!/bin/sh\necho {version} > \"$(dirname \"$0\")/restarted.txt\"\n");
     }
@@ -77,7 +78,7 @@ public sealed class UpdateTests : IDisposable
 
         var update = main.GetVisualDescendants().OfType<Button>().Single(button => button.Content as string == "Update");
         Assert.True(await GuiProgram.WaitUntil(() => update.IsVisible), "the newer release was not offered");
-        Assert.True(File.Exists(Path.Combine(Downloads, "4DScale-linux-x64-99.0.0.zip")));
+        Assert.True(File.Exists(Path.Combine(Downloads, $"4DScale-{RuntimeInformation.RuntimeIdentifier}-99.0.0.zip")));
 
         update.Command!.Execute(null);
 
