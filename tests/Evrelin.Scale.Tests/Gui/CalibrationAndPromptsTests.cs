@@ -1,15 +1,14 @@
 using System.Reactive.Disposables;
 using System.Reflection;
-using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
-using Avalonia.Interactivity;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Factories;
 using Evrelin.Scale.Avalonia.Views.TenInch;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using Newtonsoft.Json.Linq;
+using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
 
@@ -87,19 +86,6 @@ public sealed class CalibrationAndPromptsTests
         Assert.True(await GuiProgram.WaitUntil(() => !viewModel.AreDevicesInitialized && viewModel.Inactive), "the devices were not put to sleep");
     }
 
-    private static async Task<TWindow> Opened<TWindow>(Window main) where TWindow : Window
-    {
-        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<TWindow>().Any()), $"no {typeof(TWindow).Name} opened");
-        return main.OwnedWindows.OfType<TWindow>().Single();
-    }
-
     private static object? Invoke(object target, string method, params object?[] arguments)
         => target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(target, arguments);
-
-    private static string[] Texts(Window window)
-        => window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
-
-    private static void Click(Window window, string content)
-        => window.GetVisualDescendants().OfType<Button>().Single(button => Equals(button.Content, content) && button.IsEffectivelyEnabled)
-            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 }

@@ -4,7 +4,9 @@ using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Interactivity;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Factories;
@@ -89,13 +91,51 @@ public sealed class GuiProgram : IDisposable
     {
         if (Application.Current!.ApplicationLifetime is not ClassicDesktopStyleApplicationLifetime desktop)
         {
-            desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
-            typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(Application.Current, desktop);
+            UseLifetime(desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown });
         }
 
         desktop.MainWindow = window;
         window.Show();
         return window;
+    }
+
+    /// <summary>Makes <paramref name="lifetime"/> the application's lifetime, through Avalonia's own field.</summary>
+    public static void UseLifetime(IApplicationLifetime? lifetime)
+        => typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(Application.Current, lifetime);
+
+    /// <summary>The window of that type that <paramref name="main"/> owns, or one of its dialogs owns, once it opened.</summary>
+    public static async Task<TWindow> Opened<TWindow>(Window main) where TWindow : Window
+    {
+        IEnumerable<Window> Owned(Window owner) => owner.OwnedWindows.SelectMany(window => Owned(window).Prepend(window));
+
+        Assert.True(await WaitUntil(() => Owned(main).OfType<TWindow>().Any()), $"no {typeof(TWindow).Name} opened");
+        return Owned(main).OfType<TWindow>().Single();
+    }
+
+    /// <summary>Closes the windows <paramref name="main"/> owns, then <paramref name="main"/>.</summary>
+    public static void CloseAll(Window main)
+    {
+        foreach (var owned in main.OwnedWindows.ToArray())
+        {
+            CloseAll(owned);
+        }
+
+        main.Close();
+    }
+
+    /// <summary>The texts the window shows.</summary>
+    public static string[] Texts(Window window)
+    {
+        window.UpdateLayout();
+        return window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
+    }
+
+    /// <summary>Clicks the enabled button that shows <paramref name="content"/>.</summary>
+    public static void Click(Window window, string content)
+    {
+        window.GetVisualDescendants().OfType<Button>().Single(button => Equals(button.Content, content) && button.IsEffectivelyEnabled)
+            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
     }
 
     /// <summary>Runs the UI thread's jobs until <paramref name="condition"/> holds, for up to 10 s.</summary>

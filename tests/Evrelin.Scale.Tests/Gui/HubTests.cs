@@ -1,6 +1,5 @@
 using System.Reactive.Disposables;
 using System.Text.Json;
-using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.ReactiveUI;
@@ -14,6 +13,7 @@ using Evrelin.Scale.Common.Contracts;
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using Splat;
+using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
 
@@ -181,15 +181,6 @@ public sealed class HubTests : IDisposable
         Assert.False(File.Exists(CalibrationFile));
     }
 
-    /// <summary>The window of that type the main window owns, or one of its dialogs owns (the not-activated window is open).</summary>
-    private static async Task<TWindow> Opened<TWindow>(Window main) where TWindow : Window
-    {
-        IEnumerable<Window> Owned(Window owner) => owner.OwnedWindows.SelectMany(window => Owned(window).Prepend(window));
-
-        Assert.True(await GuiProgram.WaitUntil(() => Owned(main).OfType<TWindow>().Any()), $"no {typeof(TWindow).Name} opened");
-        return Owned(main).OfType<TWindow>().Single();
-    }
-
     /// <summary>Runs the UI thread's jobs until what the stand-in holds of the device meets <paramref name="condition"/>, for up to 10 s.</summary>
     private async Task<bool> HubHolds(Func<JsonElement, bool> condition)
     {
@@ -201,12 +192,6 @@ public sealed class HubTests : IDisposable
         }
 
         return false;
-    }
-
-    private static string[] Texts(Window window)
-    {
-        window.UpdateLayout();
-        return window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
     }
 
     private sealed class ObservedPowerOffService : IDevicePowerOffService

@@ -1,6 +1,5 @@
 using System.Reactive.Disposables;
 using System.Reflection;
-using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
@@ -12,6 +11,7 @@ using Evrelin.Scale.Avalonia.Models;
 using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using Melterex.Rest.ResponseModels;
+using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
 
@@ -29,18 +29,6 @@ public sealed class ListWindowsTests : IDisposable
         Evrelin.Scale.Avalonia.Constants.DetectedDisplaySize = size;
         window ??= ViewFactory.MainWindow(view => view.DataContext = program.ViewModel);
         return GuiProgram.ShowAsMainWindow(window);
-    }
-
-    private static async Task<Window> OpenedDialog(Window owner)
-    {
-        Assert.True(await GuiProgram.WaitUntil(() => owner.OwnedWindows.Any()), "no dialog opened");
-        return owner.OwnedWindows.Single();
-    }
-
-    private static string[] Texts(Window window)
-    {
-        window.UpdateLayout();
-        return window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
     }
 
     /// <summary>Runs the view model's private picker workflow, as saving a reading does.</summary>
@@ -68,7 +56,7 @@ public sealed class ListWindowsTests : IDisposable
         var logged = viewModel.LogItems[0];
 
         viewModel.HandleShowLog();
-        var dialog = await OpenedDialog(mainWindow);
+        var dialog = await Opened<Window>(mainWindow);
         using var closeDialog = Disposable.Create(dialog.Close);
 
         var list = dialog.GetVisualDescendants().OfType<ListBox>().Single();
@@ -90,7 +78,7 @@ public sealed class ListWindowsTests : IDisposable
         using var closeMainWindow = Disposable.Create(mainWindow.Close);
 
         program.ViewModel.HandleShowQrCode();
-        var dialog = await OpenedDialog(mainWindow);
+        var dialog = await Opened<Window>(mainWindow);
         using var closeDialog = Disposable.Create(dialog.Close);
 
         var link = Evrelin.Scale.Avalonia.Constants.ShortLinkpriteFenWebMonitorUrl(program.ViewModel.MachineId.Crc);
@@ -107,7 +95,7 @@ public sealed class ListWindowsTests : IDisposable
         using var closeMainWindow = Disposable.Create(mainWindow.Close);
 
         program.ViewModel.HandleShowSubscribers();
-        var dialog = await OpenedDialog(mainWindow);
+        var dialog = await Opened<Window>(mainWindow);
         using var closeDialog = Disposable.Create(dialog.Close);
         var none = dialog.GetVisualDescendants().OfType<TextBlock>().Single(text => text.Text == "No subscribed receivers at this moment");
         Assert.True(none.IsVisible, "with no hub there are no receivers");
@@ -133,7 +121,7 @@ public sealed class ListWindowsTests : IDisposable
         };
 
         var picked = Perform<ProductByBarcodeMatch>("PerformProductsWorkflowAsync", new[] { Product("MUG-1", "Mug"), Product("PLATE-2", "Plate") });
-        var dialog = await OpenedDialog(owner);
+        var dialog = await Opened<Window>(owner);
         using var closeDialog = Disposable.Create(dialog.Close);
         Assert.Contains("Mug", Texts(dialog));
 

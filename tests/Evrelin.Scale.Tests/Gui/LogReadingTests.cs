@@ -2,11 +2,11 @@ using System.Reactive.Disposables;
 using System.Text.Json;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
-using Avalonia.Interactivity;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Views.TenInch;
 using Evrelin.Scale.Tests.ModelSwitcher;
+using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
 
@@ -27,9 +27,6 @@ public sealed class LogReadingTests : IDisposable
         stub.Dispose();
     }
 
-    /// <summary>The main window and the dialogs it owns.</summary>
-    private IEnumerable<Window> Windows => mainWindow is null ? [] : mainWindow.OwnedWindows.Prepend(mainWindow);
-
     /// <summary>Shows the main window against the stand-in, until the not-activated window is open and the api key arrived.</summary>
     private async Task<Window> ShowMainWindow(string? userSettings = null)
     {
@@ -42,17 +39,8 @@ public sealed class LogReadingTests : IDisposable
 
     private IDisposable CloseAllWindows() => Disposable.Create(() =>
     {
-        foreach (var window in Windows.Reverse().ToList())
-        {
-            window.Close();
-        }
+        if (mainWindow is not null) CloseAll(mainWindow);
     });
-
-    private async Task<TWindow> Opened<TWindow>() where TWindow : Window
-    {
-        Assert.True(await GuiProgram.WaitUntil(() => Windows.OfType<TWindow>().Any()), $"no {typeof(TWindow).Name} opened");
-        return Windows.OfType<TWindow>().Single();
-    }
 
     /// <summary>The parameters of the states the stand-in saved for the device.</summary>
     private async Task<Dictionary<string, string>[]> SavedStates(int count)
@@ -71,9 +59,6 @@ public sealed class LogReadingTests : IDisposable
 
     private static void Type(Window window, string text) => window.GetVisualDescendants().OfType<TextBox>().Single(box => box.Name == "InputBox").Text = text;
 
-    private static void Click(Window window, string content) => window.GetVisualDescendants().OfType<Button>()
-        .Single(button => Equals(button.Content, content)).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-
     [AvaloniaFact]
     public async Task The_hubs_log_request_saves_the_state_with_the_package_picked_of_the_order()
     {
@@ -82,7 +67,7 @@ public sealed class LogReadingTests : IDisposable
 
         await stub.CommandAsync(program!.ViewModel.MachineId.Crc, "log", "order=1001&reference=R-9");
 
-        var picker = await Opened<OrderPackagesWindow>();
+        var picker = await Opened<OrderPackagesWindow>(mainWindow!);
         Assert.Contains(picker.GetVisualDescendants().OfType<TextBlock>(), text => text.Text == "Package 48212");
         Type(picker, "package 48212");
         await Task.Delay(1000);
@@ -125,7 +110,7 @@ public sealed class LogReadingTests : IDisposable
         await Task.Delay(1500);
         Click(main, "Log reading");
 
-        var prompt = await Opened<ErrorPromptWindow>();
+        var prompt = await Opened<ErrorPromptWindow>(mainWindow!);
         Assert.Contains(prompt.GetVisualDescendants().OfType<TextBlock>(), text => text.Text!.StartsWith("404 Not Found: Order 9999 not found."));
         Click(prompt, "Close");
         Assert.True(await GuiProgram.WaitUntil(() => !prompt.IsVisible));

@@ -29,13 +29,11 @@ public sealed class MainWindowTests : IDisposable
         window.Show();
         using var closeWindow = Disposable.Create(window.Close);
 
-        string[] Texts() => window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
-
         Assert.True(await GuiProgram.WaitUntil(() => viewModel.Weight is not null && viewModel.Dimensions is not null && viewModel.DimensionalWeight is not null));
         var shownWeight = viewModel.Weight!.FormattedValueAndUnit;
-        Assert.True(await GuiProgram.WaitUntil(() => Texts().Contains(viewModel.Weight!.FormattedValueAndUnit)));
+        Assert.True(await GuiProgram.WaitUntil(() => GuiProgram.Texts(window).Contains(viewModel.Weight!.FormattedValueAndUnit)));
         Assert.True(await GuiProgram.WaitUntil(() => viewModel.Weight!.FormattedValueAndUnit != shownWeight), "the weight on screen never changed");
-        Assert.Contains(Texts(), text => text.StartsWith("Dimensional weight "));
+        Assert.Contains(GuiProgram.Texts(window), text => text.StartsWith("Dimensional weight "));
     }
 
     [AvaloniaFact]

@@ -1,10 +1,7 @@
 using System.Reactive.Disposables;
-using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
-using Avalonia.Interactivity;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia.Contracts;
 using Evrelin.Scale.Avalonia.Enums;
@@ -17,6 +14,7 @@ using Evrelin.Scale.Network.Common.Records;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using ReactiveUI;
 using Splat;
+using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
 
@@ -81,8 +79,6 @@ public sealed class NetworkingWindowTests : IDisposable
         return GuiProgram.ShowAsMainWindow(window);
     }
 
-    private static string[] Texts(Window window) => window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text ?? string.Empty).ToArray();
-
     private static Window? Prompt(Window networking) => networking.OwnedWindows.FirstOrDefault(window => window is IDialogResultProvider<string>);
 
     private static async Task<Window> PickAsync(Window networking, string ssid)
@@ -92,12 +88,6 @@ public sealed class NetworkingWindowTests : IDisposable
         list.SelectedItem = list.Items.OfType<WifiNetwork>().Single(network => network.SSID == ssid);
         Assert.True(await GuiProgram.WaitUntil(() => Prompt(networking) is not null), "no password prompt");
         return Prompt(networking)!;
-    }
-
-    private static void Click(Window window, string button)
-    {
-        window.GetVisualDescendants().OfType<Button>().Single(control => control.Content as string == button).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        Dispatcher.UIThread.RunJobs();
     }
 
     [AvaloniaTheory]

@@ -1,6 +1,5 @@
 using System.IO.Compression;
 using System.Reactive.Disposables;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using Avalonia;
 using Avalonia.Controls;
@@ -9,6 +8,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Tests.ModelSwitcher;
+using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
 
@@ -19,8 +19,6 @@ namespace Evrelin.Scale.Tests.Gui;
 [Collection(KeyFileCollection.Name)]
 public sealed class UpdateTests : IDisposable
 {
-    private static readonly FieldInfo Lifetime = typeof(Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!;
-
     private readonly string folder = Directory.CreateTempSubdirectory("update-").FullName;
     private readonly StubServer stub = new();
     private readonly GuiProgram program;
@@ -34,7 +32,7 @@ public sealed class UpdateTests : IDisposable
                 "DownloadDirectory": "{{Downloads}}", "ExtractLocation": "{{App}}", "App": "{{App}}/app.sh",
                 "UpdateApp": "{{Path.Combine(AppContext.BaseDirectory, "Evrelin.Scale.Updater")}}" } }
             """);
-        Lifetime.SetValue(Application.Current, lifetime);
+        UseLifetime(lifetime);
     }
 
     private string Downloads => Path.Combine(folder, "downloads");
@@ -45,7 +43,7 @@ public sealed class UpdateTests : IDisposable
 
     public void Dispose()
     {
-        Lifetime.SetValue(Application.Current, previousLifetime);
+        UseLifetime(previousLifetime);
         program.Dispose();
         stub.Dispose();
         Directory.Delete(folder, true);
@@ -59,22 +57,12 @@ public sealed class UpdateTests : IDisposable
         writer.Write($"#!/bin/sh\necho {version} > \"$(dirname \"$0\")/restarted.txt\"\n");
     }
 
-    private static void Close(Window main)
-    {
-        foreach (var owned in main.OwnedWindows.ToArray())
-        {
-            owned.Close();
-        }
-
-        main.Close();
-    }
-
     [AvaloniaFact]
     public async Task A_newer_release_is_downloaded_and_the_update_button_starts_the_updater_which_restarts_the_app()
     {
         Release("99.0.0");
         var main = program.ShowMainWindow(DisplaySize.Ten);
-        using var close = Disposable.Create(() => Close(main));
+        using var close = Disposable.Create(() => CloseAll(main));
 
         var update = main.GetVisualDescendants().OfType<Button>().Single(button => button.Content as string == "Update");
         Assert.True(await GuiProgram.WaitUntil(() => update.IsVisible), "the newer release was not offered");
@@ -92,7 +80,7 @@ public sealed class UpdateTests : IDisposable
     {
         Release("0.1.0");
         var main = program.ShowMainWindow(DisplaySize.Ten);
-        using var close = Disposable.Create(() => Close(main));
+        using var close = Disposable.Create(() => CloseAll(main));
 
         Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.LogItems.Any(item => item.Text.Contains("*newer* than the latest public release 0.1.0"))));
         Assert.False(program.ViewModel.ShouldUpdate);
@@ -104,7 +92,7 @@ public sealed class UpdateTests : IDisposable
     {
         Release("0.1.0");
         var main = program.ShowMainWindow(DisplaySize.Ten);
-        using var close = Disposable.Create(() => Close(main));
+        using var close = Disposable.Create(() => CloseAll(main));
         var serial = program.ViewModel.MachineId.Crc;
         Assert.True(await GuiProgram.WaitUntil(() => stub.DeviceAsync(serial).Result is not null), "the device did not register");
 
