@@ -52,8 +52,9 @@ public sealed class CalibrationAndPromptsTests
         Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Started dimensioner. Please wait...")));
         Click(window, "Stop");
 
+        // The view model reports the error, then the step that ends the calibration.
         Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Did not receive any readings from the dimensioner!")), "the error was not shown");
-        Assert.Contains("Calibration could not finish.", Texts(window));
+        Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("Calibration could not finish.")), "the calibration's end was not shown");
         Click(window, "Close");
         Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.Error == "Please calibrate the 4D Scale."));
         Assert.False(program.ViewModel.AreDevicesInitialized);
