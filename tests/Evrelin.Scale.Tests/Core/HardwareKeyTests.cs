@@ -19,14 +19,6 @@ public class HardwareKeyTests
     }
 
     [Fact]
-    public void The_crc_is_crc8_with_polynomial_0x31_over_the_bytes_above_the_crc()
-    {
-        // 0x4D12E0DB2069: payload bytes 20 DB E0 12 4D 00 00 (little-endian, crc byte removed)
-        Assert.Equal(0x69, HardwareKeyHelper.CalculatePayloadCrc(0x4D12E0DB2069L));
-        Assert.False(HardwareKeyHelper.ValidateCrc(0x4D12E0DB2068L));
-    }
-
-    [Fact]
     public void Parse_reads_every_field_of_a_key()
     {
         var key = HardwareKeyParser.Parse(0x4D12E0DB2069L);

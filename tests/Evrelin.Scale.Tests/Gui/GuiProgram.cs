@@ -31,7 +31,7 @@ public sealed class GuiProgram : IDisposable
 
     public GuiProgram(string? userSettings = null, bool calibrated = true, string? serverUrl = null)
     {
-        File.Delete(KeyFileBackup.KeyFilePath);
+        if (File.Exists(KeyFileBackup.KeyFilePath)) File.Delete(KeyFileBackup.KeyFilePath);
         Hub.Start();
         Rest.Start();
         var hubUrl = serverUrl ?? $"http://127.0.0.1:{((IPEndPoint)Hub.LocalEndpoint).Port}";

@@ -19,7 +19,7 @@ public sealed class KeyFileBackup : IDisposable
     {
         if (original is null)
         {
-            File.Delete(KeyFilePath);
+            if (File.Exists(KeyFilePath)) File.Delete(KeyFilePath);
             return;
         }
 

@@ -14,7 +14,7 @@ public class TestAppTests
     {
         var calibrationFile = Path.Combine(AppContext.BaseDirectory, "appsettings.HardwareCalibration.json");
         var original = File.Exists(calibrationFile) ? File.ReadAllText(calibrationFile) : null;
-        File.Delete(KeyFileBackup.KeyFilePath);
+        if (File.Exists(KeyFileBackup.KeyFilePath)) File.Delete(KeyFileBackup.KeyFilePath);
         File.Delete(calibrationFile);
 
         try
