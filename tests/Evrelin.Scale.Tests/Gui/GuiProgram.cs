@@ -92,6 +92,8 @@ public sealed class GuiProgram : IDisposable
         if (Application.Current!.ApplicationLifetime is not ClassicDesktopStyleApplicationLifetime desktop)
         {
             UseLifetime(desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown });
+            // It keeps the list of the open windows, as its start does: a dialog takes the last one as its owner.
+            typeof(ClassicDesktopStyleApplicationLifetime).GetMethod("SubscribeGlobalEvents", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(desktop, null);
         }
 
         desktop.MainWindow = window;

@@ -1,3 +1,4 @@
+using System.Net;
 using System.Reactive.Disposables;
 using System.Text.Json;
 using Avalonia.Controls;
@@ -57,6 +58,33 @@ public sealed class HubTests : IDisposable
         var device = (await stub.DeviceAsync(serial))!.Value;
         Assert.Equal(program.ViewModel.MachineId.Id, device.GetProperty("machineId").GetString());
         Assert.False(device.GetProperty("isActivated").GetBoolean());
+    }
+
+    // The not-activated window opened over the start-up calibration window closes with it: the hub's next "not activated"
+    // opens it again over the main window.
+    [AvaloniaFact]
+    public async Task Started_uncalibrated_the_not_activated_window_is_open_over_the_main_window_again_after_the_calibration()
+    {
+        using var uncalibrated = new GuiProgram(calibrated: false);
+        var hubPort = ((IPEndPoint)uncalibrated.Hub.LocalEndpoint).Port;
+        uncalibrated.Hub.Stop();
+        var main = uncalibrated.ShowMainWindow(DisplaySize.Ten);
+        using var close = Disposable.Create(() => CloseAll(main));
+        var calibration = await Opened<CalibrateDevicesWindow>(main);
+
+        // The hub answers once the calibration window is open: the program connects at its next try, within 10 s.
+        using var hub = new StubServer(hubPort);
+        Assert.True(await GuiProgram.WaitUntil(() => calibration.OwnedWindows.Any()) || await GuiProgram.WaitUntil(() => calibration.OwnedWindows.Any()));
+        Assert.IsAssignableFrom<ReactiveWindow<NotActivatedWindowViewModel>>(calibration.OwnedWindows.Single());
+
+        await hub.CommandAsync(serial, "calibrate");
+
+        // The empty plate is read for 10 s, then the device registers again.
+        bool RegisteredAgain(JsonElement device) => device.GetProperty("lastCalibration") is { ValueKind: JsonValueKind.Object } calibrated
+            && device.GetProperty("registeredAt").GetDateTime() > calibrated.GetProperty("at").GetDateTime();
+        Assert.True(await HubHolds(hub, RegisteredAgain) || await HubHolds(hub, RegisteredAgain), "the device did not register again");
+        Assert.True(await GuiProgram.WaitUntil(() => main.OwnedWindows.OfType<ReactiveWindow<NotActivatedWindowViewModel>>().Any(window => window.IsVisible)),
+            "the not-activated window is not open over the main window");
     }
 
     [AvaloniaFact]
@@ -182,11 +210,13 @@ public sealed class HubTests : IDisposable
     }
 
     /// <summary>Runs the UI thread's jobs until what the stand-in holds of the device meets <paramref name="condition"/>, for up to 10 s.</summary>
-    private async Task<bool> HubHolds(Func<JsonElement, bool> condition)
+    private Task<bool> HubHolds(Func<JsonElement, bool> condition) => HubHolds(stub, condition);
+
+    private async Task<bool> HubHolds(StubServer hub, Func<JsonElement, bool> condition)
     {
         for (var i = 0; i < 100; i++)
         {
-            if (await stub.DeviceAsync(serial) is { } device && condition(device)) return true;
+            if (await hub.DeviceAsync(serial) is { } device && condition(device)) return true;
             Dispatcher.UIThread.RunJobs();
             await Task.Delay(100);
         }

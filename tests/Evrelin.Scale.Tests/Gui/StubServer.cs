@@ -8,7 +8,7 @@ namespace Evrelin.Scale.Tests.Gui;
 
 /// <summary>
 /// The server stand-in (stubs/Scale4D.Server) started from the test output folder, as its README start does, on a free port of
-/// this machine and with a releases folder of the test's own. Its commands and what it holds are reached over its HTTP routes.
+/// this machine (or <paramref name="port"/>) and with a releases folder of the test's own. Its commands and what it holds are reached over its HTTP routes.
 /// </summary>
 public sealed class StubServer : IDisposable
 {
@@ -18,9 +18,9 @@ public sealed class StubServer : IDisposable
 
     public readonly string Releases = Directory.CreateTempSubdirectory("releases-").FullName;
 
-    public StubServer()
+    public StubServer(int port = 0)
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
+        var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
         listener.Stop();

@@ -317,6 +317,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
             (window, viewModel) =>
             {
                 notActivatedWindow = window;
+                window.Closed += (_, _) => notActivatedWindow = null;
                 viewModel.NotActivatedView = this;
             });
     }
