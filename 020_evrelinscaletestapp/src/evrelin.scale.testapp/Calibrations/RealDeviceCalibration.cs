@@ -3,6 +3,7 @@ using Microsoft.Extensions.FileProviders;
 
 using Evrelin.Scale.Contracts;
 using Evrelin.Scale.External.Core.Models;
+using Evrelin.Scale.Options;
 using Evrelin.Scale.Options.Extensions;
 using Evrelin.Scale.Options.Models;
 using Evrelin.Scale.RaspberryPi.Options;
@@ -38,6 +39,9 @@ public static class RealDeviceCalibration
 
         var usbScaleOptionsConfigurationSection = configuration.GetSection(UsbScaleV2Options.SectionName);
         var usbScaleOptions = usbScaleOptionsConfigurationSection.GetOptional<UsbScaleV2Options>();
+
+        var uartScaleOptionsConfigurationSection = configuration.GetSection(UartScaleV2Options.SectionName);
+        var uartScaleOptions = uartScaleOptionsConfigurationSection.GetOptional<UartScaleV2Options>();
 
         var supportedHidScalesConfigurationSection = configuration.GetSection(SupportedHidScalesOptions.SectionName);
         var supportedHidScalesOptions = supportedHidScalesConfigurationSection.GetRequired<SupportedHidScalesOptions>();
@@ -93,6 +97,15 @@ public static class RealDeviceCalibration
             options => new { options.RawBaseWeight }
         );
 
+        var uartScaleOptionsSource = OptionsHelper.UserWritableOptions(
+            contentRootFileProvider,
+            configuration,
+            uartScaleOptionsConfigurationSection,
+            uartScaleOptions,
+            "appsettings.HardwareCalibration.json",
+            options => new { options.RawBaseWeight }
+        );
+
         IDeviceCalibrationService calibrationService = new RealDeviceCalibrationService(
             hardwareKeyDevice,
             readOnlyLaserDimensionerOptions,
@@ -104,7 +117,8 @@ public static class RealDeviceCalibration
             containerOptionsSource,
             kernScaleOptionsSource,
             adsScaleOptionsSource,
-            usbScaleOptionsSource
+            usbScaleOptionsSource,
+            uartScaleOptionsSource
         );
 
         await Calibration.RunAsync(machineIdProvider, deviceModelProvider, hardwareKeyDevice, calibrationService);

@@ -80,7 +80,7 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         IWritableOptions<KernScaleV1Options> writableKernScaleV1Options,
         IWritableOptions<AdsScaleV2Options> writableAdsScaleV2Options,
         IWritableOptions<UsbScaleV2Options> writableUsbScaleV2Options,
-        IWritableOptions<UartScaleV2Options>? writableUartScaleV2Options = null)
+        IWritableOptions<UartScaleV2Options> writableUartScaleV2Options)
     {
         this.hardwareKeyDevice = hardwareKeyDevice;
         this.jrtDimensionerV1Options = jrtDimensionerV1Options.Value;

@@ -73,7 +73,7 @@ namespace Evrelin.Scale.Avalonia.Extensions
 			var constructor = constructors.Single();
 
 			var parameters = constructor.GetParameters()
-				.Select(parameter => parameter.HasDefaultValue ? resolver.GetService(parameter.ParameterType) ?? parameter.DefaultValue : resolver.GetRequiredService(parameter.ParameterType))
+				.Select(parameter => resolver.GetRequiredService(parameter.ParameterType))
 				.ToArray();
 
 			var result = constructor.Invoke(parameters);

@@ -380,6 +380,21 @@ public static class Bootstrapper
 
         #endregion
 
+        #region UART
+
+        services.ConfigureUserWritableOptions(
+            resolver: resolver,
+            configuration: configuration,
+            section: uartSection,
+            baseline: uartBaseline,
+            file: "appsettings.HardwareCalibration.json",
+            onWriteOptions: static options => new
+            {
+                options.RawBaseWeight,
+            });
+
+        #endregion
+
         #endregion
 
         #region Read-only providers using IOptions<T>
