@@ -1,8 +1,6 @@
 using System.Reactive.Disposables;
-using System.Reflection;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
-using Avalonia.Interactivity;
 using Avalonia.Media;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia.Enums;
@@ -10,12 +8,11 @@ using Evrelin.Scale.Avalonia.Factories;
 using Evrelin.Scale.Avalonia.Models;
 using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Tests.ModelSwitcher;
-using Melterex.Rest.ResponseModels;
 using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
 
-/// <summary>The log, QR code and subscribers windows and the order package and product pickers, opened by the main window's view model.</summary>
+/// <summary>The log, QR code and subscribers windows, opened by the main window's view model.</summary>
 [Collection(KeyFileCollection.Name)]
 public sealed class ListWindowsTests : IDisposable
 {
@@ -30,19 +27,6 @@ public sealed class ListWindowsTests : IDisposable
         window ??= ViewFactory.MainWindow(view => view.DataContext = program.ViewModel);
         return GuiProgram.ShowAsMainWindow(window);
     }
-
-    /// <summary>Runs the view model's private picker workflow, as saving a reading does.</summary>
-    private Task<T> Perform<T>(string workflow, object items) => (Task<T>)typeof(MainWindowViewModel)
-        .GetMethod(workflow, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(program.ViewModel, [items])!;
-
-    private static async Task<bool> TypeAndWaitForSelection(Window dialog, string input)
-    {
-        dialog.GetVisualDescendants().OfType<TextBox>().Single(box => box.Name == "InputBox").Text = input;
-        return await GuiProgram.WaitUntil(() => dialog.GetVisualDescendants().OfType<ListBox>().Single().SelectedItem is not null);
-    }
-
-    private static void ClickSelect(Window dialog) => dialog.GetVisualDescendants().OfType<Button>()
-        .Single(button => (string?)button.Content == "Select").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
     [AvaloniaTheory]
     [InlineData(DisplaySize.Ten)]
@@ -103,31 +87,5 @@ public sealed class ListWindowsTests : IDisposable
         program.ViewModel.SubscribedReceivers.Add(new ReceiverMetaDataContext { Platform = Evrelin.Scale.Enums.Platform.Mobile, ProductName = "4D Scale for phones" });
         Assert.True(await GuiProgram.WaitUntil(() => Texts(dialog).Contains("4D Scale for phones")));
         Assert.False(none.IsVisible);
-    }
-
-    // The picker opens inside a top-level operation of the main window, during which its input box leaves the focus to it:
-    // here a plain window owns it. Nothing in the program opens the products picker yet; the order packages picker is
-    // opened by a log reading (LogReadingTests).
-    [AvaloniaFact]
-    public async Task A_product_picked_by_its_sku_in_any_case_is_returned_to_the_caller()
-    {
-        var owner = ShowOwner(DisplaySize.Ten, new Window());
-        using var closeOwner = Disposable.Create(owner.Close);
-        ProductByBarcodeMatch Product(string sku, string name) => new()
-        {
-            Sku = sku, ProductName = name, ParentSku = "", IsShadow = false, Upc = "", Ean = "", Gtin = "", Asin = "", FbaSku = "",
-            MasterSku = "", ManufacturerSku = "", ITF14s = [], Aliases = [], Shadows = [], DefaultImageUrl = "", LocationNotes = "",
-            RequiresSerialNumber = false, IsDigital = false, BarcodeKind = default, ProductUnits = 1
-        };
-
-        var picked = Perform<ProductByBarcodeMatch>("PerformProductsWorkflowAsync", new[] { Product("MUG-1", "Mug"), Product("PLATE-2", "Plate") });
-        var dialog = await Opened<Window>(owner);
-        using var closeDialog = Disposable.Create(dialog.Close);
-        Assert.Contains("Mug", Texts(dialog));
-
-        Assert.True(await TypeAndWaitForSelection(dialog, "plate-2"));
-        ClickSelect(dialog);
-        Assert.True(await GuiProgram.WaitUntil(() => picked.IsCompleted));
-        Assert.Equal("PLATE-2", picked.Result.Sku);
     }
 }

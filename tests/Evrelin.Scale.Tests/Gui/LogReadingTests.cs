@@ -11,7 +11,7 @@ using static Evrelin.Scale.Tests.Gui.GuiProgram;
 namespace Evrelin.Scale.Tests.Gui;
 
 /// <summary>
-/// Log readings, the order package picker and the app integration's credentials test against the server stand-in. The stand-in
+/// Log readings, the order package and product pickers and the app integration's credentials test against the server stand-in. The stand-in
 /// answers "not activated", so the jobs run behind the not-activated window, with the api key the hub pushed.
 /// </summary>
 [Collection(KeyFileCollection.Name)]
@@ -78,6 +78,23 @@ public sealed class LogReadingTests : IDisposable
 
         var state = (await SavedStates(1))[0];
         Assert.Equal(("1001", "48212", "R-9", "Cloud"), (state["order"], state["package"], state["reference"], state["feature"]));
+    }
+
+    [AvaloniaFact]
+    public async Task The_hubs_log_request_with_a_barcode_of_several_products_saves_the_state_with_the_product_picked_by_its_sku_in_any_case()
+    {
+        await ShowMainWindow();
+        using var close = CloseAllWindows();
+
+        await stub.CommandAsync(program!.ViewModel.MachineId.Crc, "log", "product=MUG-12");
+
+        var picker = await Opened<ProductsWindow>(mainWindow!);
+        Assert.Contains("Red mug, 12 oz", Texts(picker));
+        Type(picker, "mug-red-12");
+        Assert.True(await GuiProgram.WaitUntil(() => picker.GetVisualDescendants().OfType<ListBox>().Single().SelectedItem is not null));
+        Click(picker, "Select");
+
+        Assert.Equal("MUG-RED-12", (await SavedStates(1))[0]["product"]);
     }
 
     [AvaloniaFact]

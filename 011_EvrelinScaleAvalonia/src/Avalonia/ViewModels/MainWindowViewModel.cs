@@ -218,13 +218,14 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 		}
 
 		OrderPackage? orderPackage = order is not null ? await ResolveSelectedPackageAsync(authTokenResult.Data, order) : null;
+		ProductByBarcodeMatch? productMatch = product is not null ? await ResolveSelectedProductAsync(authTokenResult.Data, product) : null;
 
 		if (!Enum.TryParse(SelectedMeasurementFilter, out ProductWeightOrDimensionsType selectedMeasurementFilter))
 		{
 			return ResultFactory.Error<DeviceState>($"Invalid measurement type value: {SelectedMeasurementFilter}");
 		}
 
-		IEnumerable<KeyValuePair<string, string>> measurementsMetadata = GetAdditionalMetadata(order, orderPackage?.ID.ToString() ?? package, product, rma, reference, selectedMeasurementFilter);
+		IEnumerable<KeyValuePair<string, string>> measurementsMetadata = GetAdditionalMetadata(order, orderPackage?.ID.ToString() ?? package, productMatch?.Sku ?? product, rma, reference, selectedMeasurementFilter);
 
 		List<string> formattedAdditionalMetadata = measurementsMetadata.Select(pair => $"{pair.Key} {pair.Value}").ToList();
 

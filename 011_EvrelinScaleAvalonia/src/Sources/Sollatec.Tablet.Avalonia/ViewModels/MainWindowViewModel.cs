@@ -440,6 +440,26 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
         return itemCount == 1 ? orderPackages.First() : throw new ApplicationException($"Order {order} has no packages.");
     }
 
+    private async Task<ProductByBarcodeMatch> ResolveSelectedProductAsync(AuthToken authToken, string barcode)
+    {
+        Result<IEnumerable<ProductByBarcodeMatch>> result = await ResolveBarcodeProducts(authToken, barcode);
+
+        if (!result.IsSuccessful)
+        {
+            throw new ApplicationException(result.ToFullErrorString());
+        }
+
+        IEnumerable<ProductByBarcodeMatch> products = result.Data;
+        int itemCount = products.Count();
+
+        if (itemCount > 1)
+        {
+            return await PerformProductsWorkflowAsync(products);
+        }
+
+        return itemCount == 1 ? products.First() : throw new ApplicationException($"Barcode {barcode} matches no products.");
+    }
+
     private async Task LoadSubscribedReceiversAsync()
     {
         if (senderHubClient is null)
