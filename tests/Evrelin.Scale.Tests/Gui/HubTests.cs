@@ -198,7 +198,7 @@ public sealed class HubTests : IDisposable
         await stub.CommandAsync(serial, "power", "level=shutdowndevice");
         Assert.True(await GuiProgram.WaitUntil(() => power.Requested.Count > 0), "the power action did not reach the power service");
         Assert.Equal([PowerLevel.ShutdownDevice], power.Requested);
-        Assert.Equal(ScaleStatus.BackgroundReadingStopped, viewModel.ScaleStatus);
+        Assert.Equal(ScaleStatus.Disconnected, viewModel.ScaleStatus);
 
         File.WriteAllText(UserSettingsFile, "{}");
         File.WriteAllText(CalibrationFile, "{}");

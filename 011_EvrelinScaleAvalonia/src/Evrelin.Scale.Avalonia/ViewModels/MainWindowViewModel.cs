@@ -476,7 +476,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
     private void StopDevices() {
         StopMeasurementsTimer();
 
-        ReportScaleStatus(ScaleStatus.BackgroundReadingStopped, NoMoreEventsId);
+        ReportScaleStatus(ScaleStatus.Disconnected, NoMoreEventsId);
         ReportDimensionerStatus(DimensionerStatus.BackgroundReadingStopped, NoMoreEventsId);
         ReportPackageDetectorStatus(PackageDetectorStatus.BackgroundReadingStopped, NoMoreEventsId);
 
