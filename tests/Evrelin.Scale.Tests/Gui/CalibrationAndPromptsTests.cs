@@ -1,13 +1,17 @@
+using System.Collections.Concurrent;
 using System.Reactive.Disposables;
 using System.Reflection;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.VisualTree;
+using Evrelin.Scale.Api.Client.SignalR.Contracts;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Factories;
+using Evrelin.Scale.Avalonia.ViewModels;
 using Evrelin.Scale.Avalonia.Views.TenInch;
 using Evrelin.Scale.Tests.ModelSwitcher;
 using Newtonsoft.Json.Linq;
+using Splat;
 using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
@@ -58,6 +62,43 @@ public sealed class CalibrationAndPromptsTests
         Click(window, "Close");
         Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.Error == "Please calibrate the 4D Scale."));
         Assert.False(program.ViewModel.AreDevicesInitialized);
+    }
+
+    [AvaloniaTheory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task A_calibration_stopped_before_any_reading_fails_with_or_without_a_hub_and_the_hub_hears_it_failed(bool withHub)
+    {
+        using var program = new GuiProgram(calibrated: false);
+        var viewModel = Locator.Current.GetService<CalibrateDevicesWindowViewModel>()!;
+        viewModel.UseSimulatedDevices = true;
+        var hub = DispatchProxy.Create<ISenderHubClient, RecordingHubClient>();
+        if (withHub) viewModel.UseSignalR(hub);
+
+        var calibrated = viewModel.TryPerformCalibrationAsync();
+        Assert.True(await GuiProgram.WaitUntil(() => viewModel.Step == "Started dimensioner. Please wait..."));
+        await viewModel.TryNotifyCalibrationCanceledAsync();
+
+        Assert.False(await calibrated.WaitAsync(TimeSpan.FromSeconds(5)), "the calibration did not stop");
+        Assert.Equal("Did not receive any readings from the dimensioner!", viewModel.Error);
+        // The stop tells the hub without a result; the calibration's end tells it whether it succeeded.
+        var results = ((RecordingHubClient)(object)hub).Calls
+            .Where(call => call.Method == nameof(ISenderHubClient.DeviceCalibratedAsync)).Select(call => (bool?)call.Arguments[1]).ToArray();
+        Assert.Equal(withHub ? new bool?[] { null, false } : [], results.Order());
+    }
+
+    /// <summary>A hub client that records the program's calls and answers each with no result.</summary>
+    public class RecordingHubClient : DispatchProxy
+    {
+        public readonly ConcurrentQueue<(string Method, object?[] Arguments)> Calls = new();
+
+        protected override object? Invoke(MethodInfo? method, object?[]? arguments)
+        {
+            Calls.Enqueue((method!.Name, arguments ?? []));
+            return method.ReturnType.IsGenericType
+                ? typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(method.ReturnType.GenericTypeArguments).Invoke(null, [null])
+                : Task.CompletedTask;
+        }
     }
 
     [AvaloniaFact]

@@ -175,6 +175,8 @@ public sealed class HubTests : IDisposable
             && saved.Contains("\"WeightUnit\": \"Kilograms\"") && saved.Contains("\"DimensionUnit\": \"Centimeters\"") && saved.Contains("\"DimensionalFactor\": \"UpsDailyRateLb\"")),
             "the units and the factor were not saved");
         Assert.True(await GuiProgram.WaitUntil(() => Texts(main).Any(text => text.EndsWith(" kg"))), "the main window does not show kilograms");
+        Assert.True(await GuiProgram.WaitUntil(() => Texts(main).Any(text => text.StartsWith("Dimensional weight ") && text.EndsWith(" kg"))),
+            "the dimensional weight is not shown in kilograms");
         Assert.True(await HubHolds(device => device.GetProperty("weight") is { ValueKind: JsonValueKind.Object } weight
             && device.GetProperty("dimensions") is { ValueKind: JsonValueKind.Object } dimensions
             && device.GetProperty("dimensionalWeight") is { ValueKind: JsonValueKind.Object } dimensionalWeight

@@ -41,7 +41,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
     public ObservableCollection<OrderPackage> AllPackages => allPackages;
     public string? SourceBarcode {
         get => sourceBarcode;
-        set => this.RaiseAndSetIfChanged(ref sourceBarcode, $"Scanned barcode '{value}'");
+        set => this.RaiseAndSetIfChanged(ref sourceBarcode, value);
     }
     public ObservableCollection<ProductByBarcodeMatch> AllProducts => allProducts;
 
@@ -522,7 +522,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         Weight = weight is null ? null : dataContextMapper.MapWeight(weight.In(WeightUnit), presentationOptions.NormalizeReadings);
         ContainerDimensions = containerDimensions is null ? null : dataContextMapper.MapDimensions(containerDimensions.In(DimensionUnit), presentationOptions.NormalizeReadings || !ShowDimensionDecimals);
         Dimensions = dimensions is null ? null : dataContextMapper.MapDimensions(dimensions.In(DimensionUnit), presentationOptions.NormalizeReadings || !ShowDimensionDecimals);
-        DimensionalWeight = dimensionalWeight is null ? null : dataContextMapper.MapWeight(dimensionalWeight.Weight, presentationOptions.NormalizeReadings);
+        DimensionalWeight = dimensionalWeight is null ? null : dataContextMapper.MapWeight(dimensionalWeight.Weight.In(WeightUnit), presentationOptions.NormalizeReadings);
         PackageDetected = packageDetected;
 
         HaveTare = tare is not null;

@@ -109,15 +109,15 @@ public class CalibrateDevicesWindowViewModel : ViewModelBase, IActivatableViewMo
 
     public async Task TryNotifyCalibrationCanceledAsync()
     {
+        var current = calibrationCancellationTokenSource;
+
+        calibrationCancellationTokenSource = null;
+
+        current?.Cancel();
+        current?.Dispose();
+
         if (senderHubClient != null)
         {
-            var current = calibrationCancellationTokenSource;
-
-            calibrationCancellationTokenSource = null;
-
-            current?.Cancel();
-            current?.Dispose();
-
             await senderHubClient.DeviceCalibratedAsync(machineIdProvider.MachineCrc);
         }
     }
@@ -152,6 +152,8 @@ public class CalibrateDevicesWindowViewModel : ViewModelBase, IActivatableViewMo
 
         calibrationCancellationTokenSource = cancellationTokenSource;
 
+        var calibrated = false;
+
         try
         {
             var results = await calibrationService.PerformCalibrationAsync(cancellationTokenSource.Token);
@@ -162,6 +164,8 @@ public class CalibrateDevicesWindowViewModel : ViewModelBase, IActivatableViewMo
             {
                 throw new Exception(AggregateErrors(errorCollection));
             }
+
+            calibrated = true;
         }
         finally
         {
@@ -171,7 +175,7 @@ public class CalibrateDevicesWindowViewModel : ViewModelBase, IActivatableViewMo
 #pragma warning restore MVVMTK0034
             calibrationService.ErrorEncountered -= CollectError;
 
-            senderHubClient?.DeviceCalibratedAsync(machineIdProvider.MachineCrc, !errorCollection.Any(),
+            senderHubClient?.DeviceCalibratedAsync(machineIdProvider.MachineCrc, calibrated && !errorCollection.Any(),
                 AggregateErrors(errorCollection));
         }
 
