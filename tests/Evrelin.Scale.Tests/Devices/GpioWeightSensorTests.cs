@@ -46,15 +46,15 @@ public class GpioWeightSensorTests
         new(new GpioController(chip), Clock, Data, gain, 0.001, rawBaseWeight, 0.9, 1, false);
 
     [Fact]
-    public async Task Ads1230_reads_20_bits_and_weighs_the_reading_above_its_base_less_the_tare_once_one_is_taken()
+    public async Task Ads1230_reads_20_bits_in_twos_complement_and_weighs_the_reading_above_its_base_less_the_tare_once_one_is_taken()
     {
-        // A raw reading; the tare and one more reading that taring drops; then the load. The weight loses its single grams.
+        // A raw reading below zero; the tare and one more reading that taring drops; then the load. The weight loses its single grams.
         var chip = new Converter(20, 0xA5A5A, 110_000, 110_000, 300_456);
         using var sensor = new Ads1230WeightSensor(new GpioController(chip), Clock, Data, Gain.Times64, 0.01, 100_000, 0.9, 1, true);
         var reading = new TaskCompletionSource<Weight>();
         sensor.ReadingReceived += (_, weight) => reading.TrySetResult(weight);
 
-        Assert.Equal(0xA5A5A, sensor.ReadRaw());
+        Assert.Equal(0xA5A5A - 0x100000, sensor.ReadRaw());
         Assert.Equal(21, chip.Pulses);
         Assert.Equal(Weight.Zero, sensor.ReadWeight(1));
         Assert.Equal(Grams(100), sensor.CalculateTare(1));

@@ -207,7 +207,7 @@ namespace Evrelin.Scale.RaspberryPi.Devices
 
         /// <summary>
         /// Reads raw value from the load cell.
-        /// This includes waiting for data to be ready and reading the 20 bits.
+        /// This includes waiting for data to be ready and reading the 20 bits, a two's complement value.
         /// </summary>
         private int ReadRawScaleData()
         {
@@ -227,7 +227,7 @@ namespace Evrelin.Scale.RaspberryPi.Devices
                 }
             }
 
-            return v;
+            return (v << 12) >> 12;
         }
 
         private void CollectEnoughReadings(int iterations)
