@@ -116,8 +116,7 @@ class Program
 
         if (!parsedKey || hardwareKey == null)
         {
-            Console.WriteLine($"Failed to process hardware key '0x{key:X4}'");
-            return;
+            throw new ApplicationException($"Failed to process hardware key '0x{key:X4}'");
         }
 
         Console.WriteLine($"Using hardware key for model '{hardwareKey.ModelName()}'");

@@ -45,13 +45,15 @@ public class ModelSwitcherTests
     }
 
     [Fact]
-    public void Set_reports_a_key_with_a_wrong_crc_but_still_writes_it()
+    public void Set_refuses_a_key_with_a_wrong_crc_and_keeps_the_file()
     {
+        ProgramRun.Start(Program, null, "--set", "0x4D12E0DB2069");
+
         var run = ProgramRun.Start(Program, null, "--set", "0x4D12E0DB2068");
 
-        Assert.Equal(0, run.ExitCode);
-        Assert.Contains("Failed to process hardware key '0x4D12E0DB2068'", run.Output);
-        Assert.Equal(0x4D12E0DB2068L, KeyInFile());
+        Assert.Equal(255, run.ExitCode);
+        Assert.Contains("Failed to process hardware key '0x4D12E0DB2068'", run.Error);
+        Assert.Equal(0x4D12E0DB2069L, KeyInFile());
     }
 
     [Fact]
