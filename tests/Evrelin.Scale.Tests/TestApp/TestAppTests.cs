@@ -1,6 +1,11 @@
 using Evrelin.Scale.Contracts;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.Enums;
+using Evrelin.Scale.External.Pennsylvania.Implementations;
+using Evrelin.Scale.Mock.Devices;
+using Evrelin.Scale.Options;
+using Evrelin.Scale.Options.Models;
+using Evrelin.Scale.RaspberryPi.Options;
 using Evrelin.Scale.TestApp.Demos;
 using Evrelin.Scale.Tests.ModelSwitcher;
 
@@ -67,6 +72,32 @@ public class TestAppTests
         Assert.Contains($"Tare {new Weight(WeightUnits.Grams, 226.796185),8:N4}", lines);
         Assert.Contains($"Rnd Dimensions {new Dimensions(DimensionUnits.Centimeters, 25.4, 25.4, 25.4)}", lines);
         Assert.Contains($"Rnd Dimensions {new Dimensions(DimensionUnits.Inches, 10, 10, 10)}", lines);
+    }
+
+    [Fact]
+    public async Task The_real_demo_takes_a_key_without_a_dimensioner_as_a_scale_alone()
+    {
+        // The Micro model: a UART scale and no dimensioner. Its scale is not calibrated yet: the demo offers the calibration.
+        using var key = new MockHardwareKeyDevice(0x4DB301A000EE);
+        using var usb = new UsbEnumeratorService();
+        var output = new StringWriter();
+        var (console, input) = (Console.Out, Console.In);
+        Console.SetOut(output);
+        Console.SetIn(new StringReader("n\n"));
+
+        try
+        {
+            await RealDeviceDemo.RunAsync(null!, null!, key, new ContainerOptions(), new KernScaleV1Options(), new AdsScaleV2Options(),
+                new UsbScaleV2Options(), new UartScaleV2Options { SupportsCalibration = true }, new LaserDimensionerV1Options(),
+                new InfraredPackageDetectorV1Options(), null!, usb, null!, null!, [], new PennsylvaniaScaleSerialPortProvider(), null!, new DewaltDimensionerV1Options(), new JrtDimensionerV1Options());
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Console.SetIn(input);
+        }
+
+        Assert.Contains("The 4D Scale must be calibrated.", output.ToString());
     }
 
     private sealed class FixedScale(Weight weight) : IWeightSensor

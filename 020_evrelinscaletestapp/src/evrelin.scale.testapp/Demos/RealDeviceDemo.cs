@@ -107,8 +107,9 @@ public static class RealDeviceDemo
 
         // Dimensioner
 
-        using IDimensioner dimensioner = hardwareKey?.DimensionerKind switch
+        using IDimensioner? dimensioner = hardwareKey?.DimensionerKind switch
         {
+            DimensionerKind.Unknown => null,
             null or DimensionerKind.LaserVL53L1X => new Evrelin.Scale.RaspberryPi.Devices.Vl53l1xLaserDimensionerProxy(
                 laserDimensionerOptions.CppAppPath,
                 laserDimensionerOptions.X.ToRecord(),
