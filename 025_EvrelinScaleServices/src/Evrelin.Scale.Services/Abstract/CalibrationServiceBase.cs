@@ -128,16 +128,22 @@ public abstract class CalibrationServiceBase
         reader.ReadingReceived += ReaderOnReadingReceived;
         reader.ReadingReceived += ReaderOnReadingReceived2;
         ReportStep("Starting " + readerTypeString + "...");
-        reader.Start();
-        await DelayWithPeriodicTimerAsync(duration, cancellationTokenSource.Token);
-        reader.Stop();
-        reader.Started -= ReaderOnStarted;
-        reader.Interrupted -= ReaderOnInterrupted;
-        reader.ErrorReceived -= ReaderOnErrorReceived;
-        reader.Interrupted -= ReaderOnInterrupted2;
-        reader.ErrorReceived -= ReaderOnErrorReceived2;
-        reader.ReadingReceived -= ReaderOnReadingReceived;
-        reader.ReadingReceived -= ReaderOnReadingReceived2;
+        try
+        {
+            reader.Start();
+            await DelayWithPeriodicTimerAsync(duration, cancellationTokenSource.Token);
+            reader.Stop();
+        }
+        finally
+        {
+            reader.Started -= ReaderOnStarted;
+            reader.Interrupted -= ReaderOnInterrupted;
+            reader.ErrorReceived -= ReaderOnErrorReceived;
+            reader.Interrupted -= ReaderOnInterrupted2;
+            reader.ErrorReceived -= ReaderOnErrorReceived2;
+            reader.ReadingReceived -= ReaderOnReadingReceived;
+            reader.ReadingReceived -= ReaderOnReadingReceived2;
+        }
         void ReaderOnStarted(object? sender, EventArgs eventArgs)
         {
             ReportStep("Started " + readerTypeString + ". Please wait...");
