@@ -1,8 +1,10 @@
 using System.Globalization;
+using System.Runtime.InteropServices;
 using Evrelin.Scale.Core.Factories;
 using Evrelin.Scale.External.Pennsylvania.Enums;
 using Evrelin.Scale.External.Pennsylvania.Exceptions;
 using Evrelin.Scale.External.Pennsylvania.Extensions;
+using Evrelin.Scale.External.Pennsylvania.Implementations;
 using Evrelin.Scale.External.Pennsylvania.Records;
 using static Evrelin.Scale.External.Pennsylvania.Constants;
 
@@ -10,6 +12,18 @@ namespace Evrelin.Scale.Tests.Devices;
 
 public class PennsylvaniaTests
 {
+    [DllImport("libc")] private static extern int posix_openpt(int flags);
+    [DllImport("libc")] private static extern int grantpt(int fd);
+    [DllImport("libc")] private static extern int unlockpt(int fd);
+    [DllImport("libc")] private static extern IntPtr ptsname(int fd);
+    [DllImport("libc")] private static extern int poll(ref PollFd fds, uint count, int timeout);
+    [DllImport("libc")] private static extern nint read(int fd, byte[] buffer, nint count);
+    [DllImport("libc")] private static extern int close(int fd);
+
+    private struct PollFd { public int Fd; public short Events; public short ReturnedEvents; }
+
+    private const short PollHangUp = 0x10;
+
     private static PennsylvaniaReadingResult? Parse(string line) =>
         PennsylvaniaReadingResult.TryParse(line, CultureInfo.InvariantCulture, out var result) ? result : null;
 
@@ -23,5 +37,29 @@ public class PennsylvaniaTests
         Assert.Equal((PennsylvaniaScaleErrors.CorruptPacket, "CORRUPT PACKET"), ((PennsylvaniaScaleErrors)error.ErrorCode, error.Message));
         Assert.Null(Parse(Responses.ReadyForCommand));
         Assert.Null(Parse("NET 12.34 oz"));
+    }
+
+    [Fact]
+    public async Task A_serial_port_that_does_not_answer_the_probe_is_not_listed_and_is_closed()
+    {
+        // A pseudo-terminal stands for a serial device that stays silent: its master side hangs up once the port is closed.
+        var master = posix_openpt(2 | 0x100); // O_RDWR | O_NOCTTY
+        Assert.True(master >= 0 && grantpt(master) == 0 && unlockpt(master) == 0, "no pseudo-terminal");
+        try
+        {
+            var portName = Marshal.PtrToStringAnsi(ptsname(master))!;
+
+            var scales = await new PennsylvaniaScaleSerialPortProvider().ListSupportedDevicesAsync([portName], CancellationToken.None);
+
+            Assert.Empty(scales);
+            var probe = new byte[16];
+            Assert.Equal("SVN\r\n", System.Text.Encoding.ASCII.GetString(probe, 0, (int)read(master, probe, probe.Length)));
+            var hangUp = new PollFd { Fd = master, Events = PollHangUp };
+            Assert.True(poll(ref hangUp, 1, 0) == 1 && (hangUp.ReturnedEvents & PollHangUp) != 0, "the port was left open");
+        }
+        finally
+        {
+            close(master);
+        }
     }
 }

@@ -59,6 +59,8 @@ public class PennsylvaniaScaleSerialPort : IPennsylvaniaScaleSerialPort
         }
     }
 
+    public void Dispose() => Disconnect();
+
     private void Connect()
     {
         Disconnect();

@@ -48,7 +48,15 @@ public class PennsylvaniaScaleSerialPortProvider : IPennsylvaniaScaleSerialPortP
 
         cancellationTokenSource.CancelAfter(PortTestTimeout);
 
-        await port.ReadAsync("SVN", events, cancellationTokenSource.Token);
+        try
+        {
+            await port.ReadAsync("SVN", events, cancellationTokenSource.Token);
+        }
+        finally
+        {
+            if (!result)
+                port.Dispose();
+        }
 
         return result ? port : null;
     }
