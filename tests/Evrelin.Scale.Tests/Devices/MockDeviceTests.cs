@@ -23,6 +23,23 @@ public class MockDeviceTests
     }
 
     [Fact]
+    public async Task The_simulated_dimensioner_disposed_without_a_stop_measures_no_more()
+    {
+        var dimensioner = new MockDimensioner();
+        var readings = 0;
+        dimensioner.ReadingReceived += (_, _) => readings++;
+        dimensioner.Start();
+        Assert.True(SpinWait.SpinUntil(() => readings > 0, TimeSpan.FromSeconds(5)));
+
+        dimensioner.Dispose();
+        await Task.Delay(400);
+        var afterDispose = readings;
+        await Task.Delay(1000);
+
+        Assert.Equal(afterDispose, readings);
+    }
+
+    [Fact]
     public void The_simulated_key_with_a_wrong_crc_reads_raw_but_is_no_key()
     {
         using var device = new MockHardwareKeyDevice(MockHardwareKeyDevice.Constants.Negative_Scenario_Wrong_Crc);

@@ -25,6 +25,7 @@ public sealed class MockDimensioner : IDimensioner, IComponentMetaProvider
 
     public void Dispose()
     {
+        cancellationTokenSource?.Cancel();
         cancellationTokenSource?.Dispose();
     }
 
