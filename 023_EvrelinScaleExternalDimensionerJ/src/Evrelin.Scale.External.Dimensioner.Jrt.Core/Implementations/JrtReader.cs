@@ -202,8 +202,8 @@ public class JrtReader : IJrtReader
 
     private void HandleModuleSerialNumber(IEnumerable<ushort> payload, JrtRegisterEvents events)
     {
-        var voltage = JrtResponseFactory.ModuleSerialNumber(payload);
-        events.ModuleSerialNumberReadingReceived?.Invoke(voltage);
+        var serialNumber = JrtResponseFactory.ModuleSerialNumber(payload);
+        events.ModuleSerialNumberReadingReceived?.Invoke(serialNumber);
     }
 
     private void HandleLaserReg(IEnumerable<ushort> payload, JrtRegisterEvents events)
@@ -216,9 +216,9 @@ public class JrtReader : IJrtReader
     {
         var measurementData = payload.Take(2).ToInt();
         var noiseData = payload.TakeLast(1).First();
-        var data2 = JrtResponseFactory.Measurement(
+        var measurement = JrtResponseFactory.Measurement(
             measurementData,
             noiseData);
-        events.MeasurementReadingReceived?.Invoke(data2);
+        events.MeasurementReadingReceived?.Invoke(measurement);
     }
 }

@@ -39,7 +39,7 @@ namespace Evrelin.Scale.RaspberryPi.Devices
 
             this.gain = gain;
             this.rawToGramsCoefficient = rawToGramsCoefficient;
-            this.rawBaseWeight = rawBaseWeight == null ? null : rawBaseWeight;
+            this.rawBaseWeight = rawBaseWeight;
             this.rawReadingsMayOverflow = rawBaseWeight > OverflowThreshold;
             this.outlierReadingsMiddlePercentage = outlierReadingsMiddlePercentage;
             this.movingAverageStepsBack = movingAverageStepsBack;
@@ -198,7 +198,7 @@ namespace Evrelin.Scale.RaspberryPi.Devices
                 .WithoutOutliers(outlierReadingsMiddlePercentage)
                 .ToList();
 
-            return (readings.Any() ? readings.Average() : default(double?))?.Let(avg => avg);
+            return readings.Any() ? readings.Average() : default(double?);
         }
 
         /// <summary>

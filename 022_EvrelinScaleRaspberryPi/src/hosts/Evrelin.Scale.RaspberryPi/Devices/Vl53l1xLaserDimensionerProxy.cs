@@ -25,7 +25,7 @@ namespace Evrelin.Scale.RaspberryPi.Devices
 
         protected override void ConfigureProcessStartInfo(ProcessStartInfo processStartInfo)
         {
-            processStartInfo.ArgumentList.Add(this.SaveOptionsFile() ?? "");
+            processStartInfo.ArgumentList.Add(this.SaveOptionsFile());
         }
 
         private string SaveOptionsFile()
