@@ -27,23 +27,20 @@ public static class SerialPortExtensions
         // with an Invalid Operation Exception.
         catch (InvalidOperationException ex)
         {
-            var lostException = new DewaltLostException($"Lost connection to {axis} axis on port {source.PortName} due to invalid state.", ex);
-            exception = lostException;
+            exception = new DewaltLostException($"Lost connection to {axis} axis on port {source.PortName} due to invalid state.", ex);
             return null;
         }
         // If the serial port gets closed its read line method is interrupted
         // with an Operation Cancelled Exception.
         catch (OperationCanceledException ex)
         {
-            var lostException = new DewaltLostException($"Lost connection to {axis} axis on port {source.PortName}.", ex);
-            exception = lostException;
+            exception = new DewaltLostException($"Lost connection to {axis} axis on port {source.PortName}.", ex);
             return null;
         }
         // Unsure of when this might happen.
         catch (IOException ex)
         {
-            var fellAsleepException = new DewaltFellAsleepException($"Error while communicating with {axis} axis on port {source.PortName}. Possibly asleep.", ex);
-            exception = fellAsleepException;
+            exception = new DewaltFellAsleepException($"Error while communicating with {axis} axis on port {source.PortName}. Possibly asleep.", ex);
             return null;
         }
         // Unknown errors.
