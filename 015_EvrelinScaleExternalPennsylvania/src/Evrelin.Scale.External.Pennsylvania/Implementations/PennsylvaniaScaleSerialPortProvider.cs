@@ -50,7 +50,7 @@ public class PennsylvaniaScaleSerialPortProvider : IPennsylvaniaScaleSerialPortP
 
         try
         {
-            await port.ReadAsync("SVN", events, cancellationTokenSource.Token);
+            await port.ReadAsync(Constants.Commands.SoftwareVersionNumber, events, cancellationTokenSource.Token);
         }
         finally
         {

@@ -45,7 +45,6 @@ public record PennsylvaniaReading(double Value, WeightUnits Unit) : IParsable<Pe
             return null;
         }
 
-        var type = groupType.Value;
         var parsedReading = double.TryParse(groupReading.Value, provider, out var reading);
 
         var parsedUnit = groupUnit.Value switch
