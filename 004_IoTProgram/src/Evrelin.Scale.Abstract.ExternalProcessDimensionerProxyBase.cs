@@ -29,7 +29,7 @@ public abstract class ExternalProcessDimensionerProxyBase : IDimensioner
     {
         this.appPath = appPath;
         this.stopOtherInstances = stopOtherInstances;
-        rollingBuffer = new RollingBuffer<Dimensions>(100);
+        rollingBuffer = new RollingBuffer<Dimensions>(Constants.DefaultRollingBufferCapacity);
         outlierReadingsMiddlePercentage = 0.9;
         movingAverageStepsBack = 10;
     }

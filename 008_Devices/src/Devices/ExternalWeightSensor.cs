@@ -62,7 +62,7 @@ namespace Evrelin.Scale.External.CrossPlatform.Devices
             this.hidScaleStreamInspector = hidScaleStreamInspector;
             this.supportedHidScales = supportedHidScales;
 
-            this.weightRollingBuffer = new(100);
+            this.weightRollingBuffer = new(Constants.DefaultRollingBufferCapacity);
 
             throttler = new(hidDevices => Task.Run(() => OnDevicesChangedAsync(hidDevices, backgroundLoopCancellationTokenSource?.Token ?? default)), usbEventsThrottlingTime);
 

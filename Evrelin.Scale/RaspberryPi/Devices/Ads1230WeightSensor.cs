@@ -48,8 +48,8 @@ namespace Evrelin.Scale.RaspberryPi.Devices
             this.outlierReadingsMiddlePercentage = outlierReadingsMiddlePercentage;
             this.movingAverageStepsBack = movingAverageStepsBack;
             this.removeGramPrecision = removeGramPrecision;
-            this.rollingBuffer = new RollingValueBuffer<double>(100);
-            this.weightRollingBuffer = new RollingBuffer<Weight>(100);
+            this.rollingBuffer = new RollingValueBuffer<double>(Constants.DefaultRollingBufferCapacity);
+            this.weightRollingBuffer = new RollingBuffer<Weight>(Constants.DefaultRollingBufferCapacity);
         }
 
 

@@ -55,7 +55,7 @@ namespace Evrelin.Scale.RaspberryPi.Devices
             semaphore = new SemaphoreSlim(1, 1);
             dataPin = new DataPin(controller, dataPinNumber);
             controlPin = new ControlPin(controller, controlPinNumber, defaultOffValue);
-            rollingBuffer = new RollingValueBuffer<bool>(100);
+            rollingBuffer = new RollingValueBuffer<bool>(Constants.DefaultRollingBufferCapacity);
         }
 
         public bool? UseLastReading()

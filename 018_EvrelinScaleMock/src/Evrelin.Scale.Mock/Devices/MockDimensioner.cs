@@ -20,7 +20,7 @@ public sealed class MockDimensioner : IDimensioner, IComponentMetaProvider
 
     public MockDimensioner()
     {
-        rollingBuffer = new(100);
+        rollingBuffer = new(Evrelin.Scale.Constants.DefaultRollingBufferCapacity);
     }
 
     public void Dispose()

@@ -18,7 +18,7 @@ public sealed class MockPackageDetectionSensor : IPackageDetectionSensor, ICompo
 
     public MockPackageDetectionSensor()
     {
-        rollingBuffer = new(100);
+        rollingBuffer = new(Evrelin.Scale.Constants.DefaultRollingBufferCapacity);
     }
 
     public Boolean? UseLastReading()

@@ -22,7 +22,7 @@ public sealed class MockWeightSensor : IWeightSensor, ITareable, IComponentMetaP
     public MockWeightSensor()
     {
         random = new();
-        rollingBuffer = new(100);
+        rollingBuffer = new(Evrelin.Scale.Constants.DefaultRollingBufferCapacity);
     }
 
     public bool DeviceSupportsTaring => true;

@@ -45,7 +45,7 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
 
     public ExternalUartWeightSensor(IUsbEnumeratorService usbEnumeratorService, IPennsylvaniaScaleSerialPortProvider pennsylvaniaScaleSerialPortProvider, TimeSpan usbEventsThrottlingTime, UartScaleV2Options? uartScaleV2Options = null)
     {
-        weightRollingBuffer = new RollingBuffer<Weight>(100);
+        weightRollingBuffer = new RollingBuffer<Weight>(Constants.DefaultRollingBufferCapacity);
         throttler = new Scale.External.Helpers.Throttle<string>(
             value => { _ = Task.Run(() => OnDevicesChangedAsync(value, backgroundLoopCancellationTokenSource?.Token ?? default)); },
             usbEventsThrottlingTime);
