@@ -25,20 +25,20 @@ public abstract class DimensionerSerialPortProviderBase : IDimensionerSerialPort
     {
         // axes is always specified!
 
-        var xErrorMessage = ValidateAxis(axes, DimensionerAxis.X);
+        var xError = ValidateAxis(axes, DimensionerAxis.X);
 
-        var yErrorMessage = ValidateAxis(axes, DimensionerAxis.Y);
+        var yError = ValidateAxis(axes, DimensionerAxis.Y);
 
-        var zErrorMessage = ValidateAxis(axes, DimensionerAxis.Z);
+        var zError = ValidateAxis(axes, DimensionerAxis.Z);
 
-        if (xErrorMessage != null)
-            return xErrorMessage;
+        if (xError != null)
+            return xError;
 
-        if (yErrorMessage != null)
-            return yErrorMessage;
+        if (yError != null)
+            return yError;
 
-        if (zErrorMessage != null)
-            return zErrorMessage;
+        if (zError != null)
+            return zError;
 
         return null;
     }
@@ -177,14 +177,14 @@ public abstract class DimensionerSerialPortProviderBase : IDimensionerSerialPort
 
     private Exception? ValidateAxis(IEnumerable<DimensionerAxis?> axes, DimensionerAxis axis)
     {
-        var xCount = axes.Count(a => a == axis);
+        var axisCount = axes.Count(a => a == axis);
 
         var axesDescription = string.Join(", ", axes);
 
-        if (xCount > 1)
+        if (axisCount > 1)
             return new Exception($"Too many {axis} axis detected. Found axes: {axesDescription}");
 
-        if (xCount < 1)
+        if (axisCount < 1)
             return new Exception($"No {axis} axis detected. Found axes: {axesDescription}");
 
         return null;

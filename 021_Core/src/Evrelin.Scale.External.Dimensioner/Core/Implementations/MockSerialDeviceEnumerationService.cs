@@ -8,7 +8,7 @@ public class MockSerialDeviceEnumerationService : ISerialDeviceEnumerationServic
 {
     public async Task<IEnumerable<SerialDevice>> ListSerialDevicesAsync()
     {
-        var rawDeviceStrings = new List<string>
+        var parsedDevices = new List<string>
         {
             "/dev/ttyUSB0 Prolific Technology, Inc. PL2303 Serial Port / Mobile Action MA-8910P",
             "/dev/ttyUSB1 Silicon Labs CP210x UART Bridge",
@@ -19,7 +19,7 @@ public class MockSerialDeviceEnumerationService : ISerialDeviceEnumerationServic
 
         //Filter out any nulls
         //Need this as ToSerialDevice only returns SerialDevice as nullable!
-        var devices = rawDeviceStrings.Where(device => device != null).Select(device => device!);
+        var devices = parsedDevices.Where(device => device != null).Select(device => device!);
 
         return devices.ToList();
     }
