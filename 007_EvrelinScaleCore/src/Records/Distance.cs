@@ -34,9 +34,9 @@ public record Distance(double Value, DimensionUnits Unit)
         RuntimeHelpers.EnsureSufficientExecutionStack();
 
         builder.Append("Value = ");
-        builder.Append((object)Value);
+        builder.Append(Value);
         builder.Append(", Unit = ");
-        builder.Append((object)Unit);
+        builder.Append(Unit);
 
         return true;
     }

@@ -29,11 +29,11 @@ public sealed record GeoAddress(string CountryCode, string City, string Region)
         RuntimeHelpers.EnsureSufficientExecutionStack();
 
         builder.Append("CountryCode = ");
-        builder.Append((object)this.CountryCode);
+        builder.Append(this.CountryCode);
         builder.Append(", City = ");
-        builder.Append((object)this.City);
+        builder.Append(this.City);
         builder.Append(", Region = ");
-        builder.Append((object)this.Region);
+        builder.Append(this.Region);
 
         return true;
     }

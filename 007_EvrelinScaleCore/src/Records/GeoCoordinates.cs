@@ -29,9 +29,9 @@ public sealed record GeoCoordinates(double Latitude, double Longitude)
         RuntimeHelpers.EnsureSufficientExecutionStack();
 
         builder.Append("Latitude = ");
-        builder.Append((object)this.Latitude);
+        builder.Append(this.Latitude);
         builder.Append(", Longitude = ");
-        builder.Append((object)this.Longitude);
+        builder.Append(this.Longitude);
 
         return true;
     }

@@ -33,13 +33,13 @@ public sealed record GeoLocation(
         RuntimeHelpers.EnsureSufficientExecutionStack();
         
         builder.Append("Coordinates = ");
-        builder.Append((object)this.Coordinates);
+        builder.Append(this.Coordinates);
         builder.Append(", Address = ");
-        builder.Append((object)this.Address);
+        builder.Append(this.Address);
         builder.Append(", IpAddress = ");
-        builder.Append((object)this.IpAddress);
+        builder.Append(this.IpAddress);
         builder.Append(", TimestampUtc = ");
-        builder.Append((object)this.TimestampUtc);
+        builder.Append(this.TimestampUtc);
         
         return true;
     }

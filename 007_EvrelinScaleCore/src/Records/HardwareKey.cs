@@ -59,19 +59,19 @@ public record HardwareKey(
         RuntimeHelpers.EnsureSufficientExecutionStack();
         
         builder.Append("Raw = ");
-        builder.Append((object)this.Raw);
+        builder.Append(this.Raw);
         builder.Append(", Header = ");
-        builder.Append((object)this.Header);
+        builder.Append(this.Header);
         builder.Append(", ProductionMonth = ");
-        builder.Append((object)this.ProductionMonth);
+        builder.Append(this.ProductionMonth);
         builder.Append(", ProductionYear = ");
-        builder.Append((object)this.ProductionYear);
+        builder.Append(this.ProductionYear);
         builder.Append(", DeviceVersion = ");
-        builder.Append((object)this.DeviceVersion);
+        builder.Append(this.DeviceVersion);
         builder.Append(", WeightSensorKind = ");
-        builder.Append((object)this.WeightSensorKind);
+        builder.Append(this.WeightSensorKind);
         builder.Append(", DimensionerKind = ");
-        builder.Append((object)this.DimensionerKind);
+        builder.Append(this.DimensionerKind);
         builder.Append(", HasNfc = ");
         builder.Append(this.HasNfc.ToString());
         builder.Append(", HasAccelerometer = ");
@@ -81,11 +81,11 @@ public record HardwareKey(
         builder.Append(", HasPackageDetector = ");
         builder.Append(this.HasPackageDetector.ToString());
         builder.Append(", ProductionPlace = ");
-        builder.Append((object)this.ProductionPlace);
+        builder.Append(this.ProductionPlace);
         builder.Append(", Crc8 = ");
-        builder.Append((object)this.Crc8);
+        builder.Append(this.Crc8);
         builder.Append(", ProductionYearFourDigits = ");
-        builder.Append((object)this.ProductionYearFourDigits);
+        builder.Append(this.ProductionYearFourDigits);
         
         return true;
     }
