@@ -13,7 +13,6 @@ using Evrelin.Scale.Enums;
 using Evrelin.Scale.External.Contracts;
 using Evrelin.Scale.External.Readers;
 using Evrelin.Scale.External.Helpers;
-using Evrelin.Scale.Core.Extensions;
 using Evrelin.Scale.External.Core.Extensions;
 using Evrelin.Scale.External.Core.Records;
 using Evrelin.Scale.External.Core.Contracts;
@@ -129,10 +128,9 @@ namespace Evrelin.Scale.External.CrossPlatform.Devices
             return ChangeTare(() =>
             {
                 var readings = weightRollingBuffer.AsEnumerable().Take(iterations).ToList();
-                var unit = readings.Where(reading => reading != null).Select(reading => reading).Select(reading => reading.Unit).FirstOrDefault();
+                var unit = readings.Where(reading => reading != null).Select(reading => reading.Unit).FirstOrDefault();
                 var localizedWeights = readings
                     .Where(reading => reading != null)
-                    .Select(reading => reading)
                     .Select(reading => reading.In(unit))
                     .ToList();
                 var meanWeight = localizedWeights.Any() ? localizedWeights.Average(reading => reading.Value) : 0;
@@ -142,11 +140,7 @@ namespace Evrelin.Scale.External.CrossPlatform.Devices
 
         public Weight ZeroOutTare()
         {
-            return ChangeTare(() =>
-            {
-                var tare = Weight.Zero;
-                return tare;
-            });
+            return ChangeTare(() => Weight.Zero);
         }
 
         public Weight SetTare(Weight tare)
@@ -171,16 +165,16 @@ namespace Evrelin.Scale.External.CrossPlatform.Devices
 
         public void Stop()
         {
-            var token = backgroundLoopCancellationTokenSource;
+            var cancellationTokenSource = backgroundLoopCancellationTokenSource;
             backgroundLoopCancellationTokenSource = null;
 
             hidEnumeratorService.HidDevicesChanged -= OnDevicesChanged;
 
             NullifyMeta();
 
-            if (token is not null)
+            if (cancellationTokenSource is not null)
             {
-                token.Cancel();
+                cancellationTokenSource.Cancel();
                 weightRollingBuffer.Clear();
 
                 Stopped?.Invoke(this, EventArgs.Empty);

@@ -22,7 +22,7 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
     private readonly IUsbEnumeratorService usbEnumeratorService;
     private readonly IPennsylvaniaScaleSerialPortProvider pennsylvaniaScaleSerialPortProvider;
     private readonly UartScaleV2Options uartScaleV2Options;
-    private readonly Scale.External.Helpers.Throttle<string> throttler;
+    private readonly Throttle<string> throttler;
 
     private bool disposed;
     private CancellationTokenSource? backgroundLoopCancellationTokenSource;
@@ -46,7 +46,7 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
     public ExternalUartWeightSensor(IUsbEnumeratorService usbEnumeratorService, IPennsylvaniaScaleSerialPortProvider pennsylvaniaScaleSerialPortProvider, TimeSpan usbEventsThrottlingTime, UartScaleV2Options? uartScaleV2Options = null)
     {
         weightRollingBuffer = new RollingBuffer<Weight>(Constants.DefaultRollingBufferCapacity);
-        throttler = new Scale.External.Helpers.Throttle<string>(
+        throttler = new Throttle<string>(
             value => { _ = Task.Run(() => OnDevicesChangedAsync(value, backgroundLoopCancellationTokenSource?.Token ?? default)); },
             usbEventsThrottlingTime);
         this.usbEnumeratorService = usbEnumeratorService;
@@ -189,7 +189,7 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
     private async Task HandleFoundSupportedScaleAsync(IPennsylvaniaScaleSerialPort scale, CancellationToken cancellationToken)
     {
         PennsylvaniaScaleReadingEvents evts = new(ScaleReadingReceived, ScaleErrorReceived, ScaleMalformedReadingReceived);
-        await scale.ReadAsync("SNW", evts, cancellationToken);
+        await scale.ReadAsync(Pennsylvania.Constants.Commands.SendNetWeight, evts, cancellationToken);
     }
 
     private void ScaleReadingReceived(Weight weight)
@@ -202,15 +202,15 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
     {
         if (ex is PennsylvaniaErrorException e)
         {
-            ScaleStatus? scaleStatusToSet = (PennsylvaniaScaleErrors?)e.ErrorCode switch
+            ScaleStatus? scaleStatusToSet = (PennsylvaniaScaleErrors)e.ErrorCode switch
             {
                 PennsylvaniaScaleErrors.CorruptPacket => ScaleStatus.MoveToStableSurface,
                 PennsylvaniaScaleErrors.NotLinear => ScaleStatus.TestWithKnownWeight,
                 _ => null
             };
 
-            if (scaleStatusToSet is ScaleStatus o)
-                SetScaleStatus(o);
+            if (scaleStatusToSet is ScaleStatus scaleStatus)
+                SetScaleStatus(scaleStatus);
             else
                 ErrorReceived?.Invoke(this, $"Unrecognised Pennsylvania scale error: {e.ErrorCode} {e.Message}");
         }
@@ -221,20 +221,17 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
     private void ScaleMalformedReadingReceived(string data)
     {
         System.Text.RegularExpressions.Match match = PennsylvaniaReadingSourceGenerator.MatchPennsylvaniaVersion().Match(data);
-        if (data == "\0 8.\07.\06.\05.\04.\03.\02.\01.0.")
+        if (data == Pennsylvania.Constants.Responses.BootSequence)
         {
-            var ss = ScaleStatus.IgnoringScale;
-            SetScaleStatus(ss);
+            SetScaleStatus(ScaleStatus.IgnoringScale);
         }
-        else if (data == "DIAGNOSTIC....")
+        else if (data == Pennsylvania.Constants.Responses.Diagnostic)
         {
-            var ss = ScaleStatus.Diagnostics;
-            SetScaleStatus(ss);
+            SetScaleStatus(ScaleStatus.Diagnostics);
         }
-        else if (data == " Ready For Command.")
+        else if (data == Pennsylvania.Constants.Responses.ReadyForCommand)
         {
-            var ss = ScaleStatus.ScaleReady;
-            SetScaleStatus(ss);
+            SetScaleStatus(ScaleStatus.ScaleReady);
         }
         else if (!match.Success)
         { // Only consume ones which are not for debugging/diagnostics
@@ -244,15 +241,13 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
 
     private Task HandleFoundMultipleSupportedScalesAsync()
     {
-        const ScaleStatus scaleStatusToSet = ScaleStatus.MultipleScales;
-        SetScaleStatus(scaleStatusToSet);
+        SetScaleStatus(ScaleStatus.MultipleScales);
         return Task.CompletedTask;
     }
 
     private Task HandleNoConnectedScaleFoundAsync()
     {
-        const ScaleStatus scaleStatusToSet = ScaleStatus.Disconnected;
-        SetScaleStatus(scaleStatusToSet);
+        SetScaleStatus(ScaleStatus.Disconnected);
         return Task.CompletedTask;
     }
 
