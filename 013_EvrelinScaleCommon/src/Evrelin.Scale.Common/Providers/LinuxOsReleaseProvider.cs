@@ -37,14 +37,12 @@ public class LinuxOsReleaseProvider : ILinuxOsReleaseProvider
             return null;
         }
 
-        var result = File.ReadAllLines(OsReleaseFilePath)
+        return File.ReadAllLines(OsReleaseFilePath)
             .Select(line => line.Split('=', 2, StringSplitOptions.RemoveEmptyEntries))
             .Where(parts => parts.Length == 2)
             .Select(parts => new { Key = parts[0], Value = parts[1] })
             .GroupBy(pair => pair.Key)
-            .ToDictionary(pair => pair.Key, pair => pair.First().Value, 
+            .ToDictionary(group => group.Key, group => group.First().Value, 
                 StringComparer.InvariantCultureIgnoreCase);
-
-        return result;
     }
 }

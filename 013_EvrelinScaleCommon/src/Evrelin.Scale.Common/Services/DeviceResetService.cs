@@ -20,8 +20,7 @@ public class DeviceResetService : IDeviceResetService
 	public Task ResetUserPreferencesAsync()
 	{
 		var contentRoot = this.appContentRootProvider.ResolvePathToContentRoot();
-		var filename = "appsettings.User.json";
-		this.DeleteFile(contentRoot, filename);
+		this.DeleteFile(contentRoot, Options.Constants.UserAppSettingsFileName);
 
 		return Task.CompletedTask;
 	}
@@ -29,8 +28,7 @@ public class DeviceResetService : IDeviceResetService
     public Task ResetHardwareCalibrationAsync()
     {
         var contentRoot = this.appContentRootProvider.ResolvePathToContentRoot();
-        var filename = "appsettings.HardwareCalibration.json";
-        this.DeleteFile(contentRoot, filename);
+        this.DeleteFile(contentRoot, Options.Constants.HardwareCalibrationAppSettingsFileName);
 
         return Task.CompletedTask;
     }
