@@ -34,8 +34,7 @@ public abstract class CalibrationServiceBase
         var averageWeight = (weightValues.Any() 
             ? weightValues.Average() 
             : null) ?? weightsFound.FirstOrDefault()?.Value ?? 0;
-        var baseWeight = WeightFactory.In(averageWeight, weightUnit);
-        return baseWeight;
+        return WeightFactory.In(averageWeight, weightUnit);
     }
     
     protected double CalculateRawBaseWeight(IEnumerable<double> readings)
@@ -56,8 +55,7 @@ public abstract class CalibrationServiceBase
             throw new NotSupportedException(errors.LastOrDefault(error => !string.IsNullOrWhiteSpace(error))
                                             ?? "Did not receive any readings from the dimensioner!");
         }
-        var dimensions = dimensionsFound.Last();
-        return dimensions;
+        return dimensionsFound.Last();
     }
 
     protected void SaveContainerDimensions(
@@ -99,7 +97,7 @@ public abstract class CalibrationServiceBase
     protected IEnumerable<double> CollectRawReadings(IWeightSensor scale)
     {
         scale.ReadRaw();
-        return Enumerable.Range(0, 120)
+        return Enumerable.Range(0, Evrelin.Scale.Constants.WeightSensor.CalibrationIterations)
             .Select(_ => scale.ReadRaw())
             .ToList();
     }
@@ -123,10 +121,10 @@ public abstract class CalibrationServiceBase
         reader.Started += ReaderOnStarted;
         reader.Interrupted += ReaderOnInterrupted;
         reader.ErrorReceived += ReaderOnErrorReceived;
-        reader.Interrupted += ReaderOnInterrupted2;
-        reader.ErrorReceived += ReaderOnErrorReceived2;
+        reader.Interrupted += ReportInterruptionAndCancel;
+        reader.ErrorReceived += ReportReceivedError;
         reader.ReadingReceived += ReaderOnReadingReceived;
-        reader.ReadingReceived += ReaderOnReadingReceived2;
+        reader.ReadingReceived += CollectReading;
         ReportStep("Starting " + readerTypeString + "...");
         try
         {
@@ -139,10 +137,10 @@ public abstract class CalibrationServiceBase
             reader.Started -= ReaderOnStarted;
             reader.Interrupted -= ReaderOnInterrupted;
             reader.ErrorReceived -= ReaderOnErrorReceived;
-            reader.Interrupted -= ReaderOnInterrupted2;
-            reader.ErrorReceived -= ReaderOnErrorReceived2;
+            reader.Interrupted -= ReportInterruptionAndCancel;
+            reader.ErrorReceived -= ReportReceivedError;
             reader.ReadingReceived -= ReaderOnReadingReceived;
-            reader.ReadingReceived -= ReaderOnReadingReceived2;
+            reader.ReadingReceived -= CollectReading;
         }
         void ReaderOnStarted(object? sender, EventArgs eventArgs)
         {
@@ -156,14 +154,14 @@ public abstract class CalibrationServiceBase
         {
             errors.Add(error);
         }
-        void ReaderOnInterrupted2(object? sender, Exception? error)
+        void ReportInterruptionAndCancel(object? sender, Exception? error)
         {
             ReportError(error?.Message ?? errors.LastOrDefault(e => !string.IsNullOrWhiteSpace(e)) ??
                                            $"Encountered unknown error with the {readerTypeString}!");
             // ReSharper disable once AccessToDisposedClosure
             cancellationTokenSource.Cancel();
         }
-        void ReaderOnErrorReceived2(object? sender, string error)
+        void ReportReceivedError(object? sender, string error)
         {
             ReportError(error);
         }
@@ -171,7 +169,7 @@ public abstract class CalibrationServiceBase
         {
             ReportStep("Reading data from " + readerTypeString + ". Please wait...");
         }
-        void ReaderOnReadingReceived2(object? sender, TReading reading)
+        void CollectReading(object? sender, TReading reading)
         {
             readings.Add(reading);
         }

@@ -27,26 +27,26 @@ namespace Evrelin.Scale.Services.Implementation
 
         public async Task<Result<T>> GetLatestReleaseAsync()
         {
-            Result<T> requestTask = await sellerCloudAppsApiClient.GetLatestReleaseForKnownAppAsync(baseUri: updateOptions.ApiUrl, app: KnownApp.WeightAndCubingApp);
+            Result<T> response = await sellerCloudAppsApiClient.GetLatestReleaseForKnownAppAsync(baseUri: updateOptions.ApiUrl, app: KnownApp.WeightAndCubingApp);
 
-            if (!requestTask.IsSuccessful)
+            if (!response.IsSuccessful)
             {
-                return ResultFactory.Error<T>($"Could not get the latest app version. {requestTask.Message}", source: requestTask.Source);
+                return ResultFactory.Error<T>($"Could not get the latest app version. {response.Message}", source: response.Source);
             }
 
-            return requestTask;
+            return response;
         }
 
         public async Task<Result<T>> GetReleaseAsync(string version)
         {
-            Result<T> requestTask = await sellerCloudAppsApiClient.GetReleaseForKnownAppByVersionAsync(baseUri: updateOptions.ApiUrl, app: KnownApp.WeightAndCubingApp, version: version);
+            Result<T> response = await sellerCloudAppsApiClient.GetReleaseForKnownAppByVersionAsync(baseUri: updateOptions.ApiUrl, app: KnownApp.WeightAndCubingApp, version: version);
 
-            if (!requestTask.IsSuccessful)
+            if (!response.IsSuccessful)
             {
-                return ResultFactory.Error<T>(message: $"Could not find the desired app version \"{version}\". {requestTask.Message}", source: requestTask.Source);
+                return ResultFactory.Error<T>(message: $"Could not find the desired app version \"{version}\". {response.Message}", source: response.Source);
             }
 
-            return requestTask;
+            return response;
         }
 
         public async Task<bool> DownloadUpdateAsync(Uri uri, Version version, Action<string, bool> progressTracker, CancellationToken token = default)
@@ -60,7 +60,7 @@ namespace Evrelin.Scale.Services.Implementation
 
                 string filePath = Path.Combine(updateOptions.DownloadDirectory, updateOptions.UpdateFileNameWithVersion(version));
 
-                if (await downloadService.TryCheckFileLengthAsync(url: uri, filePath: filePath, progressTracker: progressTracker, token: token) is bool check && check)
+                if (await downloadService.TryCheckFileLengthAsync(url: uri, filePath: filePath, progressTracker: progressTracker, token: token) is true)
                 {
                     return true;
                 }
@@ -73,7 +73,7 @@ namespace Evrelin.Scale.Services.Implementation
             }
             catch (Exception ex)
             {
-                progressTracker?.Invoke(ex.Message, arg2: true);
+                progressTracker?.Invoke(ex.Message, true);
 
                 return false;
             }
@@ -129,7 +129,7 @@ namespace Evrelin.Scale.Services.Implementation
             }
             catch (Exception ex)
             {
-                progressTracker?.Invoke(ex.Message, arg2: true);
+                progressTracker?.Invoke(ex.Message, true);
 
                 return false;
             }
@@ -144,7 +144,7 @@ namespace Evrelin.Scale.Services.Implementation
             }
             catch (Exception ex)
             {
-                progressTracker?.Invoke($"An error occurred when tried to remove old files. {ex.Message}", arg2: true);
+                progressTracker?.Invoke($"An error occurred when tried to remove old files. {ex.Message}", true);
             }
         }
     }

@@ -44,8 +44,7 @@ public class DownloadService : Contracts.IDownloadService
     {
         var fileResponse = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token);
         var totalSize = fileResponse.Content?.Headers?.ContentLength;
-        var fileResponseStream = await client.GetStreamAsync(url, token);
-        using var responseStream = fileResponseStream;
+        using var responseStream = await client.GetStreamAsync(url, token);
         Download(responseStream, localFile, totalSize, progressTracker);
     }
 

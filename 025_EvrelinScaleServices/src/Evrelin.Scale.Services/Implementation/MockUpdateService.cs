@@ -2,11 +2,11 @@ namespace Evrelin.Scale.Services.Implementation;
 
 using System.Diagnostics;
 using Contracts;
-using Extensions = Evrelin.Scale.Options.Extensions.UpdateOptionsExtensions;
+using UpdateOptionsExtensions = Evrelin.Scale.Options.Extensions.UpdateOptionsExtensions;
 using Microsoft.Extensions.Options;
 using Evrelin.Scale.Enums;
 using Evrelin.Scale.Options.Models;
-using Records = EvnoLia.Results;
+using Results = EvnoLia.Results;
 
 /// <summary>
 /// Mock implementation of the <see cref="IDeviceUpdateService{T}"/> for updating the app.
@@ -56,24 +56,24 @@ public class MockUpdateService<T> : UpdateServiceBase, IDeviceUpdateService<T> w
     /// <summary>
     /// Retrieves the latest app version release data from the remote source.
     /// </summary>
-    public async Task<Records.Result<T>> GetLatestReleaseAsync()
+    public async Task<Results.Result<T>> GetLatestReleaseAsync()
     {
         var response = await evnoLiaAppsApiClient.GetLatestReleaseForKnownAppAsync(updateOptions.ApiUrl, KnownApp.ScaleApp);
         return response.IsSuccessful
             ? response
-            : Records.ResultFactory.Error<T>($"Could not get the latest app version. {response.Message}", response.Source)
+            : Results.ResultFactory.Error<T>($"Could not get the latest app version. {response.Message}", response.Source)
         ;
     }
 
     /// <summary>
     /// Retrieves a specific app version data from the remote source.
     /// </summary>
-    public async Task<Records.Result<T>> GetReleaseAsync(string version)
+    public async Task<Results.Result<T>> GetReleaseAsync(string version)
     {
         var response = await evnoLiaAppsApiClient.GetReleaseForKnownAppByVersionAsync(updateOptions.ApiUrl, KnownApp.ScaleApp, version);
         return response.IsSuccessful
             ? response
-            : Records.ResultFactory.Error<T>($"Could not find the desired app version \"{version}\". {response.Message}", response.Source)
+            : Results.ResultFactory.Error<T>($"Could not find the desired app version \"{version}\". {response.Message}", response.Source)
         ;
     }
 
@@ -90,7 +90,7 @@ public class MockUpdateService<T> : UpdateServiceBase, IDeviceUpdateService<T> w
                 return false;
             }
 
-            var file = Extensions.UpdateFileNameWithVersion(updateOptions, version);
+            var file = UpdateOptionsExtensions.UpdateFileNameWithVersion(updateOptions, version);
             var filePath = Path.Combine(extractLocation, file);
             if (await downloadService.TryCheckFileLengthAsync(uri, filePath, progressTracker, token) is true)
             {
@@ -115,7 +115,7 @@ public class MockUpdateService<T> : UpdateServiceBase, IDeviceUpdateService<T> w
     {
         try
         {
-            var fileName = Path.Combine(extractLocation, Extensions.UpdateFileNameWithVersion(updateOptions, version));
+            var fileName = Path.Combine(extractLocation, UpdateOptionsExtensions.UpdateFileNameWithVersion(updateOptions, version));
             var startInfo = new ProcessStartInfo
             {
                 FileName = "dotnet",

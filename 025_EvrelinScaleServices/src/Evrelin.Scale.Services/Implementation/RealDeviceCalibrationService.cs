@@ -287,7 +287,7 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
             dimensions = await (hardwareKey?.DimensionerKind switch
             {
                 null or DimensionerKind.LaserVL53L1X => CalibrateVl53l1xLaserDimensionerAsync(ShortCalibrationDuration, cancellationToken),
-                DimensionerKind.EXTERNAL_DeWalt => CalibrateExternaDewaltlDimensionerAsync(LongCalibrationDuration, cancellationToken),
+                DimensionerKind.EXTERNAL_DeWalt => CalibrateExternalDewaltDimensionerAsync(LongCalibrationDuration, cancellationToken),
                 DimensionerKind.EXTERNAL_JRT => CalibrateExternalJrtDimensionerAsync(ShortCalibrationDuration, cancellationToken),
                 var x => throw x.DetectedUnknownKindException(),
             });
@@ -320,7 +320,7 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
         return CalculateDimensions(readingsOrError);
     }
 
-    private async Task<Dimensions> CalibrateExternaDewaltlDimensionerAsync(TimeSpan duration, CancellationToken cancellationToken = default)
+    private async Task<Dimensions> CalibrateExternalDewaltDimensionerAsync(TimeSpan duration, CancellationToken cancellationToken = default)
     {
         ReportStep("Initializing External DW dimensioner...");
         ILogger logger = new GenericLogger(message =>

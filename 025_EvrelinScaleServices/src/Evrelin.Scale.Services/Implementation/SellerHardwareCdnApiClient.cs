@@ -18,15 +18,13 @@ public class SellerHardwareCdnApiClient : IEvnoLiaAppsApiClient<CdnApiRelease>
     public async Task<Result<CdnApiRelease>> GetLatestReleaseForKnownAppAsync(string baseUri, KnownApp app)
     {
         var apiClient = ConstructApiClient(baseUri);
-        var result = await apiClient.HttpGet($"apps/{app}").Result<CdnApiRelease>();
-        return result;
+        return await apiClient.HttpGet($"apps/{app}").Result<CdnApiRelease>();
     }
 
     public async Task<Result<CdnApiRelease>> GetReleaseForKnownAppByVersionAsync(string baseUri, KnownApp app, string version)
     {
         var apiClient = ConstructApiClient(baseUri);
-        var result = await apiClient.HttpGet($"apps/{app}/{version}").Result<CdnApiRelease>();
-        return result;
+        return await apiClient.HttpGet($"apps/{app}/{version}").Result<CdnApiRelease>();
     }
 
     #region Helpers

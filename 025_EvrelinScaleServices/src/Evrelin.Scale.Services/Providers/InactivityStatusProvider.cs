@@ -38,7 +38,6 @@ namespace Evrelin.Scale.Services.Providers
             if (!inactivityReadingsBuffer
                 .AsEnumerable()
                 .Where(r => r is not null)
-                .Select(r => r)
                 .Where(r => r.Timestamp.CompareTo(value: to) <= 0).Any())
             {
                 return (message: $"No readings within {from.ToShortTimeString()} - {to.ToShortTimeString()}", isInactive: false);
@@ -47,7 +46,6 @@ namespace Evrelin.Scale.Services.Providers
             IEnumerable<DeviceActivityReading> readings = inactivityReadingsBuffer
                 .AsEnumerable()
                 .Where(r => r is not null)
-                .Select(r => r)
                 .TakeWhile(reading => ReadingWithinInterval(readingTimestamp: reading.Timestamp, interval, target: to))
                 .ToList();
 
@@ -71,7 +69,7 @@ namespace Evrelin.Scale.Services.Providers
 
             return
             (
-                $"{$"Last reading timestamp: {inactivityReadingsBuffer.AsEnumerable().FirstOrDefault()?.Timestamp.ToLongTimeString()}"}\r\n{string.Join("\r\n", chunkStatuses.TakeLast(10))}",
+                $"Last reading timestamp: {inactivityReadingsBuffer.AsEnumerable().FirstOrDefault()?.Timestamp.ToLongTimeString()}\r\n{string.Join("\r\n", chunkStatuses.TakeLast(10))}",
                 isInactive
             );
         }
@@ -116,18 +114,18 @@ namespace Evrelin.Scale.Services.Providers
             IEnumerable<double> lengthReadings = chunk.Select(r => r.Dimensions.Y).ToList();
             IEnumerable<double> heightReadings = chunk.Select(r => r.Dimensions.Z).ToList();
 
-            string statusBy = $"{weightReadings.StandardDeviation():0.00}, {widthReadings.StandardDeviation():0.00}, {lengthReadings.StandardDeviation():0.00}, {heightReadings.StandardDeviation():0.00}";
+            string standardDeviations = $"{weightReadings.StandardDeviation():0.00}, {widthReadings.StandardDeviation():0.00}, {lengthReadings.StandardDeviation():0.00}, {heightReadings.StandardDeviation():0.00}";
 
             if (weightReadings.StandardDeviation() < InactivityStatusProvider.Threshold &&
                 widthReadings.StandardDeviation() < InactivityStatusProvider.Threshold &&
                 lengthReadings.StandardDeviation() < InactivityStatusProvider.Threshold &&
                 heightReadings.StandardDeviation() < InactivityStatusProvider.Threshold)
             {
-                status = $"Inactive: {statusBy}";
+                status = $"Inactive: {standardDeviations}";
                 return true;
             }
 
-            status = $"Active: {statusBy}";
+            status = $"Active: {standardDeviations}";
             return false;
         }
     }
