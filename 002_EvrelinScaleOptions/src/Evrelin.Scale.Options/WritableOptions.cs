@@ -70,12 +70,12 @@ public class WritableOptions<
 
     private TOptions GetOptionsOrDefault(JObject configuration)
     {
-        var optionsJObject = configuration.TryGetValue(section, out var value)
+        var storedOptions = configuration.TryGetValue(section, out var value)
             ? JsonConvert.DeserializeObject<TOptions>(value.ToString(), jsonSettings)
             : default
             ;
         
-        return optionsJObject ?? Value;
+        return storedOptions ?? Value;
     }
 
     private string ResolveConfigurationFilePath()
