@@ -4,7 +4,7 @@ namespace Evrelin.Scale.Contracts;
 
 public interface IWeightSensor : IDisposable
 {
-    Weight ReadWeight() => ReadWeight(1);
+    Weight ReadWeight() => ReadWeight(Constants.WeightSensor.WeightIterations);
 
     Weight ReadWeight(int iterations);
     double ReadRaw();
