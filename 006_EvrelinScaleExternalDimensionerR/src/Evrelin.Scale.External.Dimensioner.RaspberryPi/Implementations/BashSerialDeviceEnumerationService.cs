@@ -66,15 +66,14 @@ public class BashSerialDeviceEnumerationService : ISerialDeviceEnumerationServic
 
         processInfo.ArgumentList.Add(filename);
 
-        var process = new Process();
+        using var process = new Process();
         process.StartInfo = processInfo;
-        using var disposedProcess = process;
 
-        disposedProcess.Start();
+        process.Start();
 
-        disposedProcess.WaitForExit();
+        process.WaitForExit();
 
 
-        return disposedProcess.StandardOutput.ReadToEnd().Split([Environment.NewLine], StringSplitOptions.RemoveEmptyEntries);
+        return process.StandardOutput.ReadToEnd().Split([Environment.NewLine], StringSplitOptions.RemoveEmptyEntries);
     }
 }
