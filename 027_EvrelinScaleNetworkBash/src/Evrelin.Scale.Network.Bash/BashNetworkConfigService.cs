@@ -149,12 +149,12 @@ public class BashNetworkConfigService : INetworkConfigService
             return null;
         }
 
-        var pairwiseCiper = result.Select(line => TryExtractNetworkDetail(line, WifiFlagsKeys.PairwiseCipher)).Where(e => e is not null).FirstOrDefault();
+        var pairwiseCipher = result.Select(line => TryExtractNetworkDetail(line, WifiFlagsKeys.PairwiseCipher)).Where(e => e is not null).FirstOrDefault();
         var groupCipher = result.Select(line => TryExtractNetworkDetail(line, WifiFlagsKeys.GroupCipher)).Where(e => e is not null).FirstOrDefault();
         var keyManagement = result.Select(line => TryExtractNetworkDetail(line, WifiFlagsKeys.KeyManagement)).Where(e => e is not null).FirstOrDefault();
         var supports5Ghz = result.Select(line => TryExtractNetworkDetail(line, WifiFlagsKeys.Supports5Ghz)).Where(e => e is not null).FirstOrDefault();
 
-        var flags = (WifiFlags)0;
+        var flags = WifiFlags.NONE;
 
         return new WifiNetwork(bssid, frequencyInMhz, signalLevel, flags, ssid);
     }
@@ -173,8 +173,8 @@ public class BashNetworkConfigService : INetworkConfigService
 
     private string? TryExtractNetworkDetail(string rawOutputLine, string detail)
     {
-        var p = new Regex("(?:^(?<Key>.+?)=)(?<Value>.+)", RegexOptions.IgnoreCase);
-        var match = p.Match(rawOutputLine);
+        var regex = new Regex("(?:^(?<Key>.+?)=)(?<Value>.+)", RegexOptions.IgnoreCase);
+        var match = regex.Match(rawOutputLine);
 
         if (!match.Success)
         {
