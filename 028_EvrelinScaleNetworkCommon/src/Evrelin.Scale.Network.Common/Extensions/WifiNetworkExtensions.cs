@@ -59,9 +59,9 @@ public static class WifiNetworkExtensions
         var bssid = bssidGroup.Value;
         if (!int.TryParse(frequencyGroup.Value, out int frequency)) return null;
         if (!int.TryParse(signalLevelGroup.Value, out int signalLevel)) return null;
-        var parseFlags = ParseFlags(flagsGroup.Value.Trim());
-        if (parseFlags is null) return null;
-        WifiFlags flags = parseFlags.Aggregate((x, y) => x | y);
+        var parsedFlags = ParseFlags(flagsGroup.Value.Trim());
+        if (parsedFlags is null) return null;
+        WifiFlags flags = parsedFlags.Aggregate((x, y) => x | y);
         var ssid = ssidGroup.Value.Trim();
         return new WifiNetwork(bssid, frequency, signalLevel, flags, ssid);
     }
