@@ -124,7 +124,7 @@ class Program
 
     private static void UseKey(long key)
     {
-        KeyFileHelper.WriteKeylFile(BitConverter.GetBytes(key));
+        KeyFileHelper.WriteKeyFile(BitConverter.GetBytes(key));
     }
 
     private static long? GetCurrentKey()
@@ -146,11 +146,11 @@ class Program
         }
 
         var name = Enum.GetName(typeof(ModelHardwareKey), hardwareKey);
-        var hardwareEnum = Enum.TryParse<ModelHardwareKey>(name, out var resultEnumKey);
+        var isKnownModel = Enum.TryParse<ModelHardwareKey>(name, out var resultEnumKey);
 
-        if (hardwareEnum)
+        if (isKnownModel)
         {
-            var actualEnum = (ModelHardwareKey)resultEnumKey!;
+            var actualEnum = resultEnumKey;
 
             var display = actualEnum.GetType().GetMember(actualEnum.ToString())
                     .First()

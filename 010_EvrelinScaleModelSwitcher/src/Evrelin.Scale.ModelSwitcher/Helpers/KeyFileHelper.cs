@@ -17,7 +17,7 @@ internal static class KeyFileHelper
         return File.ReadAllBytes(keyFilePath);
     }
 
-    internal static void WriteKeylFile(byte[] keyBytes)
+    internal static void WriteKeyFile(byte[] keyBytes)
     {
         Directory.CreateDirectory(keyDir);
         File.WriteAllBytes(keyFilePath, keyBytes);
