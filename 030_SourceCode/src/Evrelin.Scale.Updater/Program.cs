@@ -84,7 +84,7 @@ public class Program
 
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
         {
-            TryMakeNeededFilesExcutable([.. executables, app]);
+            TryMakeNeededFilesExecutable([.. executables, app]);
         }
 
         Console.WriteLine($"Starting application '{app}'.");
@@ -122,7 +122,7 @@ public class Program
 
         var platformSpecificTargetPath = targetPath.PlatformSpecificPath();
 
-        var entries = archive.Entries.Where((ZipArchiveEntry entry) => entry.FilterFilesInTargetPath(platformSpecificTargetPath)).ToList();
+        var entries = archive.Entries.Where(entry => entry.FilterFilesInTargetPath(platformSpecificTargetPath)).ToList();
 
         var entriesCount = entries.Count;
         var entriesExtractedCount = 0;
@@ -174,7 +174,7 @@ public class Program
         entry.ExtractToFile(path, true);
     }
 
-    private static void TryMakeNeededFilesExcutable(params string[] files)
+    private static void TryMakeNeededFilesExecutable(params string[] files)
     {
         var startInfo = new ProcessStartInfo()
         {
