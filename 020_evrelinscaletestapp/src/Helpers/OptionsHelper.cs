@@ -26,8 +26,6 @@ public static class OptionsHelper
     {
         var configurationRoot = (IConfigurationRoot)configuration;
 
-        var iOptions = ConstructOptions(options);
-
         var writableOptions = new WritableOptions<TOptions>(contentRootFileProvider,
             configurationRoot, options, section.Key, fileName, select);
 

@@ -478,7 +478,7 @@ public static class Program
         IDeviceModelProvider deviceModelProvider,
         IHardwareKeyDevice hardwareKeyDevice)
     {
-        var optionsKernationalV1Options = configuration
+        var optionsKernV1Options = configuration
             .GetSection(KernScaleV1Options.SectionName)
             .GetOptional<KernScaleV1Options>();
 
@@ -519,10 +519,10 @@ public static class Program
             supportedHidScalesOptions.ExtractSupportedHidScales();
 
 
-        var currentHardwareKeyDevice = hardwareKeyDevice.ReadHardwareKey();
+        var currentHardwareKey = hardwareKeyDevice.ReadHardwareKey();
 
         var currentDimensionerKind =
-            currentHardwareKeyDevice?.DimensionerKind;
+            currentHardwareKey?.DimensionerKind;
 
 
         switch (choice)
@@ -604,7 +604,7 @@ public static class Program
                     machineIdProvider, deviceModelProvider,
                     hardwareKeyDevice,
                     containerOptions,
-                    optionsKernationalV1Options,
+                    optionsKernV1Options,
                     optionsAdsV2Options,
                     optionsUsbV2Options,
                     optionsUartV2Options,

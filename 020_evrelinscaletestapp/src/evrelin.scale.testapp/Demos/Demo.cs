@@ -122,7 +122,7 @@ public static class Demo
             };
 
             Console.WriteLine($"{text,-30}");
-            Console.WriteLine(new string('-', 30) ?? "");
+            Console.WriteLine(new string('-', 30));
             Console.WriteLine();
         }
 

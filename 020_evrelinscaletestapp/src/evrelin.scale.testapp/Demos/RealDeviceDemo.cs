@@ -52,7 +52,7 @@ public static class RealDeviceDemo
 
         // Weight Sensor
 
-        CommonScaleOptionsBase scale = hardwareKey?.WeightSensorKind switch
+        CommonScaleOptionsBase scaleOptions = hardwareKey?.WeightSensorKind switch
         {
             null or WeightSensorKind.Kern => scaleV1Options,
             WeightSensorKind.Ads => scaleV2Options,
@@ -144,7 +144,7 @@ public static class RealDeviceDemo
         bool isPackageDetectionSensorEnabled = packageDetectorOptions.IsEnabled;
         bool is4d = hardwareKey is null || hardwareKey.DimensionerKind != DimensionerKind.Unknown;
 
-        bool? isWeightSensorCalibrated = scale?.IsCalibrated;
+        bool? isWeightSensorCalibrated = scaleOptions?.IsCalibrated;
         bool? isDimensionerCalibrated = is4d ? containerOptions.IsCalibrated : null;
 
         if (isWeightSensorCalibrated == false || isDimensionerCalibrated == false)
