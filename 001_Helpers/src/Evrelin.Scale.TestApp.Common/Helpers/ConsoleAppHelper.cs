@@ -46,7 +46,7 @@ public static class ConsoleAppHelper
 			Console.Write(message);
 			Console.Write(' ');
 			string input = Console.ReadLine()!;
-			result = parse(input!);
+			result = parse(input);
 		}
 		while (result is null || !acceptable.Contains(result));
 
@@ -62,7 +62,7 @@ public static class ConsoleAppHelper
 			Console.Write(message);
 			Console.Write(' ');
 			string input = Console.ReadLine()!;
-			result = parse(input!);
+			result = parse(input);
 		}
 		while (result is null || !acceptable.Contains(result.Value));
 
