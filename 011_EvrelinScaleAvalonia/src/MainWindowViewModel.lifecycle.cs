@@ -31,7 +31,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
             else
                 Log("Initializing weight sensor...");
 
-            ReportScaleStatus(ScaleStatus.Initializing, 0);
+            ReportScaleStatus(ScaleStatus.Initializing, InitializingEventId);
             var detectedWeightSensorKind = UsePennsylvaniaScale ? WeightSensorKind.Uart : hardwareKey?.WeightSensorKind;
             var weightSensor = mock ? new MockWeightSensor() : detectedWeightSensorKind switch
             {
@@ -123,7 +123,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
             else
                 Log("Initializing dimensioner...");
 
-            ReportDimensionerStatus(DimensionerStatus.Initializing, 0);
+            ReportDimensionerStatus(DimensionerStatus.Initializing, InitializingEventId);
             var detectedDimensionerKind = hardwareKey?.DimensionerKind;
             var dimensioner = mock ? new MockDimensioner() : detectedDimensionerKind switch
             {
@@ -184,7 +184,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
             else
                 Log("Initializing package detection sensor...");
 
-            ReportPackageDetectorStatus(PackageDetectorStatus.Initializing, 0);
+            ReportPackageDetectorStatus(PackageDetectorStatus.Initializing, InitializingEventId);
             var packageDetector = mock ? new MockPackageDetectionSensor() : TryInitializeTcrt5000InfraredPackageDetectionSensor();
             if (packageDetector is IComponentMetaProvider metaProvider)
             {

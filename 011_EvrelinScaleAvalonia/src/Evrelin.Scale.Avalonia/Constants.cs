@@ -8,12 +8,12 @@ public static class Constants
 {
     public const int VersionFields = 3;
 
-    public static string ShortLinkpriteFenWebMonitorUrl(string serialNumber)
+    public static string ShortLinkWebMonitorUrl(string serialNumber)
     {
         return $"https://r.weighstation.example/d/{serialNumber.ToLowerInvariant()}";
     }
 
-    public static string ShortLinkpriteFenNfcUrl(string serialNumber)
+    public static string ShortLinkNfcUrl(string serialNumber)
     {
         return $"https://nfc.weighstation.example/d/{serialNumber.ToLowerInvariant()}";
     }
@@ -37,7 +37,7 @@ public static class Constants
         }
     }
 
-    public const string ProductionpriteFenApiUrl = "https://api.weighstation.example";
+    public const string ProductionApiUrl = "https://api.weighstation.example";
 
     public const int DimensionerRawReadingsDecimalSpaces = 1;
 

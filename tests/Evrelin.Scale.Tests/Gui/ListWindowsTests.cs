@@ -65,7 +65,7 @@ public sealed class ListWindowsTests : IDisposable
         var dialog = await Opened<Window>(mainWindow);
         using var closeDialog = Disposable.Create(dialog.Close);
 
-        var link = Evrelin.Scale.Avalonia.Constants.ShortLinkpriteFenWebMonitorUrl(program.ViewModel.MachineId.Crc);
+        var link = Evrelin.Scale.Avalonia.Constants.ShortLinkWebMonitorUrl(program.ViewModel.MachineId.Crc);
         Assert.True(await GuiProgram.WaitUntil(() => Texts(dialog).Contains(link)));
         Assert.Contains(link["https://".Length..], Texts(dialog));
     }

@@ -141,10 +141,9 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 
 		UpdateViewModel(tare, weight, containerDimensions, packageDimensions, dimensionalWeight, packageDetected);
 
-		Measurements measurements = MeasurementsFactory.Create(weight, packageDimensions, dimensionalWeight, dimensionalFactorValue, packageDetected);
-		measurementsState = measurements;
+		measurementsState = MeasurementsFactory.Create(weight, packageDimensions, dimensionalWeight, dimensionalFactorValue, packageDetected);
 
-		GenerateSvgCubeDataAsync(100, 100);
+		GenerateSvgCubeData(100, 100);
 	}	
 
 	private void ConfigureSettingsWindow(global::Avalonia.ReactiveUI.ReactiveWindow<SettingsWindowViewModel> window, SettingsWindowViewModel viewModel)
@@ -152,7 +151,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 		viewModel.Preferences = this;
 		viewModel.AccountView = this;
 
-		viewModel.RestartDevices = new Action(() =>StartDevices());
+		viewModel.RestartDevices = () => StartDevices();
 
 		viewModel.HardwareKeyPennsylvaniaScale = hardwareKey?.WeightSensorKind == WeightSensorKind.Uart;
 
@@ -202,14 +201,14 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 	private async Task<Result<DeviceState>> SaveLogReadingAsync(string? order, string? package, string? product, string? rma, string? reference, string feature)
 	{
 		string weightValue = weight is null
-			? ((IConvertible)scaleStatus).DeviceStatusText()
+			? scaleStatus.DeviceStatusText()
 			: !weightMeasuredInPounds
 				? $"{weight.FormattedValue} {weightUnit.FormatValue<WeightUnits>()}"
 				: $"{weight.Pounds} lbs {weight.Ounces} oz";
 
 		string? dimensionsValue = dimensions is not null
 			? $"{dimensions.Width} x {dimensions.Height} x {dimensions.Length} {dimensionUnit.FormatValue<DimensionUnits>()}"
-			: ((IConvertible)dimensionerStatus).DeviceStatusText();
+			: dimensionerStatus.DeviceStatusText();
 
 		Result<AuthToken> authTokenResult = await ResolveAuthTokenAsync();
 		if (!authTokenResult.IsSuccessful)

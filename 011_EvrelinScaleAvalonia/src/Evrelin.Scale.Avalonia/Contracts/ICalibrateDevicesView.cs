@@ -6,5 +6,5 @@ namespace Evrelin.Scale.Avalonia.Contracts;
 public interface ICalibrateDevicesView : IViewFor<CalibrateDevicesWindowViewModel>
 {
     void WithCancellationToken(CancellationToken cancellationToken);
-    void PeformCalibration();
+    void PerformCalibration();
 }

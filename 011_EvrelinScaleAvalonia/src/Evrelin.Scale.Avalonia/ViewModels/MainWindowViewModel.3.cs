@@ -365,7 +365,7 @@ public partial class MainWindowViewModel : ViewModelBase,
             updateSemaphore.Release();
         }
     }
-    private void GenerateSvgCubeDataAsync(int width, int height)
+    private void GenerateSvgCubeData(int width, int height)
     {
         CubeSceneSize = new Size(width, height); 
         if(Dimensions is null || Dimensions.Width < 0 || Dimensions.Height < 0 ||
@@ -562,7 +562,6 @@ public partial class MainWindowViewModel : ViewModelBase,
 
     public void PerformSaveReading()
     {
-        _ = FilterInput;
         ClearInputBox();
         TryExecuteTopLevelOperation(async () => {
                         try

@@ -365,10 +365,10 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
     private bool DevicesNeedCalibration() {
         var containerOptions = ResolveContainerOptions();
         var scaleOptions = UseSimulatedDevices ? ResolveMockCommonScaleOptions() : ResolveRealCommonScaleOptions();
-        bool? hasScaleOption = scaleOptions?.IsCalibrated;
-        var hasContainerOption = containerOptions.IsCalibrated;
+        bool? isScaleCalibrated = scaleOptions?.IsCalibrated;
+        var isContainerCalibrated = containerOptions.IsCalibrated;
 
-        return presentationOptions.AllowPartialCalibration && UsePartialCalibration ? hasScaleOption == false && hasContainerOption == false : hasScaleOption == false || hasContainerOption == false;
+        return presentationOptions.AllowPartialCalibration && UsePartialCalibration ? isScaleCalibrated == false && isContainerCalibrated == false : isScaleCalibrated == false || isContainerCalibrated == false;
     }
 
     private bool DevicesSupportCalibration() {

@@ -225,7 +225,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         IOptions<UartScaleV2Options> uartScaleV2Options,
         IOptions<LaserDimensionerV1Options> laserDimensionerV1Options,
         IOptions<DewaltDimensionerV1Options> dewaltDimensionerV1Options,
-        IOptions<InfraredPackageDetectorV1Options> optronOptions,
+        IOptions<InfraredPackageDetectorV1Options> packageDetectorOptions,
         IOptions<NfcV1Options> nfcOptions,
         IOptions<SupportedHidScalesOptions> supportedHidScalesOptions)
     {
@@ -263,7 +263,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         this.uartScaleV2Options = uartScaleV2Options.Value;
         this.laserDimensionerV1Options = laserDimensionerV1Options.Value;
         this.dewaltDimensionerV1Options = dewaltDimensionerV1Options.Value;
-        this.packageDetectorOptions = optronOptions.Value;
+        this.packageDetectorOptions = packageDetectorOptions.Value;
         this.nfcOptions = nfcOptions.Value;
         this.supportedHidScalesOptions = supportedHidScalesOptions.Value;
         this.appSettingsThrottler = new DebounceDispatcher();
@@ -272,7 +272,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
         var version = typeof(MainWindowViewModel).Assembly.GetName().Version ?? new(0, 0);
         this.appVersion = version.ToSmartVersionString();
         this.machineId = this.dataContextMapper.MapMachineId(this.machineIdProvider.MachineId, this.machineIdProvider.MachineCrc);
-        this.deviceWebUrl = Constants.ShortLinkpriteFenWebMonitorUrl(this.machineId.Crc);
+        this.deviceWebUrl = Constants.ShortLinkWebMonitorUrl(this.machineId.Crc);
 
         this.rawHardwareKey = this.hardwareKeyDevice.TryReadRaw();
         this.hardwareKey = this.hardwareKeyDevice.TryReadHardwareKey() ?? SoftwareKeyProvider.ResolveKey();

@@ -530,7 +530,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
 
                     if (autoStart)
                     {
-                        view.PeformCalibration();
+                        view.PerformCalibration();
                     }
                 });
         }
@@ -655,7 +655,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
         }
 
         Log("Starting NFC initialization script...");
-        string shortLink = Constants.ShortLinkpriteFenNfcUrl(machineId.Crc);
+        string shortLink = Constants.ShortLinkNfcUrl(machineId.Crc);
 
         try
         {

@@ -30,7 +30,7 @@ public class CalibrateDevicesWindow
         cancellationToken.Register(this.HandleCancelRequested);
     }
     
-    public void PeformCalibration()
+    public void PerformCalibration()
     {
         if (this.ViewModel is not CalibrateDevicesWindowViewModel viewModel)
         {
@@ -59,7 +59,7 @@ public class CalibrateDevicesWindow
 
     private void HandleCalibrate(object? sender, RoutedEventArgs e)
     {
-        this.PeformCalibration();
+        this.PerformCalibration();
     }
 
     private void HandleClose(object? sender, RoutedEventArgs e)
