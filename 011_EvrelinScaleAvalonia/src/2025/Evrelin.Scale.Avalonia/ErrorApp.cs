@@ -33,7 +33,7 @@ public class ErrorApp : Application
         {
             var viewModel = MapErrorWindowViewModel();
 
-            desktop.MainWindow = (Window)ViewFactory.Error(view =>
+            desktop.MainWindow = ViewFactory.Error(view =>
             {
                 view.DataContext = viewModel;
             });

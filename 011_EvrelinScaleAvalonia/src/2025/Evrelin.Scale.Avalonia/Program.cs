@@ -123,8 +123,7 @@ class Program
 
     private static IDisposable InitializeSentry()
     {
-        var debuggerAttached = Debugger.IsAttached;
-        var dsn = debuggerAttached ? string.Empty : Constants.SentryDsn;
+        var dsn = Debugger.IsAttached ? string.Empty : Constants.SentryDsn;
 
         return SentrySdk.Init(o => o.Dsn = dsn);
     }

@@ -33,14 +33,14 @@ namespace Evrelin.Scale.Avalonia.Converters
 
         private string ResolveWholeValue(double value)
         {
-            return Math.Floor(Math.Round(value, 1)).ToString();
+            return Math.Floor(Math.Round(value, Constants.DimensionerRawReadingsDecimalSpaces)).ToString();
         }
 
         private string ResolveDecimalValue(double value)
         {
-            var decimalPlaces = 1;
+            var decimalPlaces = Constants.DimensionerRawReadingsDecimalSpaces;
             var max = (int)Math.Pow(10, decimalPlaces);
-            var wholeNumber = (double)Math.Floor(Math.Round(value, decimalPlaces));
+            var wholeNumber = Math.Floor(Math.Round(value, decimalPlaces));
             var decimalNumber = Math.Abs((value - wholeNumber) * max);
             var zeroString = new string('0', decimalPlaces);
 

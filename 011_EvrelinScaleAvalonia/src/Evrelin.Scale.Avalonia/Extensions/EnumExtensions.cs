@@ -22,12 +22,10 @@ public static class EnumExtensions
                 throw new NotSupportedException($"{nameof(DeviceStatusText)} can only be used with enumeration types!");
 
             var memName = Enum.GetName(type, value);
-            var attribs = memName is null
+            var member = memName is null
                 ? null
                 : type.GetMember(memName).Single();
-            var text = (attribs?.GetCustomAttribute<DeviceStatusAttribute>()?.Text) ?? memName ?? $"{value}";
-
-            return text;
+            return (member?.GetCustomAttribute<DeviceStatusAttribute>()?.Text) ?? memName ?? $"{value}";
         });
     }
 
@@ -42,12 +40,10 @@ public static class EnumExtensions
                 throw new NotSupportedException($"{nameof(DeviceStatusKind)} can only be used with enumeration types!");
 
             var memName = Enum.GetName(type, value);
-            var attribs = memName is null
+            var member = memName is null
                 ? null
                 : type.GetMember(memName).Single();
-            var kind = attribs?.GetCustomAttribute<DeviceStatusAttribute>()?.Kind;
-
-            return kind;
+            return member?.GetCustomAttribute<DeviceStatusAttribute>()?.Kind;
         });
     }
 
@@ -65,7 +61,6 @@ public static class EnumExtensions
 
         var displayAttribute = member.GetCustomAttributes<DisplayAttribute>(false)
             .FirstOrDefault();
-        var name = displayAttribute?.Name;
-        return name!;
+        return displayAttribute?.Name!;
     }
 }

@@ -38,7 +38,7 @@ public static class ReactiveObjectExtensions
 
         var cancellationToken = cancellationTokenSource.Token;
 
-        var task = Task.Run(() => Task
+        _ = Task.Run(() => Task
             .Delay(millisecondsDelay, cancellationToken)
             .ContinueWith(_ => onInput()
                 , TaskContinuationOptions.OnlyOnRanToCompletion

@@ -129,7 +129,7 @@ public class NetworkingPasswordPromptWindow
 
     private void ShowKeyboard()
     {
-        var viewModel = ViewModel!;
+        var viewModel = ViewModel;
         
         if (viewModel is null)
             return;
@@ -139,7 +139,7 @@ public class NetworkingPasswordPromptWindow
 
     private void HideKeyboard()
     {
-        var viewModel = ViewModel!;
+        var viewModel = ViewModel;
 
         if (viewModel is null)
             return;

@@ -36,7 +36,7 @@ public class SettingsWindow : ReactiveWindow<SettingsWindowViewModel>
         if (viewModel is null)
             return;
 
-        _ = Task.Run(viewModel!.RemoveDeviceFromAccountAsync);
+        _ = Task.Run(viewModel.RemoveDeviceFromAccountAsync);
     }
 
     protected override void OnOpened(EventArgs e)

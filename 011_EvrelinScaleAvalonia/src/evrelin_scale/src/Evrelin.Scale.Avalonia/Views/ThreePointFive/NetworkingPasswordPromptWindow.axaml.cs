@@ -62,12 +62,12 @@ public class NetworkingPasswordPromptWindow
     
     private void AddPasswordBoxEventHandlers()
     {
-        this.GetPasswordBoxControl.LostFocus += this.OnPasswordBoxLostFocusEventHandler!;
+        this.GetPasswordBoxControl.LostFocus += this.OnPasswordBoxLostFocusEventHandler;
     }
     
     private void RemovePasswordBoxEventHandlers()
     {
-        this.GetPasswordBoxControl.LostFocus -= this.OnPasswordBoxLostFocusEventHandler!;
+        this.GetPasswordBoxControl.LostFocus -= this.OnPasswordBoxLostFocusEventHandler;
     }
     
     private void FocusPasswordBox()
