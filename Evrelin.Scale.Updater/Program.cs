@@ -136,8 +136,8 @@ public class Program
         {
             TryCreateFileOrDirectoryFromEntry(entry, extractPath, platformSpecificTargetPath.Length);
 
-            var progress = (double)entriesExtractedCount / entriesCount;
             entriesExtractedCount++;
+            var progress = (double)entriesExtractedCount / entriesCount;
 
             progressTracker?.Invoke($"{progress:p} - {entry.Name}");
         }

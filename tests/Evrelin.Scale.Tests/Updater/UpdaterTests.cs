@@ -43,6 +43,7 @@ public sealed class UpdaterTests : IDisposable
         Assert.Equal(0, run.ExitCode);
         Assert.Equal("publish/data/settings.json", File.ReadAllText(Path.Combine(location, "data", "settings.json")));
         Assert.False(File.Exists(Path.Combine(location, "readme.txt")));
+        Assert.Contains($"{1.0:p} - settings.json", run.Output);
 
         if (OperatingSystem.IsLinux())
         {
