@@ -139,6 +139,9 @@ public static class RealDeviceDemo
                 packageDetectorOptions.ControlPin
             );
 
+        // Disposed before the sensors, on every way out
+        using GpioController? createdGpioController = gpioController.IsValueCreated ? gpioController.Value : null;
+
         // Check required stuff
 
         bool isPackageDetectionSensorEnabled = packageDetectorOptions.IsEnabled;
@@ -172,10 +175,5 @@ public static class RealDeviceDemo
                 : null,
             containerRecord
         );
-
-        if (gpioController.IsValueCreated)
-        {
-            gpioController.Value.Dispose();
-        }
     }
 }
