@@ -151,6 +151,10 @@ public abstract class ExternalProcessDimensionerProxyBase : IDimensioner
         {
             // Whatever
         }
+        finally
+        {
+            process.Dispose();
+        }
     }
     
     private Dimensions? MovingAverage(int size)
@@ -209,11 +213,15 @@ public abstract class ExternalProcessDimensionerProxyBase : IDimensioner
     private void OnProcessExited(object? sender, EventArgs e)
     {
 #pragma warning disable format
-        if (process == null)
+        if (sender is not Process exitedProcess || process != exitedProcess)
             return;
 #pragma warning restore format
 
         process = null;
+
+        // The exit may come before its last lines: they are read before the process is released
+        exitedProcess.WaitForExit();
+        exitedProcess.Dispose();
 
         Interrupted?.Invoke(this, null);
     }

@@ -44,6 +44,11 @@ public static class CollectionExtensions
         var max = source.Max();
         var range = max - min;
 
+        if(range == 0)
+        {
+            return source;
+        }
+
         var weights = source.Select(value => new
             {
                 Value = value,

@@ -52,7 +52,12 @@ public class WritableOptions<
         var options = GetOptionsOrDefault(configuration);
         
         update(options);
-        update(this.options);
+
+        // Without a stored section the options read back are these very options
+        if (!ReferenceEquals(options, this.options))
+        {
+            update(this.options);
+        }
         
         if (select is null)
         {

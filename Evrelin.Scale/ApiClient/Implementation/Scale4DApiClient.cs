@@ -79,7 +79,7 @@ public class Scale4DApiClient(HttpClient httpClient) : IScale4DApiClient
 	public async Task<Result<IEnumerable<OrderPackage>>> FetchOrderPackagesAsync(string baseUri, AuthToken authToken, string order)
 	{
 		var result = await ConstructApiClient(baseUri)
-			.HttpGet($"app-integrations/sellercloud/orders/{order}/packages")
+			.HttpGet($"app-integrations/sellercloud/orders/{order.UriEncode()}/packages")
 			.AuthorizeWith(authToken)
 			.Result<IEnumerable<OrderPackage>>();
 
@@ -98,7 +98,7 @@ public class Scale4DApiClient(HttpClient httpClient) : IScale4DApiClient
 		}
 
 		var result = await apiClient
-			.HttpGet($"app-integrations/sellercloud/products/by-barcode/{decodedBarcode}")
+			.HttpGet($"app-integrations/sellercloud/products/by-barcode/{decodedBarcode.UriEncode()}")
 			.AuthorizeWith(authToken)
 			.Result<IEnumerable<ProductByBarcodeMatch>>();
 

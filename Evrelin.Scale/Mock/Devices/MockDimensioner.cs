@@ -34,7 +34,8 @@ public sealed class MockDimensioner : IDimensioner, IComponentMetaProvider
         Stop();
         Started?.Invoke(this, EventArgs.Empty);
         cancellationTokenSource = new();
-        _ = Task.Run(() => StartCore(cancellationTokenSource.Token));
+        var cancellationToken = cancellationTokenSource.Token;
+        _ = Task.Run(() => StartCore(cancellationToken));
     }
 
     public void Stop()

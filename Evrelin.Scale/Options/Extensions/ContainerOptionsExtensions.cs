@@ -7,7 +7,7 @@ public static class ContainerOptionsExtensions
 {
     public static Dimensions? ToRecordOrDefault(this ContainerOptions options)
     {
-        return options is null || options.IsAnySideNullOrZero()
+        return options is null || options.Unit is null || options.IsAnySideNullOrZero()
             ? null
             : options.ToRecord()
             ;

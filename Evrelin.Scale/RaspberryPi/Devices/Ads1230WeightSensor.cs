@@ -150,8 +150,8 @@ namespace Evrelin.Scale.RaspberryPi.Devices
             if (!disposed)
             {
                 disposed = true;
-                semaphore.Dispose();
                 Stop();
+                semaphore.Dispose();
                 ClosePins();
             }
         }

@@ -146,8 +146,8 @@ namespace Evrelin.Scale.RaspberryPi.Devices
             if (!disposed)
             {
                 disposed = true;
-                semaphore.Dispose();
                 Stop();
+                semaphore.Dispose();
                 ClosePins();
             }
         }

@@ -22,8 +22,9 @@ namespace Evrelin.Scale.RaspberryPi.Extensions
                 return null;
             }
 
+            var process = Process.Start(scriptPath, XYZ);
             lastInitBashScriptExecutionCacheKey = key;
-            return Process.Start(scriptPath, XYZ);
+            return process;
         }
     }
 }

@@ -33,10 +33,11 @@ namespace Evrelin.Scale.RaspberryPi.Extensions
                 return null;
             }
 
-            lastInitBashScriptExecutionCacheKey = key;
             var startInfo = new ProcessStartInfo(scriptPath);
             startInfo.ArgumentList.Add(withoutScheme);
-            return Process.Start(startInfo);
+            var process = Process.Start(startInfo);
+            lastInitBashScriptExecutionCacheKey = key;
+            return process;
         }
     }
 }

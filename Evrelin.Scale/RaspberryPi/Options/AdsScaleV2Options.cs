@@ -53,7 +53,7 @@ namespace Evrelin.Scale.RaspberryPi.Options
         /// Must be one of the values: 2/3, 1, 2, 4, 8, 16, 32, 64, 128.
         /// The gain setting is crucial and cannot be empty or null.
         /// </summary>
-        public Gain Gain { get; } = Gain.Times64;
+        public Gain Gain { get; set; } = Gain.Times64;
 
         /// <summary>
         /// The scale is calibrated once its raw base weight (the raw reading of the empty plate) is known.

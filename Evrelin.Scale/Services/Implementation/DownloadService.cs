@@ -42,10 +42,10 @@ public class DownloadService : Contracts.IDownloadService
     /// <inheritdoc/>
     public async Task DownloadFileAsync(Uri url, string localFile, Action<string, bool>? progressTracker, CancellationToken token = default)
     {
-        var fileResponse = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token);
+        using var fileResponse = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token);
         var totalSize = fileResponse.Content?.Headers?.ContentLength;
         using var responseStream = await client.GetStreamAsync(url, token);
-        Download(responseStream, localFile, totalSize, progressTracker);
+        await DownloadAsync(responseStream, localFile, totalSize, progressTracker, token);
     }
 
     /// <inheritdoc/>
@@ -88,12 +88,12 @@ public class DownloadService : Contracts.IDownloadService
     /// Main code that performs the download, given a readable stream, a path to write to, and a delegate
     /// handling the progress tracking if any.
     /// </summary>
-    private void Download(Stream responseStream, string localFile, double? totalSize, Action<string, bool>? progressTracker)
+    private async Task DownloadAsync(Stream responseStream, string localFile, double? totalSize, Action<string, bool>? progressTracker, CancellationToken token)
     {
         using (Stream streamToWriteTo = File.OpenWrite(localFile))
         {
             byte[] downloadBuffer = new byte[BUFFER_SIZE]; // 0.5 MB
-            int bytesSize = responseStream.Read(downloadBuffer, 0, BUFFER_SIZE);
+            int bytesSize = await responseStream.ReadAsync(downloadBuffer, 0, BUFFER_SIZE, token);
             var fileSize = 0L;
             int? percent = null;
             while (bytesSize > 0)
@@ -117,7 +117,7 @@ public class DownloadService : Contracts.IDownloadService
                 }
 
                 streamToWriteTo.Write(downloadBuffer, 0, bytesSize);
-                bytesSize = responseStream.Read(downloadBuffer, 0, BUFFER_SIZE);
+                bytesSize = await responseStream.ReadAsync(downloadBuffer, 0, BUFFER_SIZE, token);
             }
 
             progressTracker?.Invoke("Finished downloading update.", false);

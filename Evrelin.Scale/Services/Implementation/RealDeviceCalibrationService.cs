@@ -311,7 +311,8 @@ public class RealDeviceCalibrationService : CalibrationServiceBase, IRealDeviceC
             laserDimensionerV1Options.Z.ToRecord());
 
         ReportStep("Starting laser sensor initialization script... ");
-        laserDimensionerV1Options.StartInitBashScriptProcessOrDefault()?.WaitForExit();
+        using var initProcess = laserDimensionerV1Options.StartInitBashScriptProcessOrDefault();
+        initProcess?.WaitForExit();
 
         var readingsOrError = await CollectReadingsOrErrorsDimensionerAsync(dimensioner, duration, cancellationToken);
 

@@ -36,9 +36,9 @@ public class Scale4DApiClientTests
     {
         handler.Respond(HttpStatusCode.OK, """[{"id":11},{"id":12}]""");
 
-        var result = await Client.FetchOrderPackagesAsync(BaseUri, Token, "1001");
+        var result = await Client.FetchOrderPackagesAsync(BaseUri, Token, "#1001");
 
-        Assert.Equal("GET http://127.0.0.1:9/api/app-integrations/sellercloud/orders/1001/packages", handler.Line);
+        Assert.Equal("GET http://127.0.0.1:9/api/app-integrations/sellercloud/orders/%231001/packages", handler.Line);
         Assert.Equal("Bearer key-1", handler.Authorization);
         Assert.Equal([11, 12], result.Data.Select(package => package.ID));
     }
@@ -58,6 +58,10 @@ public class Scale4DApiClientTests
         var empty = await Client.FetchProductsByBarcodeAsync(BaseUri, Token, " ");
         Assert.False(empty.IsSuccessful);
         Assert.Equal(1, handler.Calls);
+
+        // A barcode holding characters that mean something in a URL stays one path segment.
+        await Client.FetchProductsByBarcodeAsync(BaseUri, Token, "A/B?C#1%");
+        Assert.Equal("GET http://127.0.0.1:9/api/app-integrations/sellercloud/products/by-barcode/A%2FB%3FC%231%25", handler.Line);
     }
 
     [Fact]

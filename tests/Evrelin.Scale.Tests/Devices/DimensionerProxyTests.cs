@@ -2,6 +2,8 @@ using System.Collections.Concurrent;
 using Evrelin.Scale.Core.Factories;
 using Evrelin.Scale.Core.Records;
 using Evrelin.Scale.RaspberryPi.Devices;
+using Evrelin.Scale.RaspberryPi.Extensions;
+using Evrelin.Scale.RaspberryPi.Options;
 
 namespace Evrelin.Scale.Tests.Devices;
 
@@ -53,5 +55,29 @@ public sealed class DimensionerProxyTests : IDisposable
 
         proxy.Stop();
         await Wait.Until(() => !Directory.Exists($"/proc/{run[0]}"));
+    }
+
+    [Fact]
+    public void The_laser_init_script_runs_once_for_its_pins_and_again_after_a_start_that_failed()
+    {
+        if (!OperatingSystem.IsLinux())
+        {
+            return;
+        }
+
+        var script = Path.Combine(folder, "init-lasers.sh");
+        var options = new LaserDimensionerV1Options { InitBashScriptPath = script, X = new() { ControlPin = 17 }, Y = new() { ControlPin = 27 }, Z = new() { ControlPin = 22 } };
+
+        Assert.ThrowsAny<System.ComponentModel.Win32Exception>(() => options.StartInitBashScriptProcessOrDefault());
+        File.WriteAllText(script, "#!/bin/sh\necho \"$*\" > \"$0.run\"\n");
+        File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+
+        using (var process = options.StartInitBashScriptProcessOrDefault())
+        {
+            process!.WaitForExit();
+        }
+
+        Assert.Equal("17 27 22", File.ReadAllText(script + ".run").Trim());
+        Assert.Null(options.StartInitBashScriptProcessOrDefault());
     }
 }

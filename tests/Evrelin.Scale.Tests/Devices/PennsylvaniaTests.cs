@@ -1,6 +1,8 @@
 using System.Globalization;
 using System.Runtime.InteropServices;
 using Evrelin.Scale.Core.Factories;
+using Evrelin.Scale.External.CrossPlatform.Devices;
+using Evrelin.Scale.External.Pennsylvania.Contracts;
 using Evrelin.Scale.External.Pennsylvania.Enums;
 using Evrelin.Scale.External.Pennsylvania.Exceptions;
 using Evrelin.Scale.External.Pennsylvania.Extensions;
@@ -49,9 +51,11 @@ public class PennsylvaniaTests
         {
             var portName = Marshal.PtrToStringAnsi(ptsname(master))!;
 
+            var watch = System.Diagnostics.Stopwatch.StartNew();
             var scales = await new PennsylvaniaScaleSerialPortProvider().ListSupportedDevicesAsync([portName], CancellationToken.None);
 
             Assert.Empty(scales);
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(3), "the probe waited out the port's read timeout, not its own second");
             var probe = new byte[16];
             Assert.Equal("SVN\r\n", System.Text.Encoding.ASCII.GetString(probe, 0, (int)read(master, probe, probe.Length)));
             var hangUp = new PollFd { Fd = master, Events = PollHangUp };
@@ -61,5 +65,36 @@ public class PennsylvaniaTests
         {
             close(master);
         }
+    }
+
+    private sealed class NoUsbEvents : IUsbEnumeratorService
+    {
+        public event EventHandler<EventArgs>? UsbDevicesChanged { add { } remove { } }
+        public void Dispose() { }
+    }
+
+    /// <summary>Counts the probes of the serial ports; none holds a scale.</summary>
+    private sealed class CountedProbes : IPennsylvaniaScaleSerialPortProvider
+    {
+        public int Count;
+
+        public Task<IEnumerable<IPennsylvaniaScaleSerialPort>> ListSupportedDevicesAsync(IEnumerable<string> portNames, CancellationToken cancellationToken)
+        {
+            Interlocked.Increment(ref Count);
+            return Task.FromResult(Enumerable.Empty<IPennsylvaniaScaleSerialPort>());
+        }
+    }
+
+    [Fact]
+    public async Task The_uart_sensor_stopped_before_its_throttled_start_probes_no_port()
+    {
+        var probes = new CountedProbes();
+        using var sensor = new ExternalUartWeightSensor(new NoUsbEvents(), probes, TimeSpan.FromMilliseconds(10));
+
+        sensor.Start();
+        sensor.Stop();
+        await Task.Delay(300);
+
+        Assert.Equal(0, probes.Count);
     }
 }

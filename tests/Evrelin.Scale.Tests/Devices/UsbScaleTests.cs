@@ -98,4 +98,20 @@ public class UsbScaleTests
         Assert.Null(micro.Tare);
         Assert.True(started, "The sensor never raised Started, so the screen never shows the scale running.");
     }
+
+    [Fact]
+    public async Task The_usb_weight_sensor_stopped_before_its_throttled_start_reads_nothing()
+    {
+        var usb = new Usb(AfterProbe(Report(4, 3, -2, 100)));
+        using var sensor = Sensor(usb, [new("Dymo M25", Dymo.Device.UsbId, SupportedScaleReader.Dymo)], null, HardwareKeyDeviceVersion.RegularV2);
+        var readings = 0;
+        sensor.ReadingReceived += (_, _) => readings++;
+
+        sensor.Start();
+        sensor.Stop();
+        await Task.Delay(300);
+
+        Assert.Equal(0, readings);
+        Assert.Null(sensor.Meta);
+    }
 }

@@ -92,6 +92,10 @@ public sealed class BashNetworkConfigServiceTests : IDisposable
         Assert.Equal(["Linksys07600", "DIRECT - 05 - HP M280 LaserJet", "us.evnolia.com", "EvnoLiaGuest", "Server_WIFI"], networks.Select(network => network.SSID));
         Assert.Equal(new WifiNetwork("80:2a:a8:03:5b:38", 2437, -49, Wpa2Psk, "us.evnolia.com"), networks[2]);
         Assert.Equal(["-i wlan0 scan", "-i wlan0 scan_results"], Calls);
+
+        // A busy place: more results than a pipe holds are read whole.
+        Output("scan_results.out", string.Concat(Enumerable.Range(0, 2000).Select(i => $"80:2a:a8:03:{i / 256:x2}:{i % 256:x2}\t2437\t-49\t[ESS]\tNetwork {i}\n")));
+        Assert.Equal(2000, (await Task.Run(service.GetAvailableWifiNetworksAsync).WaitAsync(TimeSpan.FromSeconds(10))).Count());
     }
 
     [Theory]

@@ -56,6 +56,19 @@ public class SettingsTests
     }
 
     [Fact]
+    public void Configured_options_bind_the_ads_gain_and_a_container_without_its_unit_is_not_yet_known()
+    {
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
+        {
+            ["AdsScaleV2:Gain"] = "Times128",
+            ["Container:X"] = "50", ["Container:Y"] = "40", ["Container:Z"] = "30"
+        }).Build();
+
+        Assert.Equal(Evrelin.Scale.RaspberryPi.Enums.Gain.Times128, configuration.GetSection(AdsScaleV2Options.SectionName).GetRequired<AdsScaleV2Options>().Gain);
+        Assert.Null(configuration.GetSection(ContainerOptions.SectionName).GetRequired<ContainerOptions>().ToRecordOrDefault());
+    }
+
+    [Fact]
     public void Writable_options_write_their_section_into_the_file_and_reload_the_configuration()
     {
         var folder = Directory.CreateTempSubdirectory("writable-").FullName;
@@ -77,6 +90,12 @@ public class SettingsTests
             Assert.Equal(8_400_000, writable.Value.RawBaseWeight);
             Assert.Equal(8_400_000, configuration.GetValue<int>("KernScaleV1:RawBaseWeight"));
             Assert.True(configuration.GetSection(KernScaleV1Options.SectionName).GetOptional<KernScaleV1Options>().IsCalibrated);
+
+            // A section the file lacks starts from the options in use: the update applies to them once.
+            var added = new WritableOptions<KernScaleV1Options>(files, configuration, new KernScaleV1Options { RawBaseWeight = 1 }, "Added", "settings.json");
+            added.Update(kern => kern.RawBaseWeight *= 2);
+            Assert.Equal(2, added.Value.RawBaseWeight);
+            Assert.Equal(2, configuration.GetValue<int>("Added:RawBaseWeight"));
         }
         finally
         {

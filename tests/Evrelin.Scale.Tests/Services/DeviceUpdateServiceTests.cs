@@ -106,6 +106,16 @@ public sealed class DeviceUpdateServiceTests : IDisposable
     }
 
     [Fact]
+    public async Task A_cancelled_download_stops_while_the_server_stalls()
+    {
+        handler.Body = new StalledStream();
+        using var cancellation = new CancellationTokenSource(TimeSpan.FromMilliseconds(200));
+
+        Assert.False(await Service.DownloadUpdateAsync(DownloadUri, Release, Log, cancellation.Token));
+        Assert.Contains(log, entry => entry.IsError && entry.Message.Contains("canceled"));
+    }
+
+    [Fact]
     public void Updater_is_started_with_the_archive_target_location_and_app()
     {
         var args = Path.Combine(folder, "args.txt");
@@ -137,15 +147,39 @@ public sealed class DeviceUpdateServiceTests : IDisposable
     {
         public HttpStatusCode Status { get; set; } = HttpStatusCode.OK;
         public string? Json { get; set; }
+        public Stream? Body { get; set; }
         public List<string> Requests { get; } = [];
 
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             Requests.Add(request.RequestUri!.AbsoluteUri);
 
-            HttpContent content = Json is null ? new ByteArrayContent(Archive) : new StringContent(Json);
+            HttpContent content = Body is not null ? new StreamContent(Body) : Json is null ? new ByteArrayContent(Archive) : new StringContent(Json);
 
             return Task.FromResult(new HttpResponseMessage(Status) { Content = content });
         }
+    }
+
+    /// <summary>A download the server stalls: no byte comes for three seconds, unless the reader gives up first.</summary>
+    private sealed class StalledStream : Stream
+    {
+        public override bool CanRead => true;
+        public override bool CanSeek => false;
+        public override bool CanWrite => false;
+        public override long Length => throw new NotSupportedException();
+        public override long Position { get => 0; set => throw new NotSupportedException(); }
+
+        public override int Read(byte[] buffer, int offset, int count) => ReadAsync(buffer, offset, count).GetAwaiter().GetResult();
+
+        public override async Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
+        {
+            await Task.Delay(TimeSpan.FromSeconds(3), cancellationToken);
+            return 0;
+        }
+
+        public override void Flush() { }
+        public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+        public override void SetLength(long value) => throw new NotSupportedException();
+        public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
     }
 }

@@ -13,7 +13,7 @@ public class CliNixPowerOffService : IDevicePowerOffService
 			// It is important to sleep here to ensure the graceful transfer of the session
 			// to the new (replacement) process.
 
-			System.Diagnostics.Process.Start("lxterminal", "-e " + appFileName);
+			System.Diagnostics.Process.Start("lxterminal", ["-e", appFileName]);
 			Thread.Sleep(3 * 1000);
 		}
 		currentApp.Kill();

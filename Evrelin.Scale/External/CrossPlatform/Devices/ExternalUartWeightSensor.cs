@@ -46,8 +46,9 @@ public sealed class ExternalUartWeightSensor : IBackgroundWeightSensor
     public ExternalUartWeightSensor(IUsbEnumeratorService usbEnumeratorService, IPennsylvaniaScaleSerialPortProvider pennsylvaniaScaleSerialPortProvider, TimeSpan usbEventsThrottlingTime, UartScaleV2Options? uartScaleV2Options = null)
     {
         weightRollingBuffer = new RollingBuffer<Weight>(Constants.DefaultRollingBufferCapacity);
+        // Once stopped there is no token, and nothing to probe
         throttler = new Throttle<string>(
-            value => { _ = Task.Run(() => OnDevicesChangedAsync(value, backgroundLoopCancellationTokenSource?.Token ?? default)); },
+            value => { if (backgroundLoopCancellationTokenSource?.Token is { } token) _ = Task.Run(() => OnDevicesChangedAsync(value, token)); },
             usbEventsThrottlingTime);
         this.usbEnumeratorService = usbEnumeratorService;
         this.pennsylvaniaScaleSerialPortProvider = pennsylvaniaScaleSerialPortProvider;

@@ -63,7 +63,8 @@ namespace Evrelin.Scale.External.CrossPlatform.Devices
 
             this.weightRollingBuffer = new(Constants.DefaultRollingBufferCapacity);
 
-            throttler = new(hidDevices => Task.Run(() => OnDevicesChangedAsync(hidDevices, backgroundLoopCancellationTokenSource?.Token ?? default)), usbEventsThrottlingTime);
+            // Once stopped there is no token, and nothing to read
+            throttler = new(hidDevices => { if (backgroundLoopCancellationTokenSource?.Token is { } token) Task.Run(() => OnDevicesChangedAsync(hidDevices, token)); }, usbEventsThrottlingTime);
 
             this.rawBaseWeight = rawBaseWeight;
             this.deviceVersion = deviceVersion;

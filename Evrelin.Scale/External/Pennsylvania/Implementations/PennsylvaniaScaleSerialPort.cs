@@ -28,7 +28,8 @@ public class PennsylvaniaScaleSerialPort : IPennsylvaniaScaleSerialPort
             {
                 port.WriteLine(command);
 
-                var response = port.ReadLine();
+                // Read off the caller's thread, so that the token ends the wait and port probes run side by side
+                var response = await Task.Run(port.ReadLine).WaitAsync(cancellationToken);
 
                 if (!PennsylvaniaReadingResult.TryParse(response, CultureInfo.InvariantCulture, out var result) || result is null)
                 {
@@ -47,6 +48,10 @@ public class PennsylvaniaScaleSerialPort : IPennsylvaniaScaleSerialPort
                 break;
             }
             catch (ObjectDisposedException)
+            {
+                break;
+            }
+            catch (OperationCanceledException)
             {
                 break;
             }

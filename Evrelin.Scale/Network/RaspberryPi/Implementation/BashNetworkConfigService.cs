@@ -307,9 +307,10 @@ public class BashNetworkConfigService : INetworkConfigService
         using (var proc = new Process { StartInfo = processStartInfo })
         {
             proc.Start();
-            proc.WaitForExit();
 
             var output = proc.StandardOutput.ReadToEnd();
+
+            proc.WaitForExit();
 
             return output.Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.RemoveEmptyEntries);
         }

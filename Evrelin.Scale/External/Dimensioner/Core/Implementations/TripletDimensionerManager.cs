@@ -125,71 +125,79 @@ public class TripletDimensionerManager : ITripletDimensionerManager
             map[portName] = DimensionerReadingTaskFactory.Create(task, portCancellationTokenSource);
         }
 
-        // Freeze map onto dictionary - immutable
-        while (!cancellationToken.IsCancellationRequested)
+        try
         {
-            //We wont stay in this loop, the only way out is if we've been asked to cancell or a port reader task fails!
-
-            var frozen = map.ToDictionary(pair => pair.Key, pair => pair.Value);
-            var portReaderTasks = frozen.Values.Select(value => value.Task).ToList();
-
-            Task firstFinishedPortReaderTask;
-
-            try
+            // Freeze map onto dictionary - immutable
+            while (!cancellationToken.IsCancellationRequested)
             {
-                // This awaits until any Task completes
-                // I hate this syntax!
-                firstFinishedPortReaderTask = await Task.WhenAny(portReaderTasks);
-            }
-            catch (TaskCanceledException exception)
-            {
-                // Shouldn't need this - but that's what the debugger tells us...
-                firstFinishedPortReaderTask = exception.Task!;
-            }
-            catch
-            {
-                // Re-throw so we can see why we've fallen over
-                throw;
-            }
+                //We wont stay in this loop, the only way out is if we've been asked to cancell or a port reader task fails!
 
-            if (cancellationToken.IsCancellationRequested)
-                break; // In case we are cancelled
+                var frozen = map.ToDictionary(pair => pair.Key, pair => pair.Value);
+                var portReaderTasks = frozen.Values.Select(value => value.Task).ToList();
 
-            if (firstFinishedPortReaderTask == null)
-                throw new InvalidProgramException(); // Should never happen
+                Task firstFinishedPortReaderTask;
 
-            var problematicPortNames = frozen.Where(pair => pair.Value.Task.IsCompleted).Select(pair => pair.Key).ToList();
+                try
+                {
+                    // This awaits until any Task completes
+                    // I hate this syntax!
+                    firstFinishedPortReaderTask = await Task.WhenAny(portReaderTasks);
+                }
+                catch (TaskCanceledException exception)
+                {
+                    // Shouldn't need this - but that's what the debugger tells us...
+                    firstFinishedPortReaderTask = exception.Task!;
+                }
+                catch
+                {
+                    // Re-throw so we can see why we've fallen over
+                    throw;
+                }
 
-            var currentPortNames = await AutoDetectSupportedDevicesPortNames();
+                if (cancellationToken.IsCancellationRequested)
+                    break; // In case we are cancelled
 
-            if (!portNames.SequenceEqual(currentPortNames))
-                break; // In case the port list has changed
+                if (firstFinishedPortReaderTask == null)
+                    throw new InvalidProgramException(); // Should never happen
 
-            // Recreate any problematic port readers
-            foreach (var problematicPortName in problematicPortNames)
-            {
-                var portCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                var problematicPortNames = frozen.Where(pair => pair.Value.Task.IsCompleted).Select(pair => pair.Key).ToList();
 
-                // Task vs Func, LongRunning vs DenyChildAttach etc. 
-                var portReaderTask = Task.Run(() => dimensionerManager.UseSerialDeviceAsync(problematicPortName, portCancellationTokenSource, dimensionerReadingEvents, readingOffset, log));
+                var currentPortNames = await AutoDetectSupportedDevicesPortNames();
 
-                // Record any errors and make sure we set the new cancellation token source so we can cancel it if required
-                // The outer loop should exit at some point and we will call cancel on the newly created port reader for any problematic ports
-                map.AddOrUpdate(
-                    problematicPortName,
-                    DimensionerReadingTaskFactory.Create(portReaderTask, portCancellationTokenSource),
-                    (_, _) => DimensionerReadingTaskFactory.Create(portReaderTask, portCancellationTokenSource));
+                if (!portNames.SequenceEqual(currentPortNames))
+                    break; // In case the port list has changed
 
-                // It doesn't kill the running task but new read linked to cancellation will close the port and cease to do anything (like calling events etc)
+                // Recreate any problematic port readers
+                foreach (var problematicPortName in problematicPortNames)
+                {
+                    var portCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+
+                    // The finished reader's token source is replaced below
+                    frozen[problematicPortName].CancellationTokenSource.Dispose();
+
+                    // Task vs Func, LongRunning vs DenyChildAttach etc. 
+                    var portReaderTask = Task.Run(() => dimensionerManager.UseSerialDeviceAsync(problematicPortName, portCancellationTokenSource, dimensionerReadingEvents, readingOffset, log));
+
+                    // Record any errors and make sure we set the new cancellation token source so we can cancel it if required
+                    // The outer loop should exit at some point and we will call cancel on the newly created port reader for any problematic ports
+                    map.AddOrUpdate(
+                        problematicPortName,
+                        DimensionerReadingTaskFactory.Create(portReaderTask, portCancellationTokenSource),
+                        (_, _) => DimensionerReadingTaskFactory.Create(portReaderTask, portCancellationTokenSource));
+
+                    // It doesn't kill the running task but new read linked to cancellation will close the port and cease to do anything (like calling events etc)
+                }
             }
         }
-
-        foreach (var dimensionerReadingTask in map.Values)
+        finally
         {
-            if (!dimensionerReadingTask.CancellationTokenSource.IsCancellationRequested) // No need to cancel twice
-                dimensionerReadingTask.CancellationTokenSource.Cancel();
+            foreach (var dimensionerReadingTask in map.Values)
+            {
+                if (!dimensionerReadingTask.CancellationTokenSource.IsCancellationRequested) // No need to cancel twice
+                    dimensionerReadingTask.CancellationTokenSource.Cancel();
 
-            dimensionerReadingTask.CancellationTokenSource.Dispose();
+                dimensionerReadingTask.CancellationTokenSource.Dispose();
+            }
         }
     }
 }

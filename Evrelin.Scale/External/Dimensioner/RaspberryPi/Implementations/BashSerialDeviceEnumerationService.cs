@@ -15,7 +15,17 @@ public class BashSerialDeviceEnumerationService : ISerialDeviceEnumerationServic
         // chmod 744
         SetExecuteFlag(bashFilepath);
 
-        var results = ExecuteFile(bashFilepath);
+        IEnumerable<string> results;
+
+        try
+        {
+            results = ExecuteFile(bashFilepath);
+        }
+        finally
+        {
+            File.Delete(bashFilepath);
+        }
+
         if (results is null)
             throw new EmptyBashOutputException("Could not list serial devices.");
 

@@ -199,13 +199,11 @@ public sealed class DewaltDimensionerSerialPort : IDimensionerSerialPort
         await ReadingButtonPressAsync(port, duration);
     }
 
-    private Task ReadingButtonPressAsync(SerialPort port, TimeSpan duration)
+    private async Task ReadingButtonPressAsync(SerialPort port, TimeSpan duration)
     {
         port.EnsureOpened();
         port.RtsEnable = false;
-        Thread.Sleep(duration);
+        await Task.Delay(duration);
         port.RtsEnable = true;
-
-        return Task.CompletedTask;
     }
 }
