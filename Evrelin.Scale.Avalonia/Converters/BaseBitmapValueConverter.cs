@@ -18,7 +18,8 @@ namespace Evrelin.Scale.Avalonia.Converters
             }
 
             var uri = new Uri(imageSource!, UriKind.RelativeOrAbsolute);
-            var bitmap = new Bitmap(AssetLoader.Open(uri));
+            using var asset = AssetLoader.Open(uri);
+            var bitmap = new Bitmap(asset);
 
             Store.TryAdd(imageSource, bitmap);
             return bitmap;

@@ -72,6 +72,9 @@ namespace Evrelin.Scale.Avalonia.Helpers {
                 }
 
                 TimerLastHit = DateTime.UtcNow;
+
+                // Handled at once: only a later call within the interval needs the timer
+                return;
             }
 
             timer = new DispatcherTimer(TimeSpan.FromMilliseconds(interval), priority, (s, e) => {

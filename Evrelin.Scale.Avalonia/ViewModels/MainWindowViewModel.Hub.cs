@@ -301,7 +301,7 @@ namespace Evrelin.Scale.Avalonia.ViewModels
 
             await CheckAppIntegrationConnectionStatusAsync();
 
-            if (!newApiKey)
+            if (newApiKey)
             {
                 Log($"Received App Integration API key ({apiKey.Censor()}).");
             }

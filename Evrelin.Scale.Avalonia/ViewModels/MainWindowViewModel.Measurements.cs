@@ -97,6 +97,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
 		}
 		catch (Exception ex)
 		{
+			AppIntegrationConnectionStatus = false;
 			LogError(ex.Message);
 		}
 	}

@@ -175,8 +175,9 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel
         {
             writableContainerOptions.Update(options => options.Tare = tare.ToMutable());
         }
-        catch
+        catch (Exception ex)
         {
+            LogError($"Could not save the tare: {ex.Message}");
         }
 
         RefreshData();

@@ -350,6 +350,7 @@ public partial class MainWindowViewModel : ViewModelBase, IActivatableViewModel,
                         this.networkStateTimer?.Dispose();
                         this.networkConnectionTimer?.Dispose();
                         this.updateTimer?.Dispose();
+                        this.appIntegrationConnectionStatusTimer?.Dispose();
                         this.svgCube.Source?.Dispose();
                         this.measurementsTimer?.Dispose();
                     })

@@ -58,6 +58,7 @@ public sealed class HubTests : IDisposable
         var device = (await stub.DeviceAsync(serial))!.Value;
         Assert.Equal(program.ViewModel.MachineId.Id, device.GetProperty("machineId").GetString());
         Assert.False(device.GetProperty("isActivated").GetBoolean());
+        Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.LogItems.Any(item => item.Text.StartsWith("Received App Integration API key"))), "the pushed key was not logged");
     }
 
     // The not-activated window opened over the start-up calibration window closes with it: the hub's next "not activated"
@@ -118,6 +119,27 @@ public sealed class HubTests : IDisposable
 
         await stub.CommandAsync(serial, "leave", "receiver=Packing%20desk");
         Assert.True(await GuiProgram.WaitUntil(() => Texts(window).Contains("No subscribed receivers at this moment")), "the receiver that left is still listed");
+    }
+
+    [AvaloniaFact]
+    public async Task A_tare_from_the_hub_that_cannot_be_saved_is_logged_as_an_error()
+    {
+        Directory.CreateDirectory(CalibrationFile); // in the way of the file
+
+        try
+        {
+            var main = program.ShowMainWindow(DisplaySize.Ten);
+            using var close = Disposable.Create(main.Close);
+            Assert.True(await HubHolds(device => device.GetProperty("weight").ValueKind == JsonValueKind.Object));
+
+            await stub.CommandAsync(serial, "tare");
+
+            Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.LogItems.Any(item => item.Text.StartsWith("Could not save the tare"))), "the unsaved tare was not reported");
+        }
+        finally
+        {
+            Directory.Delete(CalibrationFile);
+        }
     }
 
     [AvaloniaFact]

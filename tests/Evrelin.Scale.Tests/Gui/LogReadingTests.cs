@@ -5,7 +5,10 @@ using Avalonia.Headless.XUnit;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia.Enums;
 using Evrelin.Scale.Avalonia.Views.TenInch;
+using Evrelin.Scale.Options.Models;
 using Evrelin.Scale.Tests.ModelSwitcher;
+using Microsoft.Extensions.Options;
+using Splat;
 using static Evrelin.Scale.Tests.Gui.GuiProgram;
 
 namespace Evrelin.Scale.Tests.Gui;
@@ -135,7 +138,7 @@ public sealed class LogReadingTests : IDisposable
     }
 
     [AvaloniaFact]
-    public async Task The_app_integration_credentials_are_tested_again_on_the_timer()
+    public async Task The_app_integration_credentials_are_tested_again_on_the_timer_until_the_main_window_closes()
     {
         await ShowMainWindow("""{ "Timer": { "AppIntegrationConnectionStatusInterval": "00:00:01" } }""");
         using var close = CloseAllWindows();
@@ -143,5 +146,14 @@ public sealed class LogReadingTests : IDisposable
         program!.ViewModel.AppIntegrationConnectionStatus = null;
 
         Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.AppIntegrationConnectionStatus == true), "the credentials were not tested again");
+
+        // An address no request can go to: the test throws, and the integration no longer shows connected.
+        Locator.Current.GetService<IOptions<ApiOptions>>()!.Value.MeasurementsUrl = "unreachable";
+        Assert.True(await GuiProgram.WaitUntil(() => program.ViewModel.AppIntegrationConnectionStatus == false), "a failed test still shows connected");
+
+        CloseAll(mainWindow!);
+        program.ViewModel.AppIntegrationConnectionStatus = null;
+        await Task.Delay(2500);
+        Assert.Null(program.ViewModel.AppIntegrationConnectionStatus);
     }
 }

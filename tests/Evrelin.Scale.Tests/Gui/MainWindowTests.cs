@@ -2,6 +2,7 @@ using System.Reactive.Disposables;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Evrelin.Scale.Avalonia;
 using Evrelin.Scale.Avalonia.Enums;
@@ -73,5 +74,33 @@ public sealed class MainWindowTests : IDisposable
         Assert.Contains(lifetime.MainWindow.GetVisualDescendants().OfType<TextBlock>(),
             text => text.Text == "Missing required settings file 'appsettings.Model.Regular.json'");
         lifetime.MainWindow.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task Throttled_readings_report_a_lone_reading_once_and_a_burst_at_its_first_and_last()
+    {
+        var throttler = new Evrelin.Scale.Avalonia.Helpers.DebounceDispatcher();
+        var reported = new List<int>();
+
+        async Task Pump()
+        {
+            for (var i = 0; i < 8; i++)
+            {
+                Dispatcher.UIThread.RunJobs();
+                await Task.Delay(50);
+            }
+        }
+
+        throttler.Throttle(100, _ => reported.Add(1));
+        await Pump();
+        Assert.Equal([1], reported);
+
+        await Task.Delay(200);
+        throttler.Throttle(100, _ => reported.Add(2));
+        await Pump();
+        throttler.Throttle(100, _ => reported.Add(3));
+        throttler.Throttle(100, _ => reported.Add(4));
+        await Pump();
+        Assert.Equal([1, 2, 4], reported);
     }
 }
